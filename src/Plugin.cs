@@ -1,0 +1,140 @@
+using BepInEx;
+using BepInEx.Logging;
+using HarmonyLib;
+using Peak;
+using Photon.Pun;
+using UnityEngine;
+
+namespace RollOfTheScout;
+
+/// <summary>
+/// Slot order is part of the contract: code that stores or compares these values by number depends
+/// on None being first and on each member keeping its place, so new roles belong at the end.
+/// </summary>
+public enum ClassType
+{
+    None,
+    Explorer,
+    Leader,
+    Logistician,
+    Doctor,
+    Assassin,
+    Pandora,
+    Necromancer,
+    M,
+    Savage,
+    Scout,
+    StandardBearer,
+    Dancer,
+    Daihao,
+    Saint,
+    Mage,
+    Challenger,
+    MasterChef,
+    Cook,
+    Pacifist,
+    Hamster,
+    Firefighter,
+    Narcissist,
+    LoneWolf,
+    Gunner,
+    Band,
+    MilesSoul,
+    Qu,
+    Astronaut,
+    Langwang,
+    Programmer
+}
+
+/// <summary>
+/// Each constant must match the prototype's GameObject name exactly, spaces and suffixes included,
+/// because lookups compare against proto.gameObject.name by plain string equality.
+/// </summary>
+public static class ItemNames
+{
+    public const string RopeSpool = "RopeSpool";
+    public const string ClimbingSpike = "ClimbingSpike";
+    public const string ScoutCookies = "ScoutCookies";
+    public const string ChainShooter = "ChainShooter";
+    public const string RescueHook = "RescueHook";
+    public const string AntiZooka = "AntiZooka";
+    public const string EnergyDrink = "Energy Drink";
+    public const string Bandages = "Bandages";
+    public const string MedicinalRoot = "MedicinalRoot";
+    public const string FirstAidKit = "FirstAidKit";
+    public const string CureAll = "Cure-All";
+    public const string HealingPuffShroom = "HealingPuffShroom";
+    public const string Backpack = "Backpack";
+    public const string Jetpack = "Jetpack";
+    public const string RitualDagger = "RitualDagger";
+    /// <summary>
+    /// The value differs from the member name; lookups go by the value, so renaming the member is
+    /// harmless but changing the string breaks matching.
+    /// </summary>
+    public const string Blowgun = "HealingDart Variant";
+    public const string PandorasBox = "PandorasBox";
+    public const string BookOfBones = "BookOfBones";
+    public const string BerrynanaPink = "Berrynana Pink";
+    public const string FireWood = "FireWood";
+    public const string RopeShooter = "RopeShooter";
+    public const string CheckpointFlag = "Flag_Plantable_Checkpoint";
+    public const string Lollipop = "Lollipop";
+    public const string FortifiedMilk = "FortifiedMilk";
+    public const string NestEgg = "NestEgg";
+    public const string Egg = "Egg";
+    public const string GuidebookScroll = "GuidebookPageScroll Variant";
+    public const string WarpFungus = "WarpFungus";
+    public const string Beehive = "Beehive";
+    public const string Mandrake = "Mandrake";
+    public const string BugfixOnYou = "BugfixOnYou";
+    public const string Tornado = "Tornado";
+    public const string AntiSphere = "AntiSphere";
+    public const string Beetle = "Beetle";
+    public const string MushroomZombie = "MushroomZombie";
+    public const string CursedSkull = "Cursed Skull";
+    public const string Scoutmaster = "Character_Scoutmaster";
+    public const string GoldenHook = "RescueHook_Infinite";
+    public const string Glider = "Glider";
+    public const string PortableStove = "PortableStovetopItem";
+    public const string Sunscreen = "Sunscreen";
+    public const string BalloonBunch = "BalloonBunch";
+    public const string ScoutCannonItem = "ScoutCannonItem";
+    public const string Dynamite = "Dynamite";
+    public const string Bugle = "Bugle";
+    public const string BugleScoutmaster = "Bugle_Scoutmaster Variant";
+    public const string BugleMagic = "Bugle_Magic";
+    public const string AmuletHealing = "Amulet_Healing";
+    public const string AmuletSuperJump = "Amulet_SuperJump";
+    public const string AmuletClone = "Amulet_Clone";
+    public const string AmuletInfiniteStamina = "Amulet_InfiniteStamina";
+    public const string ScoutsHonor = "ScoutsHonor";
+    public const string MushroomGlow = "Mushroom Glow";
+    public const string Flare = "Flare";
+    public const string StrangeGem = "Strange Gem";
+    public const string Fannypack = "Fannypack";
+    public const string EarlyWorm = "EarlyWorm";
+    public const string Torch = "Torch";
+    public const string CactusBall = "CactusBall";
+    public const string MagicBean = "MagicBean";
+    public const string BounceShroom = "BounceShroom";
+    public const string ShelfShroom = "ShelfShroom";
+    public const string CloudFungus = "CloudFungus";
+    public const string Guidebook = "Guidebook";
+    public const string BerrynanaPeelPink = "Berrynana Peel Pink Variant";
+    public const string BerrynanaPeelBlue = "Berrynana Peel Blue Variant";
+    public const string BerrynanaPeelBrown = "Berrynana Peel Brown Variant";
+    public const string BerrynanaPeelYellow = "Berrynana Peel Yellow";
+    public const string MushroomLacePoison = "Mushroom Lace Poison";
+    public const string MushroomClusterPoison = "Mushroom Cluster Poison";
+    public const string MushroomNormiePoison = "Mushroom Normie Poison";
+    /// <summary>
+    /// A prefix rather than a full name, meant for StartsWith-style checks against page items whose
+    /// names carry a suffix.
+    /// </summary>
+    public const string GuidebookPagePrefix = "GuidebookPage";
+    public const string Balloon = "Balloon";
+    public const string Rocketpack = "Rocketpack";
+    public const string KingberryGreen = "Kingberry Green";
+    public const string KingberryYellow = "Kingberry Yellow";
+    public const string KingberryPurple = "Kingberry Purple";
+}
