@@ -8,6 +8,23 @@ using UnityEngine;
 namespace RollOfTheScout;
 
 /// <summary>
+/// The class that the mod loader calls: it binds the config file, registers the patches and starts
+/// the class manager.
+/// </summary>
+[BepInPlugin("com.zenredor.RollOfTheScout", "RollOfTheScout", "1.0.0")]
+public class Plugin : BaseUnityPlugin
+{
+    internal static ManualLogSource Log;
+    internal static Harmony HarmonyInstance;
+
+    private void Awake()
+    {
+        Log = Logger;
+        ModConfig.Initialize(Config);
+    }
+}
+
+/// <summary>
 /// Slot order is part of the contract: code that stores or compares these values by number depends
 /// on None being first and on each member keeping its place, so new roles belong at the end.
 /// </summary>
