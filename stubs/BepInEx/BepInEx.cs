@@ -110,7 +110,7 @@ namespace BepInEx.Configuration
     {
         public T Value { get; set; }
         public T DefaultValue { get; internal set; }
-        internal override string Serialized => Value is IFormattable f ? f.ToString(null, CultureInfo.InvariantCulture) : Value?.ToString() ?? "";
+        internal override string Serialized => Value is bool b ? (b ? "true" : "false") : Value is IFormattable f ? f.ToString(null, CultureInfo.InvariantCulture) : Value?.ToString() ?? "";
         internal override void Load(string text)
         {
             try { Value = (T)Convert.ChangeType(text, typeof(T), CultureInfo.InvariantCulture); }
