@@ -85,7 +85,7 @@ namespace RollOfTheScout
             {
                 return (int)_ledger.GetClass(character);
             }
-            Player owner = character != null && character.photonView != null
+            Photon.Realtime.Player owner = character != null && character.photonView != null
                 ? character.photonView.Owner
                 : null;
             if (owner != null && _remoteClassMap.TryGetValue(owner.ActorNumber, out int code))
@@ -167,7 +167,7 @@ namespace RollOfTheScout
                 {
                     // A player who has left the room is shown as "#" plus the actor number instead
                     // of a nickname.
-                    Player player = room != null ? room.GetPlayer(kv.Key) : null;
+                    Photon.Realtime.Player player = room != null ? room.GetPlayer(kv.Key) : null;
                     string name = player != null && !string.IsNullOrEmpty(player.NickName)
                         ? player.NickName
                         : $"#{kv.Key}";
@@ -192,7 +192,7 @@ namespace RollOfTheScout
             HashSet<int> seenCodes = new HashSet<int>();
             foreach (Character character in characters)
             {
-                Player owner = character.photonView != null ? character.photonView.Owner : null;
+                Photon.Realtime.Player owner = character.photonView != null ? character.photonView.Owner : null;
                 if (owner != null)
                 {
                     int code = (int)_ledger.GetClass(character);
@@ -224,7 +224,7 @@ namespace RollOfTheScout
             {
                 return;
             }
-            Player masterClient = PhotonNetwork.MasterClient;
+            Photon.Realtime.Player masterClient = PhotonNetwork.MasterClient;
             if (masterClient == null || photonEvent.Sender != masterClient.ActorNumber)
             {
                 return;

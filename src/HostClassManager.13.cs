@@ -223,7 +223,7 @@ namespace RollOfTheScout
 
         private sealed class AvatarSnapshot
         {
-            public Player Player;
+            public Photon.Realtime.Player Player;
             public CharacterCustomizationData Data;
             public CharacterCustomizationData Applied;
         }

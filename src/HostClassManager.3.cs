@@ -379,7 +379,7 @@ namespace RollOfTheScout
             float chemPetrify = ModConfig.Narcissist.ChemicalPetrify.Value;
             // Only positive petrify values are applied. Zero or a negative value skips petrify
             // without cancelling the stamina bonus.
-            if (chemPetrify > 0f) HostApi.ApplyStatus(character, CharacterAfflictions.STATUSTYPE.ChemicalPetrify, chemPetrify);
+            if (chemPetrify > 0f) HostApi.ApplyStatus(character, CharacterAfflictions.STATUSTYPE.Petrify, chemPetrify);
             Plugin.Log.LogInfo($"[RollOfTheScout] 精致/化学中毒：{Nick(character)} 用完 1 瓶防晒喷雾，额外体力+{stamina * 100f:0.#}、石化+{chemPetrify * 100f:0.#}");
         }
 

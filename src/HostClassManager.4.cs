@@ -780,7 +780,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
         var valid = new List<WeightedItem>();
         foreach (WeightedItem entry in pool)
         {
-            if (ItemDatabase.TryGetItem(entry.Name, out Item prefab) && prefab != null)
+            if (ItemDatabase.TryGetItem(entry.PrefabName, out Item prefab) && prefab != null)
             {
                 valid.Add(entry);
             }
@@ -805,7 +805,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
                         continue;
                     }
 
-                    valid.Add(new WeightedItem { Name = prefab.name, Weight = 1 });
+                    valid.Add(new WeightedItem { PrefabName = prefab.name, Weight = 1 });
                 }
             }
         }
@@ -830,13 +830,13 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             acc += entry.Weight;
             if (roll < acc)
             {
-                return entry.Name;
+                return entry.PrefabName;
             }
         }
 
         // This is reached only when no cumulative weight exceeds the roll, for example when every
         // weight is 0: Range(0, 0) returns 0 and nothing matches, so the last entry is used.
-        return valid[valid.Count - 1].Name;
+        return valid[valid.Count - 1].PrefabName;
     }
 
     /// <summary>
@@ -1026,7 +1026,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
         ShowToast("和平？：" + Nick(pacifist) + " 踢空");
     }
 
-    public Character FindCharacterOfPlayer(Player owner)
+    public Character FindCharacterOfPlayer(Photon.Realtime.Player owner)
     {
         if (owner == null)
         {

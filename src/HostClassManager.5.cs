@@ -83,7 +83,7 @@ namespace RollOfTheScout
                     GrantInfiniteStamina(character, "执旗");
                     break;
                 case "加速":
-                    GrantSprint(character, "执旗", isPermanent: true, ModConfig.StandardBearer.SprintDrowsyClearAmount.Value);
+                    GrantSprint(character, "执旗", clearDrowsyAfter: true, ModConfig.StandardBearer.SprintDrowsyClearAmount.Value);
                     break;
                 case "无敌":
                     FeedTransientItem(character, "FortifiedMilk", "执旗");
@@ -451,7 +451,7 @@ namespace RollOfTheScout
             foreach (Character t in HostApi.GetCharactersInRadius(mage.Center, r))
             {
                 if (t == null || t.photonView == null || IsDead(t)) continue;
-                GrantSprint(t, "魔法卷轴·强化", isPermanent: true);
+                GrantSprint(t, "魔法卷轴·强化", clearDrowsyAfter: true);
                 n++;
             }
             Plugin.Log.LogInfo($"[RollOfTheScout] 魔法卷轴·强化：{Nick(mage)} 为半径 {r:0.#} 米内 {n} 名玩家施加加速。");
@@ -648,7 +648,7 @@ namespace RollOfTheScout
                 if (IsDead(t)) continue;   // 排除死亡/濒死
                 if (injury != 0f) HostApi.ApplyStatus(t, CharacterAfflictions.STATUSTYPE.Injury, injury);
                 if (stamina != 0f) HostApi.BoostExtraStamina(t, stamina);
-                GrantSprint(t, "黑魔法·血祭", isPermanent: false);
+                GrantSprint(t, "黑魔法·血祭", clearDrowsyAfter: false);
                 n++;
             }
             // The self-cost grows with the number of targets. For example, a per-target curse of
@@ -659,7 +659,7 @@ namespace RollOfTheScout
             if (selfCurse != 0f) HostApi.ApplyStatus(mage, CharacterAfflictions.STATUSTYPE.Curse, selfCurse);
             if (selfStamina != 0f) HostApi.BoostExtraStamina(mage, selfStamina);
             // The caster always gets sprint and invincibility, even when no one was in range.
-            GrantSprint(mage, "黑魔法·血祭", isPermanent: false);
+            GrantSprint(mage, "黑魔法·血祭", clearDrowsyAfter: false);
             FeedTransientItem(mage, "FortifiedMilk", "黑魔法·血祭");
             Plugin.Log.LogInfo($"[RollOfTheScout] 黑魔法·血祭：{Nick(mage)} 影响 {n} 名人类玩家，自身诅咒+{selfCurse * 100f:0.#}、体力+{selfStamina * 100f:0.#}。");
         }
@@ -689,7 +689,7 @@ namespace RollOfTheScout
             }
             else Plugin.Log.LogInfo($"[RollOfTheScout] 黑魔法·献祭：{Nick(mage)} 半径 {r:0.#} 米内没有可献祭的玩家。");
             // These caster buffs are applied whether or not a victim was found.
-            GrantSprint(mage, "黑魔法·献祭", isPermanent: false);   // 施法者自身
+            GrantSprint(mage, "黑魔法·献祭", clearDrowsyAfter: false);   // 施法者自身
             GrantInfiniteStamina(mage, "黑魔法·献祭");   // 施法者自身
             FeedTransientItem(mage, "FortifiedMilk", "黑魔法·献祭");   // 施法者自身
             // 作用于自身（施法者）

@@ -275,7 +275,7 @@ namespace RollOfTheScout
             bool ok = HostApi.GiveItemToInventorySlots(mage, prefabName, out outSlot);
             if (!ok)
             {
-                Item item = HostApi.SpawnItemAtFeet(mage, prefabName);
+                GameObject item = HostApi.SpawnItemAtFeet(mage, prefabName);
                 if (item != null)
                     Plugin.Log.LogInfo("[RollOfTheScout] 法师：" + Nick(mage) + " 物品栏已满，" + prefabName + " 改在脚下生成。");
             }

@@ -290,7 +290,7 @@ namespace RollOfTheScout
 
         /// <summary>还原某个目标的装扮：将其存档装扮恢复为首次套用前保存的
         /// 原始款式，并清除该目标的化身状态。</summary>
-        private void RevertAvatar(string id, Player player, string who, PersistentPlayerDataService service)
+        private void RevertAvatar(string id, Photon.Realtime.Player player, string who, PersistentPlayerDataService service)
         {
             AvatarSnapshot snapshot;
             if (!_avatarOriginals.TryGetValue(id, out snapshot)) return;

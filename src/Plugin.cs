@@ -1,8 +1,13 @@
+using System;
+using System.Reflection;
 using BepInEx;
 using BepInEx.Logging;
 using HarmonyLib;
 using Peak;
+using Peak.Afflictions;
+using PeakOverheadCompat;
 using Photon.Pun;
+using RollOfTheScout.Patches;
 using UnityEngine;
 
 namespace RollOfTheScout;
@@ -11,7 +16,7 @@ namespace RollOfTheScout;
 /// The class that the mod loader calls: it binds the config file, registers the patches and starts
 /// the class manager.
 /// </summary>
-[BepInPlugin("com.zenredor.RollOfTheScout", "RollOfTheScout", "1.0.0")]
+[BepInPlugin(ClassDisplayNet.ModId, "RollOfTheScout", "1.0.0")]
 public class Plugin : BaseUnityPlugin
 {
     internal static ManualLogSource Log;
@@ -21,6 +26,61 @@ public class Plugin : BaseUnityPlugin
     {
         Log = Logger;
         ModConfig.Initialize(Config);
+
+        HarmonyInstance = new Harmony(ClassDisplayNet.ModId);
+        Patch(typeof(Item), "RequestPickup", new[] { typeof(PandoraPickupPatch), typeof(SaintPickupPatch), typeof(ChallengerDisdainPickupPatch),
+            typeof(MilesPickupPatch), typeof(QuDecomposerPickupPatch), typeof(AstronautPickupPatch) });
+        Patch(typeof(global::Player), "AddItem", new[] { typeof(SavagePickupPatch), typeof(NecromancerPickupPatch), typeof(BandPickupPatch),
+            typeof(AssassinPickupPatch), typeof(MilesAddItemPickupPatch) });
+        Patch(typeof(Item), "Consume", new[] { typeof(SavageEatPatch), typeof(MemeConsumePatch), typeof(ReclassConsumePatch),
+            typeof(AstronautEatPatch), typeof(LangwangEatPatch) });
+        Patch(typeof(CheckpointFlag), "Initialize", postfix: typeof(CheckpointFlagPatch));
+        Patch(typeof(CharacterAnimations), "RPCA_PlayRemove", postfix: typeof(EmotePatch));
+        Patch(typeof(RescueHook), "RPCA_RescueCharacter", postfix: typeof(ChallengerHookPatch));
+        Patch(typeof(Tornado), "PickTarget", new[] { typeof(TornadoPickTargetPatch) });
+        Patch(typeof(ItemCooking), "FinishCookingRPC", new[] { typeof(CookingFinishPatch) });
+        Patch(typeof(CharacterGrabbing), "RPCA_StartReaching", postfix: typeof(PacifistReachPatch));
+        Patch(typeof(Action_ReduceUses), "ReduceUsesRPC", postfix: typeof(SunscreenUsePatch));
+        Patch(typeof(Affliction_Sunscreen), "OnApplied", postfix: typeof(NarcissistSunscreenStatusPatch), postfixName: "OnAppliedPostfix");
+        Patch(typeof(Affliction_Sunscreen), "Stack", postfix: typeof(NarcissistSunscreenStatusPatch), postfixName: "StackPostfix");
+        Patch(typeof(BugleSFX), "RPC_StartToot", postfix: typeof(BandBuglePatch), postfixName: "StartTootPostfix");
+        Patch(typeof(Action_CloneSelectedItem), "RPC_CloneResult", postfix: typeof(MilesClonePatch));
+        Patch(typeof(AmuletBase), "ToggleGem", new[] { typeof(MilesGemUsePatch) }, prefixName: "ToggleGemPrefix",
+            postfix: typeof(MilesGemUsePatch), postfixName: "ToggleGemPostfix");
+        Patch(typeof(Action_HealingGem), "RunAction", new[] { typeof(MilesGemUsePatch) }, prefixName: "HealingGemPrefix",
+            postfix: typeof(MilesGemUsePatch), postfixName: "HealingGemPostfix");
+        Patch(typeof(Action_SuperJumpAmulet), "RunAction", new[] { typeof(MilesGemUsePatch) }, prefixName: "SuperJumpAmuletPrefix",
+            postfix: typeof(MilesGemUsePatch), postfixName: "SuperJumpAmuletPostfix");
+        Patch(typeof(Item), "FinishCastSecondary", new[] { typeof(MilesFeedGemPatch) }, postfix: typeof(MilesFeedGemPatch));
+        Patch(typeof(Item), "SendFeedDataRPC", postfix: typeof(MilesFeedStartPatch));
+        Patch(typeof(AmuletBase), "RPC_SetActive", postfix: typeof(MilesGemActivePatch));
+        Patch(typeof(UIPlayerNames), "UpdateName", postfix: typeof(DisplayNamePatch));
+        Patch(typeof(Character), "AddExtraStamina", new[] { typeof(ProgrammerOverflowPatch) });
+        Patch(typeof(MapHandler), "GoToSegment", postfix: typeof(NewLevelPatch));
+        Patch(typeof(RespawnChest), "SpawnItems", new[] { typeof(AncientStatuePatch) });
+
+        ThirdPartyOverheadNameCompat.Initialize(actor => HostClassManager.Instance?.GetLocalClassNameByActor(actor), Log.LogWarning);
+
+        GameObject manager = new GameObject("RollOfTheScout.HostClassManager");
+        DontDestroyOnLoad(manager);
+        manager.AddComponent<HostClassManager>();
+    }
+
+    /// <summary>
+    /// Registers each prefix class's Prefix (or prefixName) and the postfix class's Postfix (or
+    /// postfixName) on the host method.
+    /// </summary>
+    private static void Patch(Type host, string method, Type[] prefixes = null, Type postfix = null, string prefixName = "Prefix", string postfixName = "Postfix")
+    {
+        MethodInfo original = AccessTools.Method(host, method);
+        foreach (Type prefix in prefixes ?? Type.EmptyTypes)
+        {
+            HarmonyInstance.Patch(original, prefix: new HarmonyMethod(AccessTools.Method(prefix, prefixName)));
+        }
+        if (postfix != null)
+        {
+            HarmonyInstance.Patch(original, postfix: new HarmonyMethod(AccessTools.Method(postfix, postfixName)));
+        }
     }
 }
 

@@ -772,6 +772,87 @@ namespace RollOfTheScout.Patches
         }
     }
 
+    /// <summary>
+    /// 刺杀：刺客从世界里拾取物品时，按概率把物品换成仪式匕首或吹箭筒；黑名单内的物品保持原样。
+    /// </summary>
+    public static class AssassinPickupPatch
+    {
+        /// <summary>
+        /// A nesting counter, as in BandPickupPatch: items that the host itself gives pass through
+        /// unchanged while any PushSuppress has no matching PopSuppress.
+        /// </summary>
+        private static int _suppress;
+        private static string _blacklistRaw;
+        private static readonly HashSet<string> _blacklist = new HashSet<string>();
+
+        public static void PushSuppress() { _suppress++; }
+        public static void PopSuppress() { if (_suppress > 0) { _suppress--; } }
+
+        private static bool IsPickupBlacklisted(ushort itemID, out string itemName)
+        {
+            itemName = null;
+
+            string raw = ModConfig.Assassin.PickupBlacklist.Value;
+            if (raw != _blacklistRaw)
+            {
+                _blacklistRaw = raw;
+                _blacklist.Clear();
+                foreach (string n in WeightedPicker.ParseList(raw)) { _blacklist.Add(n); }
+            }
+            if (_blacklist.Count == 0) { return false; }
+
+            if (!ItemDatabase.TryGetItem(itemID, out Item info) || info == null) { return false; }
+            itemName = info.gameObject.name;
+            return _blacklist.Contains(itemName);
+        }
+
+        public static void Prefix(Player __instance, ref ushort itemID)
+        {
+            try
+            {
+                if (_suppress > 0) { return; }
+                if (!PhotonNetwork.IsMasterClient) { return; }
+                if (__instance == null) { return; }
+                if (HostClassManager.Instance == null) { return; }
+
+                Character character = __instance.character;
+                if (character == null) { return; }
+                if (HostClassManager.Instance.GetClassOf(character) != ClassType.Assassin) { return; }
+
+                float chance = ModConfig.Assassin.PickupDaggerChance.Value;
+                if (chance <= 0f || UnityEngine.Random.value >= chance) { return; }
+
+                if (IsPickupBlacklisted(itemID, out string pickedName))
+                {
+                    Plugin.Log.LogInfo("[RollOfTheScout] 刺杀：" + character.characterName
+                        + " 拾取 " + pickedName + " 命中黑名单，保持原样。");
+                    return;
+                }
+
+                // Negative weights count as 0. If both are 0 the item is never changed.
+                var pool = new List<WeightedItem>
+                {
+                    new WeightedItem(ItemNames.RitualDagger, Mathf.Max(0, ModConfig.Assassin.PickupDaggerWeight.Value)),
+                    new WeightedItem(ItemNames.Blowgun, Mathf.Max(0, ModConfig.Assassin.PickupBlowgunWeight.Value)),
+                };
+
+                string chosen = WeightedPicker.Pick(pool);
+                if (string.IsNullOrEmpty(chosen)) { return; }
+                if (!ItemDatabase.TryGetItem(chosen, out Item target) || target == null) { return; }
+                if (itemID == target.itemID) { return; }
+
+                itemID = target.itemID;
+
+                Plugin.Log.LogInfo("[RollOfTheScout] 刺杀：" + character.characterName
+                    + " 拾取的物品被替换为 " + chosen + "。");
+            }
+            catch (Exception ex)
+            {
+                Plugin.Log.LogError("[RollOfTheScout] 刺杀·替换物品时异常：" + ex.Message);
+            }
+        }
+    }
+
     /// <summary>号角开始吹响（BugleSFX.StartToot）时，把吹奏者和号角名交给 HostClassManager。</summary>
     public static class BandBuglePatch
     {
@@ -821,6 +902,39 @@ namespace RollOfTheScout.Patches
             catch (Exception ex)
             {
                 Plugin.Log.LogError("[RollOfTheScout] 演奏·处理吹响事件时异常：" + ex.Message);
+            }
+        }
+    }
+    /// <summary>攀登到达下一关（MapHandler.GoToSegment）时，通知 HostClassManager 重新发放每关物品。</summary>
+    public static class NewLevelPatch
+    {
+        public static void Postfix()
+        {
+            try
+            {
+                if (!PhotonNetwork.IsMasterClient) { return; }
+                HostClassManager.Instance?.NotifyNewLevel();
+            }
+            catch (Exception ex)
+            {
+                Plugin.Log.LogError("[RollOfTheScout] 新关卡·通知时异常：" + ex.Message);
+            }
+        }
+    }
+
+    /// <summary>古老雕像被使用（RespawnChest.SpawnItems）、复活任何人之前，把雕像和生成点交给 HostClassManager。</summary>
+    public static class AncientStatuePatch
+    {
+        public static void Prefix(RespawnChest __instance, List<Transform> spawnSpots)
+        {
+            try
+            {
+                if (!PhotonNetwork.IsMasterClient) { return; }
+                HostClassManager.Instance?.OnAncientStatueUsed(__instance, spawnSpots);
+            }
+            catch (Exception ex)
+            {
+                Plugin.Log.LogError("[RollOfTheScout] 神启·雕像使用时异常：" + ex.Message);
             }
         }
     }

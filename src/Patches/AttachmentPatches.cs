@@ -229,7 +229,7 @@ public static class MilesFeedGemPatch
             if (target == null) return;
             // The target's downed state is captured before feeding, because the feed itself may
             // change it by the time the postfix runs.
-            __state = HostClassManager.IsDowned(target) ? HostClassManager.MilesGemUsage.FeedDowned : HostClassManager.MilesGemUsage.Feed;
+            __state = HostClassManager.IsDowned(target) ? HostClassManager.MilesGemUsage.FeedDowned : HostClassManager.MilesGemUsage.FeedNormal;
             MilesGemUsePatch.Snapshot(__instance);
         }
         catch (Exception ex)

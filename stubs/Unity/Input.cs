@@ -14,7 +14,7 @@ namespace UnityEngine
         Mouse0 = 323, Mouse1, Mouse2, Mouse3, Mouse4, Mouse5, Mouse6
     }
 
-    public static class Input
+    public static partial class Input
     {
         private static readonly HashSet<KeyCode> Held = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> Down = new HashSet<KeyCode>();
@@ -35,7 +35,7 @@ namespace UnityEngine
 
     public enum EventType { MouseDown = 0, KeyDown = 4, Repaint = 7, Layout = 8 }
 
-    public class Event
+    public partial class Event
     {
         public static Event current { get; internal set; }
         public EventType type { get; set; } = EventType.Repaint;
@@ -44,7 +44,7 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
+    public partial struct Scene
     {
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
@@ -53,7 +53,7 @@ namespace UnityEngine.SceneManagement
 
     public enum LoadSceneMode { Single, Additive }
 
-    public static class SceneManager
+    public static partial class SceneManager
     {
         private static Scene _active = new Scene { name = "Title", buildIndex = 0 };
         public static event Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;

@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public static class Loop
+    public static partial class Loop
     {
         internal static readonly List<MonoBehaviour> Behaviours = new List<MonoBehaviour>();
         internal static readonly List<Coroutine> Coroutines = new List<Coroutine>();
@@ -27,6 +27,7 @@ namespace UnityEngine
             Coroutines.RemoveAll(c => c.done);
             Run(mb => mb.SafeCall("LateUpdate"));
             Event.current = new Event { type = EventType.Repaint };
+            GUI.BeginPass();
             Run(mb => mb.SafeCall("OnGUI"));
             Input.EndFrame();
         }
@@ -80,10 +81,11 @@ namespace UnityEngine
             Time.time = Time.unscaledTime = 0f;
             Time.deltaTime = 0.02f;
             Input.Clear();
+            GUI.BeginPass();
         }
     }
 
-    public static class Time
+    public static partial class Time
     {
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
@@ -94,7 +96,7 @@ namespace UnityEngine
         public static int frameCount { get; internal set; }
     }
 
-    public static class Debug
+    public static partial class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
         public static void LogWarning(object message) => Console.WriteLine("[Warning] " + message);
@@ -104,7 +106,7 @@ namespace UnityEngine
 
     public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Japanese = 22, Korean = 23, Russian = 30, Spanish = 34, Unknown = 42, ChineseSimplified = 40, ChineseTraditional = 41 }
 
-    public static class Application
+    public static partial class Application
     {
         /// <summary>The operating system's language; the driver sets it.</summary>
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine core objects (Object, GameObject, Component, Transform, Behaviour,
-// MonoBehaviour). Not Unity: a plain replacement so the plug-in can run without the engine.
+// MonoBehaviour, Resources). Not Unity: a plain replacement so the plug-in can run without the engine.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -11,11 +11,15 @@ namespace UnityEngine
     public enum FindObjectsInactive { Exclude, Include }
     public enum HideFlags { None = 0, HideAndDontSave = 61 }
 
-    public class Object
+    public partial class Object
     {
         private static int _nextId;
         private readonly int _id = ++_nextId;
         internal bool destroyed;
+        /// <summary>Objects that are neither GameObjects nor components (fonts, materials, data assets): they live outside any scene until destroyed.</summary>
+        internal static readonly List<Object> Assets = new List<Object>();
+
+        public Object() { if (!(this is GameObject) && !(this is Component)) Assets.Add(this); }
         public string name { get; set; } = "";
         public HideFlags hideFlags { get; set; }
 
@@ -41,7 +45,7 @@ namespace UnityEngine
             obj.DestroyNow();
         }
         public static void DestroyImmediate(Object obj) => Destroy(obj);
-        internal virtual void DestroyNow() { destroyed = true; }
+        internal virtual void DestroyNow() { destroyed = true; Assets.Remove(this); }
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -71,7 +75,7 @@ namespace UnityEngine
         }
     }
 
-    public class GameObject : Object
+    public partial class GameObject : Object
     {
         internal static readonly List<GameObject> All = new List<GameObject>();
         internal readonly List<Component> components = new List<Component>();
@@ -88,13 +92,13 @@ namespace UnityEngine
             foreach (Type t in components) AddComponent(t);
         }
 
-        public Transform transform { get; }
+        public Transform transform { get; private set; }
         public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
         public bool activeSelf => _active;
         public bool activeInHierarchy => _active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        public SceneManagement.Scene scene => SceneManagement.SceneManager.GetActiveScene();
+        public SceneManagement.Scene scene => All.Contains(this) ? SceneManagement.SceneManager.GetActiveScene() : default;
 
         public void SetActive(bool value)
         {
@@ -107,7 +111,16 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
         {
-            if (type == typeof(Transform) || typeof(Transform).IsAssignableFrom(type) && GetComponent(type) != null) return GetComponent(type);
+            if (typeof(Transform).IsAssignableFrom(type))
+            {
+                if (type.IsInstanceOfType(transform)) return transform;
+                // A RectTransform replaces the plain Transform, as in Unity.
+                var t = (Transform)Activator.CreateInstance(type, true);
+                t.gameObject = this;
+                t.TakeOver(transform);
+                components[components.IndexOf(transform)] = t;
+                return transform = t;
+            }
             var c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;
             components.Add(c);
@@ -148,7 +161,7 @@ namespace UnityEngine
 
         internal GameObject Clone(Vector3 position, Quaternion rotation)
         {
-            var copy = new GameObject(name + "(Clone)") { tag = tag, layer = layer };
+            var copy = new GameObject(name + "(Clone)", transform.GetType()) { tag = tag, layer = layer };
             copy.transform.position = position;
             copy.transform.rotation = rotation;
             foreach (Component c in components)
@@ -173,7 +186,7 @@ namespace UnityEngine
         }
     }
 
-    public class Component : Object
+    public partial class Component : Object
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject?.transform;
@@ -199,13 +212,13 @@ namespace UnityEngine
         }
     }
 
-    public class Behaviour : Component
+    public partial class Behaviour : Component
     {
         public bool enabled { get; set; } = true;
         public bool isActiveAndEnabled => enabled && gameObject != null && gameObject.activeInHierarchy;
     }
 
-    public class Coroutine
+    public partial class Coroutine
     {
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal MonoBehaviour owner;
@@ -213,24 +226,24 @@ namespace UnityEngine
         internal bool done;
     }
 
-    public class YieldInstruction { }
-    public class WaitForSeconds : YieldInstruction
+    public partial class YieldInstruction { }
+    public partial class WaitForSeconds : YieldInstruction
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-    public class WaitForSecondsRealtime : WaitForSeconds
+    public partial class WaitForSecondsRealtime : WaitForSeconds
     {
         public WaitForSecondsRealtime(float time) : base(time) { }
     }
-    public class WaitForEndOfFrame : YieldInstruction { }
-    public class WaitUntil : YieldInstruction
+    public partial class WaitForEndOfFrame : YieldInstruction { }
+    public partial class WaitUntil : YieldInstruction
     {
         internal readonly Func<bool> predicate;
         public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
     }
 
-    public class MonoBehaviour : Behaviour
+    public partial class MonoBehaviour : Behaviour
     {
         internal bool started;
 
@@ -263,7 +276,7 @@ namespace UnityEngine
         public static void print(object message) => Debug.Log(message);
     }
 
-    public class Transform : Component, IEnumerable
+    public partial class Transform : Component, IEnumerable
     {
         internal readonly List<Transform> children = new List<Transform>();
         private Transform _parent;
@@ -290,7 +303,25 @@ namespace UnityEngine
         public Transform Find(string n) => children.FirstOrDefault(c => c.gameObject.name == n);
         public void SetAsLastSibling() { if (_parent != null) { _parent.children.Remove(this); _parent.children.Add(this); } }
         public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
+        internal void TakeOver(Transform old)
+        {
+            position = old.position; rotation = old.rotation; localScale = old.localScale;
+            _parent = old._parent;
+            if (_parent != null) _parent.children[_parent.children.IndexOf(old)] = this;
+            foreach (Transform c in old.children) { c._parent = this; children.Add(c); }
+            old._parent = null; old.children.Clear(); old.destroyed = true;
+        }
         public void LookAt(Vector3 target) { }
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
+    }
+
+    public static partial class Resources
+    {
+        /// <summary>Every live object of type T: scene objects and components (active or not) and assets.</summary>
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object
+        {
+            var scene = GameObject.All.Where(g => g).SelectMany(g => g.components.Cast<Object>().Prepend(g));
+            return scene.Concat(Object.Assets).OfType<T>().Where(o => o).ToArray();
+        }
     }
 }
