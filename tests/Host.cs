@@ -25,6 +25,9 @@ namespace RollOfTheScout.Tests
         {
             // One process loads the plug-in once; a test starts as a new process would.
             new Harmony(ClassDisplayNet.ModId).UnpatchAll(ClassDisplayNet.ModId);
+            // The third-party label compat keeps its patch state in static fields; a new process starts without it.
+            foreach (var f in typeof(PeakOverheadCompat.ThirdPartyOverheadNameCompat).GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic))
+                if (f.IsInitOnly) (f.GetValue(null) as System.Collections.IDictionary)?.Clear(); else if (!f.IsLiteral) f.SetValue(null, null);
             PeakNativeUi.NativeOverlay.Dispose();
             Loop.Reset();
             PhotonTestRoom.LeaveRoom();
