@@ -706,8 +706,8 @@ namespace RollOfTheScout
                     NextReapplyAt = Time.time + ProgrammerCopyRefreshCadence(refreshKind)
                 };
 
-                ApplyProgrammerCopyEffect(programmer, copy);
                 _programmerCopies[programmerId] = copy;
+                ApplyProgrammerCopyEffect(programmer, copy);
 
                 Plugin.Log.LogInfo(
                     "[RollOfTheScout] 开挂·复制：" + Nick(programmer) +

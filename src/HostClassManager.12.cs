@@ -386,8 +386,8 @@ namespace RollOfTheScout
                 return;
             }
 
-            // This lookup only finds a record if it is already stored under the player's id before
-            // the grant runs; otherwise the dropped object is left untracked.
+            // The copy record is stored under the player's id before the grant runs, so this
+            // lookup finds it and the dropped object is tracked for cleanup.
             ProgrammerCopy rec = GetActiveProgrammerCopy(p);
             if (rec != null)
             {

@@ -19,6 +19,16 @@ public partial class Action_RestoreHunger : ItemActionBase
     internal void Feed(Character eater) => eater.refs.afflictions.SubtractStatus(CharacterAfflictions.STATUSTYPE.Hunger, restorationAmount);
 }
 
+/// <summary>Eating gives the eater a timed affliction of the type (FasterBoi or InfiniteStamina).</summary>
+public partial class Action_GiveAffliction : ItemActionBase
+{
+    public Peak.Afflictions.Affliction.AfflictionType type;
+    public float totalTime = 10f;
+
+    internal void Feed(Character eater) => eater.refs.afflictions.AddAffliction(type == Peak.Afflictions.Affliction.AfflictionType.InfiniteStamina
+        ? new Peak.Afflictions.Affliction_InfiniteStamina { totalTime = totalTime } : new Peak.Afflictions.Affliction_FasterBoi { totalTime = totalTime });
+}
+
 public partial class Action_ReduceUses : ItemActionBase
 {
     /// <summary>One use of the item is spent: ItemUses goes down (not below 0), Uses goes up.</summary>
