@@ -135,6 +135,7 @@ public partial class CharacterAfflictions : MonoBehaviour
     {
         for (int i = 0; i < currentStatuses.Length; i++)
             if (!(excludeCurse && i == (int)STATUSTYPE.Curse) && !(excludePetrify && i == (int)STATUSTYPE.Petrify)) currentStatuses[i] = 0f;
+        if (!excludePetrify && character != null) character.data.SetPetrify(0);
     }
     /// <summary>Gives the character the affliction; if it has one of that type already, that one is stacked instead.</summary>
     public void AddAffliction(Affliction affliction)
