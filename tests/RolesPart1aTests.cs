@@ -136,6 +136,7 @@ namespace RollOfTheScout.Tests
             leader.RPCA_Die();
             Loop.Run(1f);
             Assert.All(c.Skip(1), x => Assert.Equal(ModConfig.Leader.MoraleCurseAmount.Value, Host.Status(x, STATUSTYPE.Curse), 3));
+            Assert.All(c.Skip(1), x => Assert.Equal(Mathf.RoundToInt(ModConfig.Leader.MoralePetrifyAmount.Value * 100f), x.data.petrifyAmount));
         }
 
         [Fact]

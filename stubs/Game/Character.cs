@@ -83,7 +83,9 @@ public partial class CharacterData
 {
     public bool dead, fullyPassedOut, isSkeleton, isClimbing, isRopeClimbing, isVineClimbing;
     public float extraStamina, fallSeconds, currentRagdollControll;
-    public int petrifyAmount;
+    /// <summary>Petrify in percent: the character's Petrify status (0..1) × 100.</summary>
+    public int petrifyAmount { get => Mathf.RoundToInt(statuses[13] * 100f); set => statuses[13] = Mathf.Clamp(value, 0, 100) / 100f; }
+    internal float[] statuses = new float[15];
     public string userID;
     public Item currentItem;
     public Character carriedPlayer;
@@ -112,7 +114,11 @@ public partial class CharacterAfflictions : MonoBehaviour
     public float[] currentStatuses = new float[15];
     public List<Affliction> afflictionList = new List<Affliction>();
 
-    private void Awake() => character = GetComponent<Character>();
+    private void Awake()
+    {
+        character = GetComponent<Character>();
+        if (character != null) currentStatuses = character.data.statuses;
+    }
     /// <summary>Afflictions run out after their totalTime (0 = no end).</summary>
     private void Update()
     {
@@ -135,7 +141,6 @@ public partial class CharacterAfflictions : MonoBehaviour
     {
         for (int i = 0; i < currentStatuses.Length; i++)
             if (!(excludeCurse && i == (int)STATUSTYPE.Curse) && !(excludePetrify && i == (int)STATUSTYPE.Petrify)) currentStatuses[i] = 0f;
-        if (!excludePetrify && character != null) character.data.SetPetrify(0);
     }
     /// <summary>Gives the character the affliction; if it has one of that type already, that one is stacked instead.</summary>
     public void AddAffliction(Affliction affliction)
