@@ -19,6 +19,21 @@ public partial class Action_RestoreHunger : ItemActionBase
     internal void Feed(Character eater) => eater.refs.afflictions.SubtractStatus(CharacterAfflictions.STATUSTYPE.Hunger, restorationAmount);
 }
 
+/// <summary>Eating gives the eater an affliction of afflictionType (infinite stamina or sprint) for totalTime seconds.</summary>
+public partial class Action_ApplyAffliction : ItemActionBase
+{
+    public Peak.Afflictions.Affliction.AfflictionType afflictionType;
+    public float totalTime = 11f;
+
+    internal void Apply(Character eater)
+    {
+        Peak.Afflictions.Affliction a = afflictionType == Peak.Afflictions.Affliction.AfflictionType.FasterBoi
+            ? new Peak.Afflictions.Affliction_FasterBoi() : new Peak.Afflictions.Affliction_InfiniteStamina();
+        a.totalTime = totalTime;
+        eater.refs.afflictions.AddAffliction(a);
+    }
+}
+
 public partial class Action_ReduceUses : ItemActionBase
 {
     /// <summary>One use of the item is spent: ItemUses goes down (not below 0), Uses goes up.</summary>

@@ -95,6 +95,8 @@ public partial class ItemDatabase : SingletonAsset<ItemDatabase>
             if (parts.Contains("bugle")) go.AddComponent<BugleSFX>();
             if (parts.Contains("hook")) go.AddComponent<RescueHook>();
             if (parts.Contains("reduceuses")) go.AddComponent<Action_ReduceUses>();
+            if (parts.Contains("infstamina")) go.AddComponent<Action_ApplyAffliction>().afflictionType = Peak.Afflictions.Affliction.AfflictionType.InfiniteStamina;
+            if (parts.Contains("fasterboi")) go.AddComponent<Action_ApplyAffliction>().afflictionType = Peak.Afflictions.Affliction.AfflictionType.FasterBoi;
             if (parts.Contains("antizooka")) go.AddComponent<Peak.Action_RaycastSpawnSomething>();
             _objects.Add(item);
         }

@@ -2,7 +2,8 @@
 // the plug-in and its config defaults use. Columns: name | item id ("-" = a world prefab, not an item)
 // | tags | food (has Action_RestoreHunger) | total uses (-1 = unlimited) | parts (extra components).
 // Parts: friend (usable on a friend), backpack, amulet, healgem, superjump, clone, bugle, hook,
-// reduceuses, antizooka (spawns AntiSphere), tornado, antisphere, beetle, zombie.
+// reduceuses, antizooka (spawns AntiSphere), tornado, antisphere, beetle, zombie, infstamina / fasterboi
+// (eating gives infinite stamina / a sprint).
 internal static class ItemTable
 {
     internal const string Rows = """
@@ -59,7 +60,7 @@ internal static class ItemTable
         EarlyWorm                    | 51  |                     | food | -1 | friend
         Egg                          | 52  | GourmandRequirement | food | -1 | friend
         EggTurkey                    | 53  | GourmandRequirement | food | -1 | friend
-        Energy Drink                 | 54  | PackagedFood        | food | -1 | friend
+        Energy Drink                 | 54  | PackagedFood        | food | -1 | friend fasterboi
         Fannypack                    | 55  | BackpackItem        |      | -1 | backpack
         FireWood                     | 56  |                     |      | -1 |
         FirstAidKit                  | 57  |                     |      | 3  | friend
@@ -85,7 +86,7 @@ internal static class ItemTable
         Kingberry Yellow             | 77  | Berry               | food | -1 | friend
         Lantern                      | 78  |                     |      | -1 |
         Lantern_Faerie               | 79  | Mystical            |      | -1 |
-        Lollipop                     | 80  | PackagedFood        | food | -1 | friend
+        Lollipop                     | 80  | PackagedFood        | food | -1 | friend infstamina
         MagicBean                    | 81  |                     |      | -1 |
         Mandrake                     | 82  |                     |      | -1 |
         Marshmallow                  | 83  | PackagedFood        | food | -1 | friend

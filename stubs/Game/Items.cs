@@ -59,7 +59,7 @@ public partial class Item : MonoBehaviourPun
         if (character.player.AddItem(itemID, data, out ItemSlot _)) PhotonNetwork.Destroy(gameObject);
     }
 
-    /// <summary>Eating or drinking: restores hunger, raises GlobalEvents.OnItemConsumed, then uses one use
+    /// <summary>Eating or drinking: restores hunger, gives its affliction, raises GlobalEvents.OnItemConsumed, then uses one use
     /// (an item with no uses left, or without a uses count, leaves its slot and the world).</summary>
     [PunRPC, MethodImpl(MethodImplOptions.NoInlining)]
     public void Consume(int consumerID)
@@ -67,7 +67,10 @@ public partial class Item : MonoBehaviourPun
         PhotonView view = PhotonNetwork.GetPhotonView(consumerID);
         Character consumer = view != null ? view.GetComponent<Character>() : null;
         if (consumer != null)
+        {
             foreach (Action_RestoreHunger food in GetComponents<Action_RestoreHunger>()) food.Feed(consumer);
+            foreach (Action_ApplyAffliction effect in GetComponents<Action_ApplyAffliction>()) effect.Apply(consumer);
+        }
         GlobalEvents.OnItemConsumed?.Invoke(this, consumer);
         GetData<IntItemData>(DataEntryKey.Uses).Value++;
         OptionableIntItemData uses = GetData<OptionableIntItemData>(DataEntryKey.ItemUses);
