@@ -23,7 +23,7 @@ public partial class Action_RestoreHunger : ItemActionBase
 public partial class Action_GiveAffliction : ItemActionBase
 {
     public Peak.Afflictions.Affliction.AfflictionType type;
-    public float totalTime = 10f;
+    public float totalTime = 11f;
 
     internal void Feed(Character eater) => eater.refs.afflictions.AddAffliction(type == Peak.Afflictions.Affliction.AfflictionType.InfiniteStamina
         ? new Peak.Afflictions.Affliction_InfiniteStamina { totalTime = totalTime } : new Peak.Afflictions.Affliction_FasterBoi { totalTime = totalTime });
