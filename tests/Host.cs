@@ -91,6 +91,14 @@ namespace RollOfTheScout.Tests
 
         internal static Character[] StartRun(params ClassType[] roles) => StartRun(roles, null);
 
+        /// <summary>A world item of that prefab, spawned as the game spawns it.</summary>
+        internal static Item Spawn(string name, Vector3 at = default) =>
+            PhotonNetwork.Instantiate("0_Items/" + name, at, Quaternion.identity).GetComponent<Item>();
+
+        internal static bool Has(Character c, Peak.Afflictions.Affliction.AfflictionType type) => c.refs.afflictions.HasAfflictionType(type, out _);
+
+        internal static ClassType ClassOf(Character c) => HostClassManager.Instance.GetClassOf(c);
+
         internal static float Status(Character c, CharacterAfflictions.STATUSTYPE type) => c.refs.afflictions.GetCurrentStatus(type);
 
         /// <summary>The prefab names of what the character carries (empty slots left out).</summary>

@@ -10,10 +10,8 @@ namespace RollOfTheScout.Tests
     /// <summary>Reclass, revive inheritance, night heat, and the Explorer, Leader, Logistician and Doctor.</summary>
     public class RolesPart1aTests
     {
-        private static ClassType ClassOf(Character c) => HostClassManager.Instance.GetClassOf(c);
-
         private static void Eat(Character c, string prefab) =>
-            c.FeedItem(PhotonNetwork.Instantiate("0_Items/" + prefab, c.Center, Quaternion.identity).GetComponent<Item>());
+            c.FeedItem(Host.Spawn(prefab, c.Center));
 
         /// <summary>The prefab names packed in the character's equipped backpack.</summary>
         private static List<string> Packed(Character c)
@@ -39,18 +37,18 @@ namespace RollOfTheScout.Tests
 
             Eat(c, ModConfig.General.ReclassItem.Value);
             Loop.Step();
-            var first = ClassOf(c);
+            var first = Host.ClassOf(c);
             Assert.NotEqual(ClassType.Explorer, first);
             Assert.Contains(GUI.Drawn, d => d.text != null && d.text.Contains("转职"));
 
             Loop.Run(1f);
             Eat(c, ModConfig.General.ReclassItem.Value);
-            var second = ClassOf(c);
+            var second = Host.ClassOf(c);
             Assert.NotEqual(first, second);
 
             Loop.Run(1f);
             Eat(c, ModConfig.General.ReclassItem.Value);
-            Assert.Equal(second, ClassOf(c));
+            Assert.Equal(second, Host.ClassOf(c));
         }
 
         [Fact]

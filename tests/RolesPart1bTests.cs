@@ -10,12 +10,9 @@ namespace RollOfTheScout.Tests
     /// <summary>Assassin, Pandora, Necromancer, M, Savage and Scout.</summary>
     public class RolesPart1bTests
     {
-        private static Item World(string name) =>
-            PhotonNetwork.Instantiate("0_Items/" + name, Vector3.zero, Quaternion.identity).GetComponent<Item>();
+        private static void PickUp(Character c, string name) => Host.Spawn(name).RequestPickup(c.photonView);
 
-        private static void PickUp(Character c, string name) => World(name).RequestPickup(c.photonView);
-
-        private static void Eat(Character c, string name) => c.FeedItem(World(name));
+        private static void Eat(Character c, string name) => c.FeedItem(Host.Spawn(name));
 
         [Fact]
         public void AssassinGetsStartItemsOncePerRunAndHostGrantsAreNotReplaced()
@@ -63,7 +60,7 @@ namespace RollOfTheScout.Tests
             var pandora = Host.StartRun(new[] { ClassType.Pandora }, () => ModConfig.Pandora.PickupBoxChance.Value = 1f)[0];
             PickUp(pandora, "Stone");
             ModConfig.Pandora.PickupBoxChance.Value = 0f;
-            var vanishing = World("Stone");
+            var vanishing = Host.Spawn("Stone");
             vanishing.RequestPickup(pandora.photonView);
             PickUp(pandora, "Flare");
 

@@ -11,9 +11,6 @@ namespace RollOfTheScout.Tests
     /// <summary>The main effect of each role: Standard Bearer to Hamster.</summary>
     public class RolesPart2Tests
     {
-        private static bool Has(Character c, Affliction.AfflictionType type) => c.refs.afflictions.HasAfflictionType(type, out _);
-        private static Item Spawn(string prefab) => PhotonNetwork.Instantiate("0_Items/" + prefab, Vector3.zero, Quaternion.identity).GetComponent<Item>();
-
         [Fact]
         public void StandardBearerFlagCleansesAtOnceAndBlessesAfterTheDelay()
         {
@@ -33,10 +30,10 @@ namespace RollOfTheScout.Tests
             Loop.Step();
             Assert.Equal(0f, Host.Status(c[0], STATUSTYPE.Poison));
             Assert.Equal(0.5f, Host.Status(c[1], STATUSTYPE.Poison));
-            Assert.False(Has(c[1], Affliction.AfflictionType.InfiniteStamina));
+            Assert.False(Host.Has(c[1], Affliction.AfflictionType.InfiniteStamina));
 
             Loop.Run(ModConfig.StandardBearer.EffectDelaySeconds.Value + 0.1f);
-            Assert.True(Has(c[0], Affliction.AfflictionType.InfiniteStamina) && Has(c[1], Affliction.AfflictionType.InfiniteStamina));
+            Assert.True(Host.Has(c[0], Affliction.AfflictionType.InfiniteStamina) && Host.Has(c[1], Affliction.AfflictionType.InfiniteStamina));
         }
 
         [Fact]
@@ -72,7 +69,7 @@ namespace RollOfTheScout.Tests
             Loop.Run(2f);
             Assert.Equal(before + ModConfig.Daihao.VoiceStamina.Value, c[0].data.extraStamina, 4);
 
-            Spawn("Egg").Consume(c[1].photonView.ViewID);
+            Host.Spawn("Egg").Consume(c[1].photonView.ViewID);
             Loop.Step();
             Assert.Equal(ClassType.Daihao, HostClassManager.Instance.GetClassOf(c[1]));
             Assert.Contains(GUI.Drawn, d => d.text != null && d.text.Contains("P2 模因污染"));
@@ -100,7 +97,7 @@ namespace RollOfTheScout.Tests
             Assert.Equal(0f, Host.Status(c[0], STATUSTYPE.Hunger));
             Assert.Contains(eaten, n => n.StartsWith("FortifiedMilk"));
 
-            var stone = Spawn("Stone");
+            var stone = Host.Spawn("Stone");
             stone.RequestPickup(c[0].photonView);
             Assert.False(stone);
             Assert.DoesNotContain("Stone", Host.Carried(c[0]));
@@ -123,13 +120,13 @@ namespace RollOfTheScout.Tests
             float petrify = Host.Status(c[0], STATUSTYPE.Petrify), curse = Host.Status(c[1], STATUSTYPE.Curse);
 
             foreach (var mage in c)
-                Spawn(scroll).Consume(mage.photonView.ViewID);
+                Host.Spawn(scroll).Consume(mage.photonView.ViewID);
             Assert.Equal(petrify + ModConfig.Mage.HumanPetrify.Value, Host.Status(c[0], STATUSTYPE.Petrify), 4);
             Assert.Equal(curse + ModConfig.Mage.SkeletonCurse.Value, Host.Status(c[1], STATUSTYPE.Curse), 4);
-            Assert.False(Has(c[0], Affliction.AfflictionType.InfiniteStamina));
+            Assert.False(Host.Has(c[0], Affliction.AfflictionType.InfiniteStamina));
 
             Loop.Run(ModConfig.Mage.HumanDelaySeconds.Value + 0.1f);
-            Assert.True(Has(c[0], Affliction.AfflictionType.InfiniteStamina));
+            Assert.True(Host.Has(c[0], Affliction.AfflictionType.InfiniteStamina));
             Assert.Equal(curse + ModConfig.Mage.SkeletonCurse.Value + ModConfig.Mage.BacklashCurse.Value, Host.Status(c[1], STATUSTYPE.Curse), 4);
         }
 
@@ -142,12 +139,12 @@ namespace RollOfTheScout.Tests
             Assert.Equal(ModConfig.Challenger.GoldenHookCount.Value, carried.Count(n => n == "RescueHook_Infinite"));
             Assert.Equal(ModConfig.Challenger.GliderCount.Value, carried.Count(n => n == "Glider"));
 
-            var box = Spawn("PandorasBox");
+            var box = Host.Spawn("PandorasBox");
             box.RequestPickup(c[0].photonView);
             Assert.False(box);
             Assert.DoesNotContain("PandorasBox", Host.Carried(c[0]));
 
-            var hook = Spawn("RescueHook_Infinite");
+            var hook = Host.Spawn("RescueHook_Infinite");
             hook.holderCharacter = c[0];
             float injury = Host.Status(c[0], STATUSTYPE.Injury);
             hook.GetComponent<RescueHook>().RPCA_RescueCharacter(c[1].photonView);
@@ -155,7 +152,7 @@ namespace RollOfTheScout.Tests
 
             Host.Entry<bool>(ClassType.Hamster, "Enabled").Value = true;
             Host.Entry<int>(ClassType.Hamster, "MaxPlayers").Value = 1;
-            Spawn(ModConfig.General.ReclassItem.Value).Consume(c[0].photonView.ViewID);
+            Host.Spawn(ModConfig.General.ReclassItem.Value).Consume(c[0].photonView.ViewID);
             Assert.Equal(ClassType.Hamster, HostClassManager.Instance.GetClassOf(c[0]));
             Assert.DoesNotContain("RescueHook_Infinite", Host.Carried(c[0]));
         }
@@ -166,14 +163,14 @@ namespace RollOfTheScout.Tests
             var chef = Host.StartRun(ClassType.MasterChef)[0];
             Assert.Equal(ModConfig.MasterChef.InitialStoveCount.Value, Host.Carried(chef).Count(n => n == "PortableStovetopItem"));
             chef.refs.afflictions.SetStatus(STATUSTYPE.Hunger, 0.5f);
-            var food = Spawn("Apple Berry Red");
+            var food = Host.Spawn("Apple Berry Red");
             food.holderCharacter = chef;
             int cooks = ModConfig.MasterChef.GasPoisonEveryCooks.Value;
             for (int i = 0; i < cooks; i++) food.GetComponent<ItemCooking>().FinishCookingRPC();
             Assert.Equal(0.5f - cooks * ModConfig.MasterChef.CookHungerReduce.Value, Host.Status(chef, STATUSTYPE.Hunger), 4);
             Assert.Equal(ModConfig.MasterChef.GasPoisonAmount.Value, Host.Status(chef, STATUSTYPE.Poison), 4);
 
-            chef.data.currentItem = Spawn("PortableStovetopItem");
+            chef.data.currentItem = Host.Spawn("PortableStovetopItem");
             Loop.Run(ModConfig.MasterChef.HandWarmerIntervalSeconds.Value);
             Assert.Equal(ModConfig.MasterChef.HandWarmerHot.Value, Host.Status(chef, STATUSTYPE.Hot), 4);
         }
@@ -186,7 +183,7 @@ namespace RollOfTheScout.Tests
             c[1].transform.position = new Vector3(5f, 0f, 0f);
             c[1].refs.afflictions.SetStatus(STATUSTYPE.Hunger, 0.3f);
             c[0].refs.afflictions.SetStatus(STATUSTYPE.Injury, 0.5f);
-            var cooked = Spawn("Apple Berry Red");
+            var cooked = Host.Spawn("Apple Berry Red");
             cooked.holderCharacter = c[0];
             cooked.GetComponent<ItemCooking>().FinishCookingRPC();
             cooked.GetComponent<ItemCooking>().FinishCookingRPC();
@@ -196,7 +193,7 @@ namespace RollOfTheScout.Tests
             Assert.Equal(0.5f - ModConfig.Cook.SafetyInjuryReduce.Value, Host.Status(c[0], STATUSTYPE.Injury), 4);
 
             float injury = Host.Status(c[0], STATUSTYPE.Injury), drowsy = Host.Status(c[0], STATUSTYPE.Drowsy);
-            Spawn("Apple Berry Red").Consume(c[0].photonView.ViewID);
+            Host.Spawn("Apple Berry Red").Consume(c[0].photonView.ViewID);
             Assert.Equal(injury + ModConfig.Cook.StressInjury.Value, Host.Status(c[0], STATUSTYPE.Injury), 4);
             Assert.Equal(ModConfig.Cook.StressPoison.Value, Host.Status(c[0], STATUSTYPE.Poison), 4);
             Assert.Equal(drowsy + ModConfig.Cook.StressDrowsy.Value, Host.Status(c[0], STATUSTYPE.Drowsy), 4);
@@ -230,13 +227,13 @@ namespace RollOfTheScout.Tests
             float stamina = hamster.data.extraStamina;
             hamster.refs.afflictions.SetStatus(STATUSTYPE.Weight, ModConfig.Hamster.WeightThreshold.Value);
             Loop.Step();
-            Assert.True(Has(hamster, Affliction.AfflictionType.FasterBoi));
+            Assert.True(Host.Has(hamster, Affliction.AfflictionType.FasterBoi));
 
             hamster.refs.afflictions.afflictionList.Clear();
             Loop.Run(1f);
-            Assert.False(Has(hamster, Affliction.AfflictionType.FasterBoi));
+            Assert.False(Host.Has(hamster, Affliction.AfflictionType.FasterBoi));
             Loop.Run(ModConfig.Hamster.SprintIntervalSeconds.Value);
-            Assert.True(Has(hamster, Affliction.AfflictionType.FasterBoi));
+            Assert.True(Host.Has(hamster, Affliction.AfflictionType.FasterBoi));
             Assert.Equal(stamina + ModConfig.Hamster.ExtraStamina.Value, hamster.data.extraStamina, 4);
         }
     }

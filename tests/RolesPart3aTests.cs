@@ -10,12 +10,9 @@ namespace RollOfTheScout.Tests
     /// <summary>Roles: Firefighter, Narcissist, LoneWolf, Gunner and Band.</summary>
     public class RolesPart3aTests
     {
-        private static Item Spawn(string name, Vector3 at) =>
-            PhotonNetwork.Instantiate("0_Items/" + name, at, Quaternion.identity).GetComponent<Item>();
-
         private static Item Hold(Character c, string name)
         {
-            Item item = Spawn(name, c.Center);
+            Item item = Host.Spawn(name, c.Center);
             item.holderCharacter = item.trueHolderCharacter = c;
             c.data.currentItem = item;
             return item;
@@ -92,7 +89,7 @@ namespace RollOfTheScout.Tests
             Loop.Run(cfg.CannonIntervalSeconds.Value, 0.5f);
             Assert.Equal(cfg.LevelCannonCount.Value + cfg.CannonCount.Value, Cannons());
 
-            Spawn("Stone", g.Center).RequestPickup(g.photonView);
+            Host.Spawn("Stone", g.Center).RequestPickup(g.photonView);
             g.refs.afflictions.AddStatus(STATUSTYPE.Injury, 0.2f);
             Loop.Run(1f);
 
@@ -111,7 +108,7 @@ namespace RollOfTheScout.Tests
             });
             var (band, other) = (c[0], c[1]);
             var cfg = ModConfig.Band;
-            Spawn("Stone", band.Center).RequestPickup(band.photonView);
+            Host.Spawn("Stone", band.Center).RequestPickup(band.photonView);
             Assert.Equal(new[] { ItemNames.Bugle }, Host.Carried(band));
 
             float stamina = band.data.extraStamina;

@@ -10,13 +10,8 @@ namespace RollOfTheScout.Tests
     /// <summary>Miles soul, Qu, astronaut, Langwang and programmer.</summary>
     public class RolesPart3bTests
     {
-        private static Item Spawn(string name) =>
-            PhotonNetwork.Instantiate("0_Items/" + name, Vector3.zero, Quaternion.identity).GetComponent<Item>();
-
         private static Item[] OnGround(string name) =>
             Object.FindObjectsOfType<Item>().Where(i => i.gameObject.name.StartsWith(name + "(")).ToArray();
-
-        private static bool Has(Character c, Affliction.AfflictionType type) => c.refs.afflictions.HasAfflictionType(type, out _);
 
         private static bool Toasted(string text) => GUI.Drawn.Any(d => d.text != null && d.text.Contains(text));
 
@@ -29,14 +24,14 @@ namespace RollOfTheScout.Tests
             Loop.Run(3f);
             float curse = Host.Status(miles, STATUSTYPE.Curse);
 
-            Spawn("Compass").RequestPickup(miles.photonView);
-            Spawn("Amulet_SuperJump").RequestPickup(miles.photonView);
+            Host.Spawn("Compass").RequestPickup(miles.photonView);
+            Host.Spawn("Amulet_SuperJump").RequestPickup(miles.photonView);
             Assert.Equal(new[] { "Amulet_SuperJump" }, Host.Carried(miles));
             Assert.Equal(curse - cfg.SuperJumpFirstCurse.Value, Host.Status(miles, STATUSTYPE.Curse), 3);
 
             miles.refs.afflictions.SetStatus(STATUSTYPE.Hunger, 0.5f);
             miles.data.SetPetrify(50);
-            var gem = Spawn("Amulet_SuperJump");
+            var gem = Host.Spawn("Amulet_SuperJump");
             gem.holderCharacter = miles;
             miles.data.currentItem = gem;
             gem.GetComponent<Action_SuperJumpAmulet>().RunAction();
@@ -69,8 +64,8 @@ namespace RollOfTheScout.Tests
             other.transform.position = qu.Center + Vector3.right * 3f;
             qu.refs.afflictions.SetStatus(STATUSTYPE.Hunger, 0.5f);
 
-            Spawn("FireWood").RequestPickup(qu.photonView);
-            Spawn("GuidebookPage_3_Revival").RequestPickup(qu.photonView);
+            Host.Spawn("FireWood").RequestPickup(qu.photonView);
+            Host.Spawn("GuidebookPage_3_Revival").RequestPickup(qu.photonView);
             Assert.Empty(Host.Carried(qu));
             Assert.Equal(0.5f - 2 * cfg.DecomposerHunger.Value, Host.Status(qu, STATUSTYPE.Hunger), 3);
 
@@ -100,11 +95,11 @@ namespace RollOfTheScout.Tests
             Assert.Equal(0.5f - cfg.NasaHotReduce.Value, Host.Status(a, STATUSTYPE.Hot), 3);
             Assert.Equal(0.5f - cfg.NasaColdReduce.Value, Host.Status(a, STATUSTYPE.Cold), 3);
 
-            Spawn("Compass").RequestPickup(a.photonView);
+            Host.Spawn("Compass").RequestPickup(a.photonView);
             Assert.Empty(Host.Carried(a));
             Assert.Single(OnGround("Rocketpack"));
 
-            a.FeedItem(Spawn("Mushroom Normie"));
+            a.FeedItem(Host.Spawn("Mushroom Normie"));
             Assert.Equal(cfg.FoodSafetyPoison.Value, Host.Status(a, STATUSTYPE.Poison), 3);
 
             Loop.Run(cfg.FloatIntervalSeconds.Value);
@@ -117,13 +112,13 @@ namespace RollOfTheScout.Tests
             var c = Host.StartRun(new[] { ClassType.Langwang, ClassType.None }, () => ModConfig.Langwang.AddictionNoBerryInterval.Value = 10f);
             Character lw = c[0], other = c[1];
             var cfg = ModConfig.Langwang;
-            lw.FeedItem(Spawn(cfg.GreenBerryItem.Value));
+            lw.FeedItem(Host.Spawn(cfg.GreenBerryItem.Value));
             Loop.Run(1f);
-            lw.FeedItem(Spawn(cfg.YellowBerryItem.Value));
+            lw.FeedItem(Host.Spawn(cfg.YellowBerryItem.Value));
             Loop.Run(1f);
-            Assert.True(Has(lw, Affliction.AfflictionType.FasterBoi));
-            Assert.True(Has(lw, Affliction.AfflictionType.InfiniteStamina));
-            lw.FeedItem(Spawn("Airplane Food"));
+            Assert.True(Host.Has(lw, Affliction.AfflictionType.FasterBoi));
+            Assert.True(Host.Has(lw, Affliction.AfflictionType.InfiniteStamina));
+            lw.FeedItem(Host.Spawn("Airplane Food"));
             Assert.Equal(cfg.AddictionDrowsyPerEat.Value, Host.Status(lw, STATUSTYPE.Drowsy), 3);
             Loop.Run(cfg.AddictionNoBerryInterval.Value + cfg.AddictionTickInterval.Value);
             Assert.True(Host.Status(lw, STATUSTYPE.Drowsy) >= cfg.AddictionDrowsyPerEat.Value + cfg.AddictionDrowsyPerTick.Value - 0.001f);
@@ -131,7 +126,7 @@ namespace RollOfTheScout.Tests
             for (int i = 0; i <= cfg.ConvertStreak.Value; i++)
             {
                 Assert.Equal(ClassType.None, HostClassManager.Instance.GetClassOf(other));
-                other.FeedItem(Spawn(cfg.GreenBerryItem.Value));
+                other.FeedItem(Host.Spawn(cfg.GreenBerryItem.Value));
                 Loop.Run(1f);
             }
             Assert.Equal(ClassType.Langwang, HostClassManager.Instance.GetClassOf(other));
@@ -154,7 +149,7 @@ namespace RollOfTheScout.Tests
             p.AddExtraStamina(0.1f);
             Assert.Equal(0.05f, p.data.extraStamina, 3);
 
-            Spawn("Backpack").RequestPickup(p.photonView);
+            Host.Spawn("Backpack").RequestPickup(p.photonView);
             Loop.Run(20f);
             Assert.Single(OnGround("Backpack"));
             p.player.backpackSlot.EmptyOut();

@@ -10,8 +10,6 @@ namespace RollOfTheScout.Tests
     /// <summary>The run: class assignment, rejoining, the next level and the ancient statue.</summary>
     public class RunTests
     {
-        private static ClassType ClassOf(Character c) => HostClassManager.Instance.GetClassOf(c);
-
         [Fact]
         public void RandomAssignDrawsOnlyEnabledRolesWithinTheirLimits()
         {
@@ -36,7 +34,7 @@ namespace RollOfTheScout.Tests
             var characters = players.Select(p => Character.Spawn(p, Vector3.zero)).ToList();
             Loop.Step();
 
-            var classes = characters.Select(ClassOf).ToList();
+            var classes = characters.Select(Host.ClassOf).ToList();
             Assert.Equal(1, classes.Count(c => c == ClassType.Leader));
             Assert.Equal(2, classes.Count(c => c == ClassType.Doctor));
             Assert.Equal(1, classes.Count(c => c == ClassType.Scout));
@@ -58,7 +56,7 @@ namespace RollOfTheScout.Tests
             var characters = players.Select(p => Character.Spawn(p, Vector3.zero)).ToList();
             Loop.Step();
 
-            Assert.Equal(new[] { ClassType.Explorer, ClassType.Leader, ClassType.Leader, ClassType.None }, characters.Select(ClassOf));
+            Assert.Equal(new[] { ClassType.Explorer, ClassType.Leader, ClassType.Leader, ClassType.None }, characters.Select(Host.ClassOf));
         }
 
         [Fact]
@@ -74,7 +72,7 @@ namespace RollOfTheScout.Tests
             var again = Character.Spawn(back, Vector3.zero);
             Loop.Run(1f);
 
-            Assert.Equal(ClassType.Doctor, ClassOf(again));
+            Assert.Equal(ClassType.Doctor, Host.ClassOf(again));
         }
 
         [Fact]
