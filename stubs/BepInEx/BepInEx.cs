@@ -88,10 +88,8 @@ namespace BepInEx.Logging
             Console.WriteLine(line);
         }
         public void LogInfo(object data) => Write("Info", data);
-        public void LogMessage(object data) => Write("Message", data);
         public void LogWarning(object data) => Write("Warning", data);
         public void LogError(object data) => Write("Error", data);
-        public void LogDebug(object data) => Write("Debug", data);
     }
 }
 
@@ -125,7 +123,6 @@ namespace BepInEx.Configuration
         private readonly Dictionary<string, string> _saved = new Dictionary<string, string>();
 
         public string ConfigFilePath { get; }
-        public bool SaveOnConfigSet { get; set; }
 
         public ConfigFile(string configPath, bool saveOnInit)
         {

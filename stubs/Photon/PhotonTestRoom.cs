@@ -84,15 +84,6 @@ namespace Photon.Pun
             return n;
         }
 
-        /// <summary>Delivers every queued event to each of its receivers.</summary>
-        public static int DeliverAll()
-        {
-            int n = 0;
-            Outbox.RemoveAll(e => e.Receivers.Count == 0);
-            while (Outbox.Count > 0) n += Deliver(Outbox[0].Receivers[0]);
-            return n;
-        }
-
         internal static void AsActor(int actorNumber, Action action)
         {
             Room room = RoomWith(actorNumber);

@@ -18,18 +18,16 @@ namespace UnityEngine
     {
         private static readonly HashSet<KeyCode> Held = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> Down = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> Up = new HashSet<KeyCode>();
 
-        /// <summary>The driver presses (true) or releases (false) a key; it counts as down or up for the next frame.</summary>
+        /// <summary>The driver presses (true) or releases (false) a key; a press counts as down for the next frame.</summary>
         public static void SetKey(KeyCode key, bool pressed)
         {
             if (pressed && Held.Add(key)) Down.Add(key);
-            if (!pressed && Held.Remove(key)) Up.Add(key);
+            if (!pressed) Held.Remove(key);
         }
         public static bool GetKey(KeyCode key) => Held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => Down.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => Up.Contains(key);
-        internal static void EndFrame() { Down.Clear(); Up.Clear(); }
+        internal static void EndFrame() { Down.Clear(); }
         internal static void Clear() { Held.Clear(); EndFrame(); }
     }
 

@@ -90,9 +90,6 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
         public static float deltaTime { get; internal set; } = 0.02f;
-        public static float unscaledDeltaTime => deltaTime;
-        public static float realtimeSinceStartup => unscaledTime;
-        public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
     }
 
@@ -110,6 +107,5 @@ namespace UnityEngine
     {
         /// <summary>The operating system's language; the driver sets it.</summary>
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-        public static bool isPlaying => true;
     }
 }

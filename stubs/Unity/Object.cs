@@ -9,7 +9,6 @@ namespace UnityEngine
 {
     public enum FindObjectsSortMode { None, InstanceID }
     public enum FindObjectsInactive { Exclude, Include }
-    public enum HideFlags { None = 0, HideAndDontSave = 61 }
 
     public partial class Object
     {
@@ -21,9 +20,7 @@ namespace UnityEngine
 
         public Object() { if (!(this is GameObject) && !(this is Component)) Assets.Add(this); }
         public string name { get; set; } = "";
-        public HideFlags hideFlags { get; set; }
 
-        public int GetInstanceID() => _id;
 
         public static bool operator ==(Object a, Object b)
         {
@@ -44,7 +41,6 @@ namespace UnityEngine
             if (t > 0f) { Loop.Later(t, () => Destroy(obj)); return; }
             obj.DestroyNow();
         }
-        public static void DestroyImmediate(Object obj) => Destroy(obj);
         internal virtual void DestroyNow() { destroyed = true; Assets.Remove(this); }
 
         public static void DontDestroyOnLoad(Object target)
@@ -55,7 +51,6 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object => FindObjectsByType<T>(FindObjectsSortMode.None).FirstOrDefault();
         public static T FindFirstObjectByType<T>() where T : Object => FindObjectOfType<T>();
-        public static T FindAnyObjectByType<T>() where T : Object => FindObjectOfType<T>();
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsByType<T>(FindObjectsSortMode.None);
         public static T[] FindObjectsByType<T>(FindObjectsSortMode mode) where T : Object => FindObjectsByType<T>(FindObjectsInactive.Exclude, mode);
         public static T[] FindObjectsByType<T>(FindObjectsInactive inactive, FindObjectsSortMode mode) where T : Object
@@ -236,7 +231,6 @@ namespace UnityEngine
     {
         public WaitForSecondsRealtime(float time) : base(time) { }
     }
-    public partial class WaitForEndOfFrame : YieldInstruction { }
     public partial class WaitUntil : YieldInstruction
     {
         internal readonly Func<bool> predicate;
@@ -270,10 +264,7 @@ namespace UnityEngine
             Loop.Advance(co);
             return co;
         }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-        public void StopAllCoroutines() { foreach (var c in Loop.Coroutines.Where(c => c.owner == this)) c.done = true; }
         public void Invoke(string methodName, float time) => Loop.Later(time, () => { if (this) SafeCall(methodName); });
-        public static void print(object message) => Debug.Log(message);
     }
 
     public partial class Transform : Component, IEnumerable
@@ -283,8 +274,6 @@ namespace UnityEngine
         public Vector3 position { get; set; }
         public Quaternion rotation { get; set; } = Quaternion.identity;
         public Vector3 localScale { get; set; } = Vector3.one;
-        public Vector3 localPosition { get => _parent == null ? position : position - _parent.position; set => position = _parent == null ? value : _parent.position + value; }
-        public Quaternion localRotation { get => rotation; set => rotation = value; }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 forward => rotation * Vector3.forward;
         public Vector3 right => rotation * Vector3.right;
@@ -301,7 +290,6 @@ namespace UnityEngine
             p?.children.Add(this);
         }
         public Transform Find(string n) => children.FirstOrDefault(c => c.gameObject.name == n);
-        public void SetAsLastSibling() { if (_parent != null) { _parent.children.Remove(this); _parent.children.Add(this); } }
         public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
         internal void TakeOver(Transform old)
         {
@@ -311,7 +299,6 @@ namespace UnityEngine
             foreach (Transform c in old.children) { c._parent = this; children.Add(c); }
             old._parent = null; old.children.Clear(); old.destroyed = true;
         }
-        public void LookAt(Vector3 target) { }
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
     }
 

@@ -25,7 +25,6 @@ namespace Zorro.Core
         public static Optionable<T> Some(T value) => new Optionable<T>(value);
         public static Optionable<T> None => default;
         public bool IsSome { get; }
-        public bool IsNone => !IsSome;
         public T Value { get; }
     }
 }
