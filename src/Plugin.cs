@@ -58,6 +58,7 @@ public class Plugin : BaseUnityPlugin
         Patch(typeof(Character), "AddExtraStamina", new[] { typeof(ProgrammerOverflowPatch) });
         Patch(typeof(MapHandler), "GoToSegment", postfix: typeof(NewLevelPatch));
         Patch(typeof(RespawnChest), "SpawnItems", new[] { typeof(AncientStatuePatch) });
+        Patch(typeof(Character), "RPCA_ReviveAtPosition", new[] { typeof(RevivePatch) }, postfix: typeof(RevivePatch));
 
         ThirdPartyOverheadNameCompat.Initialize(actor => HostClassManager.Instance?.GetLocalClassNameByActor(actor), Log.LogWarning);
 

@@ -117,6 +117,24 @@ namespace RollOfTheScout.Tests
         }
 
         [Fact]
+        public void DeadLeaderRevivedByTheStatueKeepsTheStatuesCurseAndPetrify()
+        {
+            var c = Host.StartRun(ClassType.Leader, ClassType.None);
+            Loop.Run(1f);
+            c[0].RPCA_Die();
+            c[1].RPCA_Die();
+            Loop.Run(1f);
+            float curse = Host.Status(c[0], STATUSTYPE.Curse), petrify = Host.Status(c[0], STATUSTYPE.Petrify);
+
+            new GameObject("Statue").AddComponent<RespawnChest>().SpawnItems(new List<Transform>());
+            Loop.Run(3f);
+
+            Assert.False(c[0].data.dead);
+            Assert.Equal(curse + 2 * ModConfig.Leader.CursePerDeath.Value, Host.Status(c[0], STATUSTYPE.Curse), 3);
+            Assert.Equal(petrify + 2 * ModConfig.Leader.PetrifyPerDeath.Value, Host.Status(c[0], STATUSTYPE.Petrify), 3);
+        }
+
+        [Fact]
         public void StatueWithEveryoneAliveGivesTheLeaderMysticalItems()
         {
             var c = Host.StartRun(ClassType.Leader, ClassType.None);

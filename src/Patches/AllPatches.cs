@@ -938,4 +938,34 @@ namespace RollOfTheScout.Patches
             }
         }
     }
+
+    /// <summary>游戏的复活 RPC（Character.RPCA_ReviveAtPosition）前后，通知 HostClassManager 记录并恢复诅咒与石化。</summary>
+    public static class RevivePatch
+    {
+        public static void Prefix(Character __instance)
+        {
+            try
+            {
+                if (!PhotonNetwork.IsMasterClient) { return; }
+                HostClassManager.Instance?.NotifyBeforeRevive(__instance);
+            }
+            catch (Exception ex)
+            {
+                Plugin.Log.LogError("[RollOfTheScout] 复活·记录状态时异常：" + ex.Message);
+            }
+        }
+
+        public static void Postfix(Character __instance)
+        {
+            try
+            {
+                if (!PhotonNetwork.IsMasterClient) { return; }
+                HostClassManager.Instance?.NotifyAfterRevive(__instance);
+            }
+            catch (Exception ex)
+            {
+                Plugin.Log.LogError("[RollOfTheScout] 复活·恢复状态时异常：" + ex.Message);
+            }
+        }
+    }
 }

@@ -65,7 +65,7 @@ public partial class Character : MonoBehaviourPun
     [PunRPC] public void RPCA_PassOut() { if (!data.dead) data.fullyPassedOut = true; }
     [PunRPC] public void RPCA_Die() { data.dead = true; data.fullyPassedOut = false; data.isClimbing = data.isRopeClimbing = data.isVineClimbing = false; }
     /// <summary>Brings a dead or passed-out character back at position with its statuses cleared.</summary>
-    [PunRPC] public void RPCA_ReviveAtPosition(Vector3 position, bool applyStatus, int segmentIndex)
+    [PunRPC, MethodImpl(MethodImplOptions.NoInlining)] public void RPCA_ReviveAtPosition(Vector3 position, bool applyStatus, int segmentIndex)
     {
         data.dead = data.fullyPassedOut = data.isSkeleton = false;
         refs.afflictions.ClearAllStatus(false, false);
