@@ -65,6 +65,7 @@ namespace RollOfTheScout.Tests
             PickUp(pandora, "Flare");
 
             Assert.Equal(new[] { ItemNames.PandorasBox, "Flare" }, Host.Carried(pandora));
+            Loop.Step();
             Assert.True(vanishing == null);
         }
 

@@ -99,6 +99,7 @@ namespace RollOfTheScout.Tests
 
             var stone = Host.Spawn("Stone");
             stone.RequestPickup(c[0].photonView);
+            Loop.Step();
             Assert.False(stone);
             Assert.DoesNotContain("Stone", Host.Carried(c[0]));
         }
@@ -128,6 +129,23 @@ namespace RollOfTheScout.Tests
             Loop.Run(ModConfig.Mage.HumanDelaySeconds.Value + 0.1f);
             Assert.True(Host.Has(c[0], Affliction.AfflictionType.InfiniteStamina));
             Assert.Equal(curse + ModConfig.Mage.SkeletonCurse.Value + ModConfig.Mage.BacklashCurse.Value, Host.Status(c[1], STATUSTYPE.Curse), 4);
+
+            // Revenant with nobody dead: a Scoutmaster at the chosen spot chases the mage.
+            (ModConfig.Mage.WeightBacklash.Value, ModConfig.Mage.WeightRevenant.Value) = (0, 1);
+            Host.Spawn(scroll).Consume(c[1].photonView.ViewID);
+            Loop.Step();
+            var sm = Object.FindObjectOfType<Scoutmaster>();
+            Assert.Equal((c[1], ModConfig.Mage.RevenantChaseTime.Value), (sm.currentTarget, sm.chaseTime));
+            Assert.Equal(ModConfig.Mage.RevenantDistance.Value, Vector3.Distance(sm.transform.position, c[1].Center), 3);
+
+            // Blood with a zombie in range: the mage pays a curse for it and gets sprint.
+            (ModConfig.Mage.WeightRevenant.Value, ModConfig.Mage.WeightBlood.Value) = (0, 1);
+            PhotonNetwork.Instantiate("MushroomZombie", c[1].Center + Vector3.right, Quaternion.identity);
+            curse = Host.Status(c[1], STATUSTYPE.Curse);
+            Host.Spawn(scroll).Consume(c[1].photonView.ViewID);
+            Loop.Step();
+            Assert.Equal(curse + ModConfig.Mage.SkeletonCurse.Value + ModConfig.Mage.BloodSelfCursePerTarget.Value, Host.Status(c[1], STATUSTYPE.Curse), 4);
+            Assert.True(Host.Has(c[1], Affliction.AfflictionType.FasterBoi));
         }
 
         [Fact]
@@ -141,6 +159,7 @@ namespace RollOfTheScout.Tests
 
             var box = Host.Spawn("PandorasBox");
             box.RequestPickup(c[0].photonView);
+            Loop.Step();
             Assert.False(box);
             Assert.DoesNotContain("PandorasBox", Host.Carried(c[0]));
 

@@ -21,6 +21,7 @@ namespace RollOfTheScout.Tests
             var c = Host.StartRun(ClassType.MilesSoul, ClassType.None);
             var miles = c[0];
             var cfg = ModConfig.MilesSoul;
+            cfg.GemUsesPerScoutmaster.Value = 2;
             Loop.Run(3f);
             float curse = Host.Status(miles, STATUSTYPE.Curse);
 
@@ -53,6 +54,22 @@ namespace RollOfTheScout.Tests
             c[1].refs.afflictions.SetStatus(STATUSTYPE.Poison, 0.5f);
             GlobalEvents.OnSoulFreed(1);
             Assert.Equal(0.5f, Host.Status(c[1], STATUSTYPE.Poison));
+
+            // A single-use Healing amulet fed to a downed teammate: rule zero's extra stamina, not counted as a use.
+            var healing = Host.Spawn("Amulet_Healing");
+            healing.holderCharacter = miles;
+            new GameObject("Interaction").AddComponent<Interaction>().bestCharacter = c[1].GetComponent<CharacterInteractible>();
+            c[1].RPCA_PassOut();
+            float stamina = miles.data.extraStamina;
+            healing.FinishCastSecondary();
+            Assert.Equal(stamina + cfg.RuleZeroHealAssistExtraStamina.Value, miles.data.extraStamina, 3);
+            Assert.Null(Object.FindObjectOfType<Scoutmaster>());
+
+            // The 2nd gem use puts a Scoutmaster at the spawn distance, chasing Miles.
+            gem.GetComponent<Action_SuperJumpAmulet>().RunAction();
+            var sm = Object.FindObjectOfType<Scoutmaster>();
+            Assert.Equal((miles, cfg.ScoutmasterChaseTime.Value), (sm.currentTarget, sm.chaseTime));
+            Assert.Equal(cfg.ScoutmasterSpawnDistance.Value, Vector3.Distance(sm.transform.position, miles.Center), 3);
         }
 
         [Fact]

@@ -29,22 +29,29 @@ public partial class Character : MonoBehaviourPun
         var c = go.AddComponent<Character>();
         c.name = owner.NickName;
         c.data.userID = owner.UserId;
-        c.refs.view = go.AddComponent<PhotonView>();
+        c.AddParts();
         c.refs.view.OwnerActorNr = owner.ActorNumber;
-        c.refs.afflictions = go.AddComponent<CharacterAfflictions>();
-        c.refs.animations = go.AddComponent<CharacterAnimations>();
-        go.AddComponent<CharacterGrabbing>();
-        c.refs.balloons = go.AddComponent<CharacterBalloons>();
-        c.refs.ragdoll = go.AddComponent<CharacterRagdoll>();
-        c.refs.customization = go.AddComponent<CharacterCustomization>();
-        go.AddComponent<CharacterItems>();
-        c.refs.hip = new GameObject("Hip").transform;
-        c.refs.hip.SetParent(go.transform, false);
-        go.AddComponent<AnimatedMouth>();
-        go.AddComponent<CharacterInteractible>().character = c;
         c.player = Player.Create(c, owner);
         if (owner.IsLocal && !localCharacter) localCharacter = c;
         return c;
+    }
+
+    /// <summary>The parts every character has, a player's or a mob's (the mushroom zombie).</summary>
+    internal void AddParts()
+    {
+        GameObject go = gameObject;
+        refs.view = go.AddComponent<PhotonView>();
+        refs.afflictions = go.AddComponent<CharacterAfflictions>();
+        refs.animations = go.AddComponent<CharacterAnimations>();
+        go.AddComponent<CharacterGrabbing>();
+        refs.balloons = go.AddComponent<CharacterBalloons>();
+        refs.ragdoll = go.AddComponent<CharacterRagdoll>();
+        refs.customization = go.AddComponent<CharacterCustomization>();
+        go.AddComponent<CharacterItems>();
+        refs.hip = new GameObject("Hip").transform;
+        refs.hip.SetParent(go.transform, false);
+        go.AddComponent<AnimatedMouth>();
+        go.AddComponent<CharacterInteractible>().character = this;
     }
 
     public static bool PlayerIsDeadOrDown()

@@ -30,7 +30,7 @@ public partial class ItemDatabase : SingletonAsset<ItemDatabase>
     }
 
     /// <summary>A new scene instance of a prefab path: "0_Items/&lt;item name&gt;" or a world prefab
-    /// (Tornado, AntiSphere, Beetle, MushroomZombie); null for anything else. PhotonNetwork.Instantiate uses it.</summary>
+    /// (Tornado, AntiSphere, Beetle, MushroomZombie, Character_Scoutmaster); null for anything else. PhotonNetwork.Instantiate uses it.</summary>
     public static GameObject Spawn(string path)
     {
         ItemDatabase db = Instance;
@@ -40,12 +40,7 @@ public partial class ItemDatabase : SingletonAsset<ItemDatabase>
         else if (db.Objects != null) db.worldPrefabs.TryGetValue(path, out prefab);
         if (prefab == null) return null;
         GameObject go = UnityEngine.Object.Instantiate(prefab);
-        if (go.GetComponent<MushroomZombie>() != null)
-        {
-            var c = go.AddComponent<Character>();
-            c.refs.animations = go.AddComponent<CharacterAnimations>();
-            c.refs.ragdoll = go.AddComponent<CharacterRagdoll>();
-        }
+        if (go.GetComponent<MushroomZombie>() != null) go.AddComponent<Character>().AddParts();
         return go;
     }
 
@@ -79,6 +74,7 @@ public partial class ItemDatabase : SingletonAsset<ItemDatabase>
                 if (parts.Contains("antisphere")) go.AddComponent<Peak.AntiSphere>();
                 if (parts.Contains("beetle")) go.AddComponent<Beetle>();
                 if (parts.Contains("zombie")) go.AddComponent<MushroomZombie>();
+                if (parts.Contains("scoutmaster")) go.AddComponent<Scoutmaster>();
                 continue;
             }
             var item = (Item)go.AddComponent(parts.Contains("backpack") ? typeof(Backpack) : typeof(Item));

@@ -3,7 +3,7 @@
 // | tags | food (has Action_RestoreHunger) | total uses (-1 = unlimited) | parts (extra components).
 // Parts: friend (usable on a friend), backpack, amulet, healgem, superjump, clone, bugle, hook,
 // reduceuses, antizooka (spawns AntiSphere), sprint / infinite (eating gives FasterBoi / InfiniteStamina),
-// tornado, antisphere, beetle, zombie.
+// tornado, antisphere, beetle, zombie, scoutmaster.
 internal static class ItemTable
 {
     internal const string Rows = """
@@ -142,6 +142,7 @@ internal static class ItemTable
         GuidebookPage_3_Revival      | 133 |                     |      | -1 |
         AntiSphere                   | -   |                     |      | -1 | antisphere
         Beetle                       | -   |                     |      | -1 | beetle
+        Character_Scoutmaster        | -   |                     |      | -1 | scoutmaster
         MushroomZombie               | -   |                     |      | -1 | zombie
         Tornado                      | -   |                     |      | -1 | tornado
         """;

@@ -1,5 +1,5 @@
 // Stand-in for the game's creatures and world hazards (global namespace, Peak): Mob, Beetle,
-// MushroomZombie, Tornado, TornadoSpawner, AntiSphere. Not the game: plain state, no AI or physics.
+// MushroomZombie, Scoutmaster, Tornado, TornadoSpawner, AntiSphere. Not the game: plain state, no AI or physics.
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using Photon.Pun;
@@ -39,6 +39,23 @@ public partial class MushroomZombie : MonoBehaviourPun
 
     public float initialWakeUpTime = 5f;
     public State currentState;
+}
+
+/// <summary>Keeps the chase target and time that RPCA_SetCurrentTarget sends; WarpPlayerRPC moves it.</summary>
+public partial class Scoutmaster : MonoBehaviourPun
+{
+    public Character currentTarget;
+    public float chaseTime;
+
+    [PunRPC] public void WarpPlayerRPC(Vector3 position, bool poof) => transform.position = position;
+
+    [PunRPC]
+    public void RPCA_SetCurrentTarget(int viewID, float chase)
+    {
+        PhotonView view = PhotonNetwork.GetPhotonView(viewID);
+        currentTarget = view != null ? view.GetComponent<Character>() : null;
+        chaseTime = chase;
+    }
 }
 
 /// <summary>Drifts between the children of targetParent (the spawner's "TornadoPoints"), which

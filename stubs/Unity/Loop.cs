@@ -1,5 +1,6 @@
 // Stand-in for Unity's player loop, Time, Debug and Application. Not Unity: the example and the tests
-// step frames by hand through Loop.Step, which runs Start, Update, LateUpdate, OnGUI and coroutines.
+// step frames by hand through Loop.Step, which runs Start, Update, LateUpdate, OnGUI and coroutines,
+// then destroys what Object.Destroy marked during the frame.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,6 +13,8 @@ namespace UnityEngine
         internal static readonly List<MonoBehaviour> Behaviours = new List<MonoBehaviour>();
         internal static readonly List<Coroutine> Coroutines = new List<Coroutine>();
         private static readonly List<(float at, Action action)> Timers = new List<(float, Action)>();
+        /// <summary>Objects that Object.Destroy marked; they go at the end of the frame, as in Unity.</summary>
+        internal static readonly List<Object> Doomed = new List<Object>();
 
         /// <summary>Runs one frame of dt seconds.</summary>
         public static void Step(float dt = 0.02f)
@@ -30,6 +33,12 @@ namespace UnityEngine
             GUI.BeginPass();
             Run(mb => mb.SafeCall("OnGUI"));
             Input.EndFrame();
+            DestroyDoomed();
+        }
+
+        private static void DestroyDoomed()
+        {
+            while (Doomed.Count > 0) { Object o = Doomed[0]; Doomed.RemoveAt(0); o.DestroyNow(); }
         }
 
         /// <summary>Steps whole frames until the given seconds have passed.</summary>
@@ -74,6 +83,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (var go in GameObject.All.ToList()) Object.Destroy(go);
+            DestroyDoomed();
             GameObject.All.Clear();
             Behaviours.Clear();
             Coroutines.Clear();

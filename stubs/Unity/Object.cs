@@ -39,7 +39,7 @@ namespace UnityEngine
         {
             if (obj is null || obj.destroyed) return;
             if (t > 0f) { Loop.Later(t, () => Destroy(obj)); return; }
-            obj.DestroyNow();
+            Loop.Doomed.Add(obj);
         }
         internal virtual void DestroyNow() { destroyed = true; Assets.Remove(this); }
 
