@@ -479,7 +479,7 @@ namespace RollOfTheScout
             Player player = target.player;
             if (player == null || player.backpackSlot == null) return false;
 
-            if (string.IsNullOrEmpty(backpackPrefab)) backpackPrefab = "Backpack";
+            if (string.IsNullOrEmpty(backpackPrefab) || !ItemDatabase.TryGetItem(backpackPrefab, out _)) backpackPrefab = "Backpack";
             Item bpItem;
             if (!ItemDatabase.TryGetItem(backpackPrefab, out bpItem) || bpItem == null)
             {

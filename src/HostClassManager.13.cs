@@ -140,7 +140,7 @@ namespace RollOfTheScout
         /// <summary>
         /// Status indices the Mage may cure. The order is kept as written.
         /// </summary>
-        private static readonly int[] MageCurableIndices = { 0, 1, 2, 3, 5, 6, 8, 10, 11, 14, 13 };
+        private static readonly int[] MageCurableIndices = { 0, 1, 2, 3, 6, 8, 10, 11, 14 };
         private readonly HashSet<string> _observedEmotes = new HashSet<string>();
         /// <summary>
         /// Starts far in the past so that the first level-change check never sees a recent level.

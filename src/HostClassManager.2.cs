@@ -72,6 +72,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
         _gunnerCannonTimer = 0f;
         _bandInstrumentTimer = 0f;
         _bandGroupTimer = 0f;
+        _bandTransferTimer = 0f;
         _nightHeatTimer = 0f;
         _nightHeatLogged = false;
 

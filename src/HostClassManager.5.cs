@@ -255,7 +255,7 @@ namespace RollOfTheScout
                         if (!c.IncludeSelf && t == c.Mage) continue;
                         if (IsDead(t)) continue;
                         // The field is spawned 0.6 m below each target's center, under their feet.
-                        SpawnMageAntiSphere(t.Center + Vector3.down * 0.6f);
+                        SpawnMageAntiSphere(t.Center + Vector3.down * 0.6f, c.Item);
                         gravity++;
                     }
                     Plugin.Log.LogInfo($"[RollOfTheScout] 魔法卷轴·反重：{Nick(c.Mage)} 为半径 {c.Radius:0.#} 米内 {gravity} 名玩家脚下生成反重力场（{c.Item}）。");

@@ -365,14 +365,15 @@ namespace RollOfTheScout
             return null;
         }
 
-        private void SpawnMageAntiSphere(Vector3 position)
+        private void SpawnMageAntiSphere(Vector3 position, string configured)
         {
-            // A name resolved at runtime is tried before the fixed spellings, which act only as
-            // fallbacks.
+            // A name resolved at runtime is tried before the configured name and the fixed
+            // spellings, which act only as fallbacks.
             List<string> candidates = new List<string>();
             string resolved = ResolveMageAntiSpherePrefab();
             if (!string.IsNullOrEmpty(resolved))
                 candidates.Add(resolved);
+            candidates.Add(configured);
             candidates.Add("AntiSphere");
             candidates.Add("0_Items/AntiSphere");
             candidates.Add("AntigravSphere");

@@ -109,7 +109,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
                 {
                     if (hasDoctor)
                     {
-                        ApplyEmpathy();
+                        ApplyEmpathy(character);
                     }
 
                     if (hasNecromancer)
@@ -186,13 +186,13 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
         // Each time a teammate dies, every Doctor takes injury. While a Doctor's per-player
         // cooldown is active the injury is skipped, and the cooldown is not extended. A cooldown
         // of zero or less turns this off.
-        void ApplyEmpathy()
+        void ApplyEmpathy(Character dead)
         {
             float damage = ModConfig.Doctor.EmpathyDamage.Value;
             float cooldown = ModConfig.Doctor.EmpathyCooldown.Value;
             foreach (Character doctor in characters)
             {
-                if (_ledger.GetClass(doctor) == ClassType.Doctor)
+                if (doctor != dead && _ledger.GetClass(doctor) == ClassType.Doctor)
                 {
                     string doctorId = _ledger.IdOf(doctor);
                     // A Doctor with no id has no cooldown entry, so that Doctor takes the injury

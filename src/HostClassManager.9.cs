@@ -128,8 +128,11 @@ namespace RollOfTheScout
 
             // The climb has to be stopped first, or the emote RPC can arrive while the target is
             // still attached to a wall, rope or vine. Sent to RpcTarget.All so every client,
-            // including this host, plays the same emote.
-            target.photonView.RPC("RPCA_PlayRemove", RpcTarget.All, (object)danceName, true);
+            // including this host, plays the same emote; while it runs, OnEmotePlayed does not
+            // force others in turn, so two Dancers in range do not force each other without end.
+            _forcingDance = true;
+            try { target.photonView.RPC("RPCA_PlayRemove", RpcTarget.All, (object)danceName, true); }
+            finally { _forcingDance = false; }
 
             Plugin.Log.LogInfo("[RollOfTheScout] " + reason + "：强制 " + Nick(target) + " 跳舞（" + danceName + "）"
                 + (interrupted ? "，已先打断攀爬" : "") + "。");

@@ -634,7 +634,7 @@ public sealed partial class HostClassManager
         // Non-dance emotes are only logged.
         if (!isDance) return;
 
-        if (_ledger.GetClass(dancer) == ClassType.Dancer)
+        if (!_forcingDance && _ledger.GetClass(dancer) == ClassType.Dancer)
             ForceNearbyPlayersToDance(dancer);
         ApplyDanceYouth(dancer);
     }

@@ -98,6 +98,8 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
 
     private float _dancerDanceTimer;
 
+    private bool _forcingDance;
+
     private float _daihaoVoiceTimer;
 
     private float _daihaoSliplTimer;

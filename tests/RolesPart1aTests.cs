@@ -176,6 +176,11 @@ namespace RollOfTheScout.Tests
             Assert.Equal(0.3f - ModConfig.Doctor.NursingAlly.Value, Host.Status(c[1], STATUSTYPE.Injury), 3);
             Assert.Equal(new[] { 0.3f, 0.3f, 0.3f }, new[] { STATUSTYPE.Injury, STATUSTYPE.Poison, STATUSTYPE.Spores }.Select(t => Host.Status(c[2], t)));
 
+            // The Doctor's own death neither hurts it nor starts the cooldown.
+            doctor.RPCA_Die();
+            Loop.Run(1f);
+            Assert.Equal(0f, Host.Status(doctor, STATUSTYPE.Injury));
+            doctor.RPCA_ReviveAtPosition(doctor.Center, false, 0);
             c[2].RPCA_Die();
             Loop.Run(1f);
             Assert.Equal(ModConfig.Doctor.EmpathyDamage.Value, Host.Status(doctor, STATUSTYPE.Injury), 3);

@@ -164,6 +164,11 @@ namespace RollOfTheScout.Tests
             var inside = bag.itemSlots.Where(s => !s.IsEmpty()).Select(s => s.prefab.name).ToList();
             Assert.Equal(ModConfig.Scout.LuggageItemCount.Value, inside.Distinct().Count());
             Assert.Subset(WeightedPicker.ParseList(ModConfig.Scout.LuggageItemPool.Value).ToHashSet(), inside.ToHashSet());
+
+            // An unknown backpack name gives the default Backpack.
+            var other = Host.StartRun(new[] { ClassType.Scout }, () => ModConfig.Scout.LuggageBackpack.Value = "Foo")[0];
+            Loop.Run(1f);
+            Assert.Equal("Backpack", other.player.backpackSlot.prefab?.name);
         }
 
         [Fact]

@@ -53,6 +53,19 @@ namespace RollOfTheScout.Tests
         }
 
         [Fact]
+        public void TwoDancersInRangeForceEachOtherOnceAndBothFeelTheDances()
+        {
+            var c = Host.StartRun(ClassType.Dancer, ClassType.Dancer);
+            c[1].transform.position = new Vector3(5f, 0f, 0f);
+            float before = c[1].data.extraStamina;
+
+            c[0].refs.animations.RPCA_PlayRemove("A_Scout_Emote_Dance1", false);
+
+            Assert.Equal("A_Scout_Emote_Dance1", c[1].refs.animations.currentEmote);
+            Assert.Equal(before + 2 * ModConfig.Dancer.YouthStamina.Value, c[1].data.extraStamina, 4);
+        }
+
+        [Fact]
         public void DaihaoSpeaksForStaminaSpreadsByEggAndWearsTheAvatarUntilTheRunEnds()
         {
             var persist = GameHandler.GetService<PersistentPlayerDataService>();
@@ -128,6 +141,27 @@ namespace RollOfTheScout.Tests
             Loop.Run(ModConfig.Mage.HumanDelaySeconds.Value + 0.1f);
             Assert.True(Host.Has(c[0], Affliction.AfflictionType.InfiniteStamina));
             Assert.Equal(curse + ModConfig.Mage.SkeletonCurse.Value + ModConfig.Mage.BacklashCurse.Value, Host.Status(c[1], STATUSTYPE.Curse), 4);
+
+            // Cleanse eases the curable statuses, not curse or petrify.
+            (ModConfig.Mage.WeightStamina.Value, ModConfig.Mage.WeightCleanse.Value, ModConfig.Mage.HumanDelaySeconds.Value) = (0, 1, 0f);
+            Host.Spawn(scroll).Consume(c[0].photonView.ViewID);
+            var kinds = new[] { STATUSTYPE.Poison, STATUSTYPE.Curse, STATUSTYPE.Petrify };
+            foreach (var t in kinds) c[0].refs.afflictions.SetStatus(t, 0.5f);
+            Loop.Step();
+            Assert.Equal(new[] { 0.5f - ModConfig.Mage.CleansePerSecond.Value, 0.5f, 0.5f }, kinds.Select(t => Host.Status(c[0], t)));
+
+            // With no anti-sphere to resolve in the scene, anti-grav falls back to its configured prefab.
+            (ModConfig.Mage.WeightCleanse.Value, ModConfig.Mage.WeightAntiGrav.Value, ModConfig.Mage.AntiGravPrefab.Value) = (0, 1, "Beetle");
+            var zooka = ItemDatabase.Instance.Objects.First(i => i.name == "AntiZooka").GetComponent<Peak.Action_RaycastSpawnSomething>();
+            var sphere = zooka.prefabToSpawn;
+            zooka.prefabToSpawn = null;
+            try
+            {
+                Host.Spawn(scroll).Consume(c[0].photonView.ViewID);
+                Loop.Step();
+                Assert.Contains(Object.FindObjectsOfType<Beetle>(), b => b.transform.position == c[0].Center + Vector3.down * 0.6f);
+            }
+            finally { zooka.prefabToSpawn = sphere; }
         }
 
         [Fact]

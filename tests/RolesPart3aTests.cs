@@ -125,6 +125,18 @@ namespace RollOfTheScout.Tests
 
             Assert.Equal(cfg.DrowsyEveryBlows.Value * cfg.BlowExtraStamina.Value, other.data.extraStamina, 3);
             Assert.Equal(cfg.DrowsyPerBlows.Value, Host.Status(band, STATUSTYPE.Drowsy), 3);
+
+            // The next run starts the transfer interval afresh: a bugle carrier beside the Band turns at its end.
+            (cfg.TransferStreakRequired.Value, cfg.TransferChance.Value) = (1, 1f);
+            UnityEngine.SceneManagement.SceneManager.LoadScene("Airport");
+            Loop.Step();
+            UnityEngine.SceneManagement.SceneManager.LoadScene("Level_0");
+            var next = new[] { 1, 2 }.Select(a => Character.Spawn(PhotonNetwork.CurrentRoom.GetPlayer(a), new Vector3(a, 0f, 0f))).ToArray();
+            Host.Spawn(ItemNames.Bugle).RequestPickup(next[1].photonView);
+            Loop.Run(cfg.TransferIntervalSeconds.Value - 1f);
+            Assert.Equal(ClassType.None, Host.ClassOf(next[1]));
+            Loop.Run(1.5f);
+            Assert.Equal(ClassType.Band, Host.ClassOf(next[1]));
         }
     }
 }
