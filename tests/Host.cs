@@ -28,6 +28,7 @@ namespace RollOfTheScout.Tests
             // The third-party label compat keeps its patch state in static fields; a new process starts without it.
             foreach (var f in typeof(PeakOverheadCompat.ThirdPartyOverheadNameCompat).GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic))
                 if (f.IsInitOnly) (f.GetValue(null) as System.Collections.IDictionary)?.Clear(); else if (!f.IsLiteral) f.SetValue(null, null);
+            typeof(HostClassManager).GetField("_mageAntiSpherePrefab", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
             PeakNativeUi.NativeOverlay.Dispose();
             Loop.Reset();
             PhotonTestRoom.LeaveRoom();
