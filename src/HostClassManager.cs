@@ -1014,10 +1014,11 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
         GrantGunnerCannons(activeChars);
         ApplyDaihaoAvatar(activeChars);
         PollClosedLoop(characters);
+        // A watch sees its own effect end before TickTimers renews the effect and replaces it.
+        UpdateSprintWatches();
         TickTimers(characters);
         TickQu(characters);
         DoNightColdOffset(characters);
-        UpdateSprintWatches();
         UpdateStaminaDrowsyWatches();
         TickFlagBearerEffects();
         TickMageEffects(characters);

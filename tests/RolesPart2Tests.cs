@@ -288,6 +288,12 @@ namespace RollOfTheScout.Tests
             Loop.Run(ModConfig.Hamster.SprintIntervalSeconds.Value);
             Assert.True(Host.Has(hamster, Affliction.AfflictionType.FasterBoi));
             Assert.Equal(stamina + ModConfig.Hamster.ExtraStamina.Value, hamster.data.extraStamina, 4);
+
+            // Two renewed sprints end while loaded: each one's end clears its drowsiness.
+            hamster.refs.afflictions.SetStatus(STATUSTYPE.Drowsy, 0.6f);
+            Loop.Run(23f);
+            Assert.Equal(0.6f - 2 * ModConfig.Hamster.SprintDrowsyClearAmount.Value, Host.Status(hamster, STATUSTYPE.Drowsy), 4);
+            Assert.True(Host.Has(hamster, Affliction.AfflictionType.FasterBoi));
         }
     }
 }
