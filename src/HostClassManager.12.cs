@@ -238,10 +238,12 @@ namespace RollOfTheScout
                     GiveProgrammerCopyItem(p, rec.Item1, "开挂·不拿拿");
                     return;
                 case ClassType.Scout:
+                    // Each amount is what the grant can take before the status clamps at zero,
+                    // so cleanup gives back only what was taken.
                     rec.Status1 = CharacterAfflictions.STATUSTYPE.Injury;
-                    rec.Status1Amount = -0.025f;
+                    rec.Status1Amount = -Mathf.Min(0.025f, HostApi.GetStatus(p, rec.Status1.Value));
                     rec.Status2 = CharacterAfflictions.STATUSTYPE.Hunger;
-                    rec.Status2Amount = -0.025f;
+                    rec.Status2Amount = -Mathf.Min(0.025f, HostApi.GetStatus(p, rec.Status2.Value));
                     HostApi.ApplyStatusPair(p, rec.Status1.Value, rec.Status1Amount, rec.Status2.Value, rec.Status2Amount);
                     return;
                 case ClassType.StandardBearer:
@@ -258,7 +260,7 @@ namespace RollOfTheScout
                     return;
                 case ClassType.Saint:
                     rec.Status1 = CharacterAfflictions.STATUSTYPE.Hunger;
-                    rec.Status1Amount = -1f;
+                    rec.Status1Amount = -Mathf.Min(1f, HostApi.GetStatus(p, rec.Status1.Value));
                     HostApi.ApplyStatus(p, rec.Status1.Value, rec.Status1Amount);
                     return;
                 case ClassType.Mage:

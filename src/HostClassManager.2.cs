@@ -435,11 +435,13 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
                 _initialGrantPlan[id] = plan;
             }
             var granted = 0;
+            var left = new List<string>();
             foreach (var item in plan)
             {
                 if (HostApi.GiveItem(c, item, out _)) granted++;
+                else left.Add(item);
             }
-            // The plan counts as done only when every item in the list was given in the same
+            // The plan counts as done only when every item still in the list was given in this
             // attempt.
             if (granted >= plan.Count)
             {
@@ -453,6 +455,8 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             else
             {
                 _initialAttempts[id] = tries + 1;
+                // A retry gives only the items this attempt could not give.
+                _initialGrantPlan[id] = left;
                 // Only the first failure is logged. Later retries stay silent until success or the
                 // cap.
                 if (tries == 0)
@@ -484,10 +488,12 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
                 _initialGrantPlan[id] = plan;
             }
             var granted = 0;
+            var left = new List<string>();
             foreach (var item in plan)
             {
                 // This goes into inventory slots. The Logistician pass uses GiveItem instead.
                 if (HostApi.GiveItemToInventorySlots(c, item, out _)) granted++;
+                else left.Add(item);
             }
             if (granted >= plan.Count)
             {
@@ -499,6 +505,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             else
             {
                 _initialAttempts[id] = tries + 1;
+                _initialGrantPlan[id] = left;
                 if (tries == 0)
                     Plugin.Log.LogWarning($"[RollOfTheScout] 刺杀：{Nick(c)} 初始物品发放失败，将在后续帧重试（已发 {granted}/{plan.Count}）。");
             }

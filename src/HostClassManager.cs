@@ -263,8 +263,9 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
     private static string _mageAntiSpherePrefab;
 
     /// <summary>
-    /// Awake installs the singleton and the stamina hook. OnDestroy clears Instance only if it
-    /// still points here, so a newer instance is never cleared.
+    /// Awake installs the singleton and the stamina hook. OnDestroy drops this instance's event
+    /// handlers, and clears Instance and the hook only if Instance still points here, so a newer
+    /// instance is never cleared.
     /// </summary>
     private void Awake()
     {
@@ -278,9 +279,12 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
     private void OnDestroy()
     {
         PhotonNetwork.RemoveCallbackTarget(this);
+        GlobalEvents.OnItemConsumed -= _onItemConsumed;
+        GlobalEvents.OnSoulFreed -= _onSoulFreed;
         if (Instance == this)
         {
             Instance = null;
+            HostApi.ExtraStaminaAdjust = null;
         }
     }
 

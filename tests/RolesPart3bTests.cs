@@ -184,5 +184,22 @@ namespace RollOfTheScout.Tests
             float poison = bug == cfg.BugTickItem.Value ? cfg.BugTickPoison.Value : bug == cfg.BugScorpionItem.Value ? cfg.BugScorpionPoison.Value : 0f;
             Assert.Equal(0.5f - 2 * cfg.CheatCleanAmount.Value + poison, Host.Status(p, STATUSTYPE.Poison), 3);
         }
+
+        [Fact]
+        public void ProgrammerCopyOfSaintFastingGivesBackOnlyTheHungerItTook()
+        {
+            var c = Host.StartRun(new[] { ClassType.Saint, ClassType.Programmer }, () =>
+                ModConfig.Programmer.CheatCopyIntervalSeconds.Value = ModConfig.Programmer.CheatCopyDurationSeconds.Value = 20f);
+            var p = c[1];
+            p.refs.afflictions.SetStatus(STATUSTYPE.Hunger, 0.3f);
+            // Each detection picks one of the Saint's two effects; fasting is the one that eats hunger.
+            for (int i = 0; i < 10 && Host.Status(p, STATUSTYPE.Hunger) > 0f; i++)
+                Loop.Run(20f);
+            Assert.Equal(0f, Host.Status(p, STATUSTYPE.Hunger));
+
+            ModConfig.Programmer.CheatCopyEnabled.Value = false;
+            Loop.Step();
+            Assert.Equal(0.3f, Host.Status(p, STATUSTYPE.Hunger), 3);
+        }
     }
 }
