@@ -133,8 +133,8 @@ namespace PeakOverheadCompat
                 _bpdDisplayNameField = playerLabel.GetField("_displayName", BindingFlags.Instance | BindingFlags.NonPublic);
                 _bpdLastContentField = playerLabel.GetField("_lastContent", BindingFlags.Instance | BindingFlags.NonPublic);
                 if (extract == null || updateState == null || _bpdCharacterField == null || _bpdDisplayNameField == null || _bpdLastContentField == null) return false;
-                harmony.Patch(extract, prefix: null, postfix: new HarmonyMethod(AccessTools.Method(typeof(BpdExtractNamePatch), nameof(BpdExtractNamePatch.Postfix))), transpiler: null, finalizer: null);
-                harmony.Patch(updateState, prefix: null, postfix: new HarmonyMethod(AccessTools.Method(typeof(BpdLabelPatch), nameof(BpdLabelPatch.Postfix))), transpiler: null, finalizer: null);
+                harmony.Patch(extract, postfix: new HarmonyMethod(AccessTools.Method(typeof(BpdExtractNamePatch), nameof(BpdExtractNamePatch.Postfix))));
+                harmony.Patch(updateState, postfix: new HarmonyMethod(AccessTools.Method(typeof(BpdLabelPatch), nameof(BpdLabelPatch.Postfix))));
                 _bpdApplied = true;
                 return true;
             }
@@ -171,7 +171,7 @@ namespace PeakOverheadCompat
                     if (pa.Length >= 1 && pa[0].ParameterType == typeof(string)) { refreshInstance = m; break; }
                 }
                 if (refreshInstance == null || _sodEntriesField == null || (_sodInstanceProp == null && _sodInstanceField == null) || _sodEntryLabelField == null) return false;
-                harmony.Patch(refreshInstance, prefix: new HarmonyMethod(AccessTools.Method(typeof(SodRefreshPatch), nameof(SodRefreshPatch.Prefix))), postfix: null, transpiler: null, finalizer: null);
+                harmony.Patch(refreshInstance, prefix: new HarmonyMethod(AccessTools.Method(typeof(SodRefreshPatch), nameof(SodRefreshPatch.Prefix))));
                 _sodApplied = true;
                 return true;
             }
