@@ -432,7 +432,7 @@ namespace PeakOverheadCompat
                     // changes to _displayName by the label are not re-read.
                     if (st.Original == null)
                     {
-                        st.Original = Strip((_bpdDisplayNameField.GetValue(__instance)) as string);
+                        st.Original = Strip(_bpdDisplayNameField.GetValue(__instance) as string);
                     }
                     string desired = string.IsNullOrEmpty(st.Original) ? st.Original : Rebuild(st.Original, actor);
                     // Fields are written only when the wanted text changes, so the label's own
