@@ -72,7 +72,7 @@ namespace RollOfTheScout.Patches
                 // missing, the pickup stays normal instead.
                 if (UnityEngine.Random.value < boxChance)
                 {
-                    if (!ItemDatabase.TryGetItem("PandorasBox", out Item boxInfo) || boxInfo == null) { return true; }
+                    if (!ItemDatabase.TryGetItem(ItemNames.PandorasBox, out Item boxInfo) || boxInfo == null) { return true; }
 
                     // Clear the disguise prefab first so the item resolves as the box. Otherwise
                     // the old hidden identity would still win after itemID changes.
@@ -217,7 +217,7 @@ namespace RollOfTheScout.Patches
         private static bool IsPandorasBox(ushort itemID)
         {
             if (!ItemDatabase.TryGetItem(itemID, out Item info) || info == null) { return false; }
-            return info.gameObject.name == "PandorasBox";
+            return info.gameObject.name == ItemNames.PandorasBox;
         }
     }
 
@@ -357,12 +357,12 @@ namespace RollOfTheScout.Patches
                 if (character == null) { return; }
                 if (HostClassManager.Instance.GetClassOf(character) != ClassType.Necromancer) { return; }
 
-                if (!ItemDatabase.TryGetItem("PandorasBox", out Item boxInfo) || boxInfo == null) { return; }
+                if (!ItemDatabase.TryGetItem(ItemNames.PandorasBox, out Item boxInfo) || boxInfo == null) { return; }
                 // Only Pandora's box pickups turn into a book. If either prefab name is missing
                 // from the database, the pickup stays as it is.
                 if (itemID != boxInfo.itemID) { return; }
 
-                if (!ItemDatabase.TryGetItem("BookOfBones", out Item bookInfo) || bookInfo == null) { return; }
+                if (!ItemDatabase.TryGetItem(ItemNames.BookOfBones, out Item bookInfo) || bookInfo == null) { return; }
                 itemID = bookInfo.itemID;
                 ResetInstanceDataToBook(ref instanceData, bookInfo);
 
@@ -749,9 +749,9 @@ namespace RollOfTheScout.Patches
                 var pool = new List<WeightedItem>
                 {
                     new WeightedItem(null, wNone),
-                    new WeightedItem("Bugle", wBugle),
-                    new WeightedItem("Bugle_Scoutmaster Variant", wScout),
-                    new WeightedItem("Bugle_Magic", wMagic),
+                    new WeightedItem(ItemNames.Bugle, wBugle),
+                    new WeightedItem(ItemNames.BugleScoutmaster, wScout),
+                    new WeightedItem(ItemNames.BugleMagic, wMagic),
                 };
 
                 string chosen = WeightedPicker.Pick(pool);
