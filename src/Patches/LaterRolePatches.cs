@@ -170,13 +170,13 @@ public static class ProgrammerOverflowPatch
             if (limit <= 0f) return;
 
             float extraNow = __instance.data != null ? __instance.data.extraStamina : 0f;
-            float dailyTotal = extraNow + add;
-            if (dailyTotal <= limit) return;
+            float total = extraNow + add;
+            if (total <= limit) return;
 
             // Mathf.Repeat wraps the total into [0, limit). For example, with a limit of 1.5,
             // extraNow 1.2 and add 0.5, the total 1.7 wraps to 0.2, so add becomes -1.0. The add
             // can therefore go negative and reduce extra stamina.
-            add = Mathf.Repeat(dailyTotal, limit) - extraNow;
+            add = Mathf.Repeat(total, limit) - extraNow;
         }
         catch (Exception ex)
         {
