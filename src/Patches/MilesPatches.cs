@@ -99,8 +99,9 @@ public static class MilesClonePatch
             Character ch = item.holderCharacter;
             if (ch == null) return;
 
-            // -1 and Unknown are passed because a clone success carries no slot or usage kind. The
-            // true flag marks the use as already succeeded.
+            // -1 and Unknown are passed because a clone success carries no petrify reading (the
+            // manager then takes its stored snapshot) or usage kind. The true flag marks the use as
+            // already succeeded.
             HostClassManager.Instance.OnMilesGemUsed(ch, ItemNames.AmuletClone, true, -1, HostClassManager.MilesGemUsage.Unknown);
         }
         catch (Exception ex)
