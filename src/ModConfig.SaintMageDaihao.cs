@@ -1,6 +1,3 @@
-#nullable disable
-#pragma warning disable CS8625
-
 using UnityEngine;
 using BepInEx.Configuration;
 
@@ -201,4 +198,3 @@ namespace RollOfTheScout
         }
     }
 }
-#pragma warning restore CS8625
