@@ -321,7 +321,7 @@ public static partial class ModConfig
     }
 
     // ============================================================
-    // 巡觅
+    // 区
     // ============================================================
     public partial class QuConfig
     {
@@ -336,7 +336,7 @@ public static partial class ModConfig
         public ConfigEntry<float> ClimbInterval { get; private set; }
         public ConfigEntry<bool> ClimbIgnoreAids { get; private set; }
 
-        // ---- 亡之体 ----
+        // ---- 死亡生成虫儿 ----
         public ConfigEntry<bool> DeathWormEnabled { get; private set; }
 
         // ---- 分解 ----
@@ -344,7 +344,7 @@ public static partial class ModConfig
         public ConfigEntry<float> DecomposerHunger { get; private set; }
         public ConfigEntry<string> DecomposerItems { get; private set; }
 
-        // ---- 蔓体 ----
+        // ---- 区块链 ----
         public ConfigEntry<bool> BlockchainEnabled { get; private set; }
         public ConfigEntry<float> BlockchainInterval { get; private set; }
         public ConfigEntry<float> BlockchainSelfSporeClear { get; private set; }
@@ -355,7 +355,7 @@ public static partial class ModConfig
         public ConfigEntry<float> BlockchainConvertThreshold { get; private set; }
         public ConfigEntry<bool> BlockchainRewardWorm { get; private set; }
 
-        // ---- 巡蜕 ----
+        // ---- 好多区 ----
         public ConfigEntry<bool> ManyQuEnabled { get; private set; }
         public ConfigEntry<int> ManyQuTriggerCount { get; private set; }
         public ConfigEntry<float> ManyQuInterval { get; private set; }
