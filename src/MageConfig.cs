@@ -162,7 +162,7 @@ namespace RollOfTheScout
                 BloodSelfStaminaPerTarget = ModConfig.BindL(config, "法师", "血祭-自身每人体力", 0.25f,
                     "【血祭】每有 1 名玩家受影响，为法师自身增加的额外体力（0.25 = 25 点）。设为 0 关闭。");
 
-                // Unlike most radius effects, this comment does not include the caster, so the
+                // Unlike most radius effects, this effect does not include the caster, so the
                 // mage is not counted as a target.
                 SacrificeRadius = ModConfig.BindL(config, "法师", "献祭-半径", 15f,
                     "【献祭】作用半径（米）。默认 15。");
