@@ -819,8 +819,8 @@ namespace RollOfTheScout
             if (pv.Owner == null) return;
             // The code skips these two indices (named curse and petrify) so that they receive 0 in
             // the array, which leaves them unchanged on the remote owner.
-            const int curseIndex = 5;
-            const int petrifyIndex = 13;
+            const int curseIndex = (int)CharacterAfflictions.STATUSTYPE.Curse;
+            const int petrifyIndex = (int)CharacterAfflictions.STATUSTYPE.Petrify;
             var uploadStatusArray = new float[HostApi.StatusArrayLength];
             for (int i = 0; i < HostApi.StatusArrayLength; i++)
             {
