@@ -453,7 +453,7 @@ namespace RollOfTheScout
             if (player.backpackSlot == null || player.backpackSlot.IsEmpty()) return false;
             // Byte 3 is the id this code passes to EmptySlot for the backpack slot. It goes
             // through the networked empty path, unlike the local EmptyOut used in EquipBackpack.
-            player.EmptySlot(Optionable<byte>.Some((byte)3), true);
+            player.EmptySlot(Optionable<byte>.Some(3), true);
             return true;
         }
 
@@ -505,7 +505,7 @@ namespace RollOfTheScout
             // item also gets its own registered Guid.
             ItemInstanceData data = new ItemInstanceData(System.Guid.NewGuid());
             ItemInstanceDataHandler.AddInstanceData(data);
-            BackpackData bp = (BackpackData)data.RegisterNewEntry<BackpackData>(DataEntryKey.Backpack);
+            BackpackData bp = data.RegisterNewEntry<BackpackData>(DataEntryKey.Backpack);
             int placed = 0;
             if (prefabNames != null)
             {
