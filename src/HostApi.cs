@@ -303,8 +303,7 @@ namespace RollOfTheScout
             int success = 0;
             for (int i = 0; i < count; i++)
             {
-                ItemSlot dummy;
-                if (GiveItemToInventorySlots(target, prefabNames[i], out dummy)) success++;
+                if (GiveItemToInventorySlots(target, prefabNames[i], out _)) success++;
             }
             // The result is true only if every one of the count items landed. A partial result
             // still leaves the emptied slots changed.
@@ -494,8 +493,7 @@ namespace RollOfTheScout
             // 背包已装备时，先强制腾空背包槽，避免 AddItem 因"已有背包"拒绝。
             if (!player.backpackSlot.IsEmpty()) player.backpackSlot.EmptyOut();
 
-            ItemSlot slot;
-            return player.AddItem(bpItem.itemID, data, out slot);
+            return player.AddItem(bpItem.itemID, data, out _);
         }
 
         /// <summary>构造背包实例数据：最多放入 4 个初始物品，跳过空名与未找到的 prefab。</summary>
@@ -578,8 +576,7 @@ namespace RollOfTheScout
             prefabName = null;
             Item proto = PickRandomMysticalPrefab();
             if (proto == null) return false;
-            ItemSlot dummy;
-            if (!HostApi.GiveItemToInventorySlots(target, proto, out dummy)) return false;
+            if (!GiveItemToInventorySlots(target, proto, out _)) return false;
             prefabName = proto.name;
             return true;
         }
