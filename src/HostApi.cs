@@ -469,7 +469,7 @@ namespace RollOfTheScout
         /// <param name="target">目标角色</param>
         /// <param name="prefabNames">背包初始物品 prefab 名列表（最多 4 个）</param>
         public static bool EquipBackpack(Character target, System.Collections.Generic.IList<string> prefabNames)
-            => EquipBackpack(target, "Backpack", prefabNames);
+            => EquipBackpack(target, ItemNames.Backpack, prefabNames);
 
         /// <summary>指定背包 prefab 名的装备重载。</summary>
         public static bool EquipBackpack(Character target, string backpackPrefab, System.Collections.Generic.IList<string> prefabNames)
@@ -478,7 +478,7 @@ namespace RollOfTheScout
             Player player = target.player;
             if (player == null || player.backpackSlot == null) return false;
 
-            if (string.IsNullOrEmpty(backpackPrefab) || !ItemDatabase.TryGetItem(backpackPrefab, out _)) backpackPrefab = "Backpack";
+            if (string.IsNullOrEmpty(backpackPrefab) || !ItemDatabase.TryGetItem(backpackPrefab, out _)) backpackPrefab = ItemNames.Backpack;
             Item bpItem;
             if (!ItemDatabase.TryGetItem(backpackPrefab, out bpItem) || bpItem == null)
             {
