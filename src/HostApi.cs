@@ -265,7 +265,7 @@ namespace RollOfTheScout
         /// 强制发放到物品栏：先校验全部物品，再清空目标 itemSlots 的前若干格，把 prefabNames 依次放入。
         /// 全部成功返回 true。仅房主调用。
         /// </summary>
-        public static bool ForceGiveItemsToInventorySlots(Character target, System.Collections.Generic.IList<string> prefabNames)
+        public static bool ForceGiveItemsToInventorySlots(Character target, IList<string> prefabNames)
         {
             if (target == null || !PhotonNetwork.IsMasterClient) return false;
             if (prefabNames == null || prefabNames.Count == 0) return false;
@@ -276,7 +276,7 @@ namespace RollOfTheScout
 
             // Only min(names, slots) entries are used. For example, 5 names and 4 slots gives
             // count 4, and the fifth name is ignored, not reported.
-            int count = System.Math.Min(prefabNames.Count, slots.Length);
+            int count = Math.Min(prefabNames.Count, slots.Length);
             // Every prefab is checked before any slot is emptied. An unknown name or a backpack
             // therefore returns false with the inventory untouched.
             for (int i = 0; i < count; i++)
@@ -468,11 +468,11 @@ namespace RollOfTheScout
         /// 仅房主调用 —— 内部的 Player.AddItem 会走房主权威的拾取管线。</summary>
         /// <param name="target">目标角色</param>
         /// <param name="prefabNames">背包初始物品 prefab 名列表（最多 4 个）</param>
-        public static bool EquipBackpack(Character target, System.Collections.Generic.IList<string> prefabNames)
+        public static bool EquipBackpack(Character target, IList<string> prefabNames)
             => EquipBackpack(target, ItemNames.Backpack, prefabNames);
 
         /// <summary>指定背包 prefab 名的装备重载。</summary>
-        public static bool EquipBackpack(Character target, string backpackPrefab, System.Collections.Generic.IList<string> prefabNames)
+        public static bool EquipBackpack(Character target, string backpackPrefab, IList<string> prefabNames)
         {
             if (target == null || !PhotonNetwork.IsMasterClient) return false;
             Player player = target.player;
@@ -497,11 +497,11 @@ namespace RollOfTheScout
         }
 
         /// <summary>构造背包实例数据：最多放入 4 个初始物品，跳过空名与未找到的 prefab。</summary>
-        private static ItemInstanceData BuildBackpackInstanceData(System.Collections.Generic.IList<string> prefabNames)
+        private static ItemInstanceData BuildBackpackInstanceData(IList<string> prefabNames)
         {
             // The parent data is registered with the handler before entries are added. Each child
             // item also gets its own registered Guid.
-            ItemInstanceData data = new ItemInstanceData(System.Guid.NewGuid());
+            ItemInstanceData data = new ItemInstanceData(Guid.NewGuid());
             ItemInstanceDataHandler.AddInstanceData(data);
             BackpackData bp = data.RegisterNewEntry<BackpackData>(DataEntryKey.Backpack);
             int placed = 0;
@@ -519,7 +519,7 @@ namespace RollOfTheScout
                         Plugin.Log.LogWarning($"[HostApi] 背包物品未找到：{prefabName}");
                         continue;
                     }
-                    ItemInstanceData child = new ItemInstanceData(System.Guid.NewGuid());
+                    ItemInstanceData child = new ItemInstanceData(Guid.NewGuid());
                     ItemInstanceDataHandler.AddInstanceData(child);
                     // The slot index is placed cast to byte. It is safe because placed never
                     // exceeds 3 here.
@@ -555,7 +555,7 @@ namespace RollOfTheScout
             // 2) 退回：全数据库 Mystical 随机
             var db = ItemDatabase.Instance;
             if (db == null || db.Objects == null) return null;
-            var candidates = new System.Collections.Generic.List<Item>();
+            var candidates = new List<Item>();
             foreach (Item p in db.Objects)
             {
                 if (p == null) continue;
@@ -680,7 +680,7 @@ namespace RollOfTheScout
         /// 取最优先的一个；无可用键返回 null。</summary>
         public static string StableId(Character target)
         {
-            var tmp = new System.Collections.Generic.List<string>(4);
+            var tmp = new List<string>(4);
             FillStableIdCandidates(target, tmp);
             // Only the highest-priority key is returned. The list starts with room for 4, the most
             // keys that FillStableIdCandidates can add.
@@ -818,8 +818,8 @@ namespace RollOfTheScout
             // the array, which leaves them unchanged on the remote owner.
             const int curseIndex = (int)CharacterAfflictions.STATUSTYPE.Curse;
             const int petrifyIndex = (int)CharacterAfflictions.STATUSTYPE.Petrify;
-            var uploadStatusArray = new float[HostApi.StatusArrayLength];
-            for (int i = 0; i < HostApi.StatusArrayLength; i++)
+            var uploadStatusArray = new float[StatusArrayLength];
+            for (int i = 0; i < StatusArrayLength; i++)
             {
                 bool keepIt = (excludeCurse && i == curseIndex)
                            || (excludePetrify && i == petrifyIndex);
