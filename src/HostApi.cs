@@ -356,12 +356,12 @@ namespace RollOfTheScout
             // 若该物品落入第二持有槽（itemSlotID = 250），向拥有者发送 OnPickupAccepted 完成手持。
             if (slot.itemSlotID == 250)
             {
-                PhotonView groundView = target.refs != null ? target.refs.view : null;
+                PhotonView characterView = target.refs != null ? target.refs.view : null;
                 Photon.Realtime.Player owner = target.player != null && target.player.photonView != null
                     ? target.player.photonView.Owner : null;
-                if (groundView != null && owner != null)
+                if (characterView != null && owner != null)
                 {
-                    groundView.RPC("OnPickupAccepted", owner, slot.itemSlotID);
+                    characterView.RPC("OnPickupAccepted", owner, slot.itemSlotID);
                 }
             }
 
@@ -680,11 +680,11 @@ namespace RollOfTheScout
         /// 取最优先的一个；无可用键返回 null。</summary>
         public static string StableId(Character target)
         {
-            var tmp = new List<string>(4);
-            FillStableIdCandidates(target, tmp);
+            var candidates = new List<string>(4);
+            FillStableIdCandidates(target, candidates);
             // Only the highest-priority key is returned. The list starts with room for 4, the most
             // keys that FillStableIdCandidates can add.
-            return tmp.Count > 0 ? tmp[0] : null;
+            return candidates.Count > 0 ? candidates[0] : null;
         }
 
         /// <summary>按 Photon 玩家取身份键：UserId → 自定义属性 UserID → ActorNumber。</summary>
