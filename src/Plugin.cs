@@ -30,7 +30,7 @@ public class Plugin : BaseUnityPlugin
         HarmonyInstance = new Harmony(ClassDisplayNet.ModId);
         Patch(typeof(Item), "RequestPickup", new[] { typeof(PandoraPickupPatch), typeof(SaintPickupPatch), typeof(ChallengerDisdainPickupPatch),
             typeof(MilesPickupPatch), typeof(QuDecomposerPickupPatch), typeof(AstronautPickupPatch) });
-        Patch(typeof(global::Player), "AddItem", new[] { typeof(SavagePickupPatch), typeof(NecromancerPickupPatch), typeof(BandPickupPatch),
+        Patch(typeof(Player), "AddItem", new[] { typeof(SavagePickupPatch), typeof(NecromancerPickupPatch), typeof(BandPickupPatch),
             typeof(AssassinPickupPatch), typeof(MilesAddItemPickupPatch) });
         Patch(typeof(Item), "Consume", new[] { typeof(SavageEatPatch), typeof(MemeConsumePatch), typeof(ReclassConsumePatch),
             typeof(AstronautEatPatch), typeof(LangwangEatPatch) });
