@@ -1,8 +1,3 @@
-using BepInEx.Configuration;
-using BepInEx;
-using Peak.Afflictions;
-using UnityEngine;
-
 namespace RollOfTheScout
 {
     /// <summary>
