@@ -265,7 +265,7 @@ namespace RollOfTheScout
         /// 强制发放到物品栏：先校验全部物品，再清空目标 itemSlots 的前若干格，把 prefabNames 依次放入。
         /// 全部成功返回 true。仅房主调用。
         /// </summary>
-        public static bool ForceGiveItemsToInventorySlots(Character target, System.Collections.Generic.IList<string> prefabNames)
+        public static bool ForceGiveItemsToInventorySlots(Character target, IList<string> prefabNames)
         {
             if (target == null || !PhotonNetwork.IsMasterClient) return false;
             if (prefabNames == null || prefabNames.Count == 0) return false;
@@ -276,7 +276,7 @@ namespace RollOfTheScout
 
             // Only min(names, slots) entries are used. For example, 5 names and 4 slots gives
             // count 4, and the fifth name is ignored, not reported.
-            int count = System.Math.Min(prefabNames.Count, slots.Length);
+            int count = Math.Min(prefabNames.Count, slots.Length);
             // Every prefab is checked before any slot is emptied. An unknown name or a backpack
             // therefore returns false with the inventory untouched.
             for (int i = 0; i < count; i++)
@@ -303,8 +303,7 @@ namespace RollOfTheScout
             int success = 0;
             for (int i = 0; i < count; i++)
             {
-                ItemSlot dummy;
-                if (GiveItemToInventorySlots(target, prefabNames[i], out dummy)) success++;
+                if (GiveItemToInventorySlots(target, prefabNames[i], out _)) success++;
             }
             // The result is true only if every one of the count items landed. A partial result
             // still leaves the emptied slots changed.
@@ -357,12 +356,12 @@ namespace RollOfTheScout
             // 若该物品落入第二持有槽（itemSlotID = 250），向拥有者发送 OnPickupAccepted 完成手持。
             if (slot.itemSlotID == 250)
             {
-                PhotonView groundView = target.refs != null ? target.refs.view : null;
+                PhotonView characterView = target.refs != null ? target.refs.view : null;
                 Photon.Realtime.Player owner = target.player != null && target.player.photonView != null
                     ? target.player.photonView.Owner : null;
-                if (groundView != null && owner != null)
+                if (characterView != null && owner != null)
                 {
-                    groundView.RPC("OnPickupAccepted", owner, slot.itemSlotID);
+                    characterView.RPC("OnPickupAccepted", owner, slot.itemSlotID);
                 }
             }
 
@@ -453,7 +452,7 @@ namespace RollOfTheScout
             if (player.backpackSlot == null || player.backpackSlot.IsEmpty()) return false;
             // Byte 3 is the id this code passes to EmptySlot for the backpack slot. It goes
             // through the networked empty path, unlike the local EmptyOut used in EquipBackpack.
-            player.EmptySlot(Optionable<byte>.Some((byte)3), true);
+            player.EmptySlot(Optionable<byte>.Some(3), true);
             return true;
         }
 
@@ -469,17 +468,17 @@ namespace RollOfTheScout
         /// 仅房主调用 —— 内部的 Player.AddItem 会走房主权威的拾取管线。</summary>
         /// <param name="target">目标角色</param>
         /// <param name="prefabNames">背包初始物品 prefab 名列表（最多 4 个）</param>
-        public static bool EquipBackpack(Character target, System.Collections.Generic.IList<string> prefabNames)
-            => EquipBackpack(target, "Backpack", prefabNames);
+        public static bool EquipBackpack(Character target, IList<string> prefabNames)
+            => EquipBackpack(target, ItemNames.Backpack, prefabNames);
 
         /// <summary>指定背包 prefab 名的装备重载。</summary>
-        public static bool EquipBackpack(Character target, string backpackPrefab, System.Collections.Generic.IList<string> prefabNames)
+        public static bool EquipBackpack(Character target, string backpackPrefab, IList<string> prefabNames)
         {
             if (target == null || !PhotonNetwork.IsMasterClient) return false;
             Player player = target.player;
             if (player == null || player.backpackSlot == null) return false;
 
-            if (string.IsNullOrEmpty(backpackPrefab) || !ItemDatabase.TryGetItem(backpackPrefab, out _)) backpackPrefab = "Backpack";
+            if (string.IsNullOrEmpty(backpackPrefab) || !ItemDatabase.TryGetItem(backpackPrefab, out _)) backpackPrefab = ItemNames.Backpack;
             Item bpItem;
             if (!ItemDatabase.TryGetItem(backpackPrefab, out bpItem) || bpItem == null)
             {
@@ -494,18 +493,17 @@ namespace RollOfTheScout
             // 背包已装备时，先强制腾空背包槽，避免 AddItem 因"已有背包"拒绝。
             if (!player.backpackSlot.IsEmpty()) player.backpackSlot.EmptyOut();
 
-            ItemSlot slot;
-            return player.AddItem(bpItem.itemID, data, out slot);
+            return player.AddItem(bpItem.itemID, data, out _);
         }
 
         /// <summary>构造背包实例数据：最多放入 4 个初始物品，跳过空名与未找到的 prefab。</summary>
-        private static ItemInstanceData BuildBackpackInstanceData(System.Collections.Generic.IList<string> prefabNames)
+        private static ItemInstanceData BuildBackpackInstanceData(IList<string> prefabNames)
         {
             // The parent data is registered with the handler before entries are added. Each child
             // item also gets its own registered Guid.
-            ItemInstanceData data = new ItemInstanceData(System.Guid.NewGuid());
+            ItemInstanceData data = new ItemInstanceData(Guid.NewGuid());
             ItemInstanceDataHandler.AddInstanceData(data);
-            BackpackData bp = (BackpackData)data.RegisterNewEntry<BackpackData>(DataEntryKey.Backpack);
+            BackpackData bp = data.RegisterNewEntry<BackpackData>(DataEntryKey.Backpack);
             int placed = 0;
             if (prefabNames != null)
             {
@@ -521,7 +519,7 @@ namespace RollOfTheScout
                         Plugin.Log.LogWarning($"[HostApi] 背包物品未找到：{prefabName}");
                         continue;
                     }
-                    ItemInstanceData child = new ItemInstanceData(System.Guid.NewGuid());
+                    ItemInstanceData child = new ItemInstanceData(Guid.NewGuid());
                     ItemInstanceDataHandler.AddInstanceData(child);
                     // The slot index is placed cast to byte. It is safe because placed never
                     // exceeds 3 here.
@@ -557,7 +555,7 @@ namespace RollOfTheScout
             // 2) 退回：全数据库 Mystical 随机
             var db = ItemDatabase.Instance;
             if (db == null || db.Objects == null) return null;
-            var candidates = new System.Collections.Generic.List<Item>();
+            var candidates = new List<Item>();
             foreach (Item p in db.Objects)
             {
                 if (p == null) continue;
@@ -578,8 +576,7 @@ namespace RollOfTheScout
             prefabName = null;
             Item proto = PickRandomMysticalPrefab();
             if (proto == null) return false;
-            ItemSlot dummy;
-            if (!HostApi.GiveItemToInventorySlots(target, proto, out dummy)) return false;
+            if (!GiveItemToInventorySlots(target, proto, out _)) return false;
             prefabName = proto.name;
             return true;
         }
@@ -683,11 +680,11 @@ namespace RollOfTheScout
         /// 取最优先的一个；无可用键返回 null。</summary>
         public static string StableId(Character target)
         {
-            var tmp = new System.Collections.Generic.List<string>(4);
-            FillStableIdCandidates(target, tmp);
+            var candidates = new List<string>(4);
+            FillStableIdCandidates(target, candidates);
             // Only the highest-priority key is returned. The list starts with room for 4, the most
             // keys that FillStableIdCandidates can add.
-            return tmp.Count > 0 ? tmp[0] : null;
+            return candidates.Count > 0 ? candidates[0] : null;
         }
 
         /// <summary>按 Photon 玩家取身份键：UserId → 自定义属性 UserID → ActorNumber。</summary>
@@ -819,10 +816,10 @@ namespace RollOfTheScout
             if (pv.Owner == null) return;
             // The code skips these two indices (named curse and petrify) so that they receive 0 in
             // the array, which leaves them unchanged on the remote owner.
-            const int curseIndex = 5;
-            const int petrifyIndex = 13;
-            var uploadStatusArray = new float[HostApi.StatusArrayLength];
-            for (int i = 0; i < HostApi.StatusArrayLength; i++)
+            const int curseIndex = (int)CharacterAfflictions.STATUSTYPE.Curse;
+            const int petrifyIndex = (int)CharacterAfflictions.STATUSTYPE.Petrify;
+            var uploadStatusArray = new float[StatusArrayLength];
+            for (int i = 0; i < StatusArrayLength; i++)
             {
                 bool keepIt = (excludeCurse && i == curseIndex)
                            || (excludePetrify && i == petrifyIndex);
