@@ -291,7 +291,7 @@ namespace RollOfTheScout
                 float guardUntil;
                 if (_astronautEatGuardUntil.TryGetValue(id, out guardUntil)
                     && Time.time < guardUntil) return;
-                _astronautEatGuardUntil[id] = Time.time + 0.5f;
+                _astronautEatGuardUntil[id] = Time.time + AstronautEatDedupWindow;
             }
 
             HostApi.ApplyStatus(character, CharacterAfflictions.STATUSTYPE.Poison, poison);
@@ -409,7 +409,7 @@ namespace RollOfTheScout
                 if (_langwangEatGuardUntil.TryGetValue(id, out guardUntil)
                     && Time.time < guardUntil)
                     return;
-                _langwangEatGuardUntil[id] = Time.time + 0.5f;
+                _langwangEatGuardUntil[id] = Time.time + LangwangEatDedupWindow;
             }
 
             if (klass == ClassType.Langwang)

@@ -216,7 +216,7 @@ namespace RollOfTheScout
         {
             // Only custom event 197 is handled. Clients ignore it unless the host sent it, and the
             // host ignores its own broadcasts because its ledger is authoritative.
-            if (photonEvent == null || photonEvent.Code != 197)
+            if (photonEvent == null || photonEvent.Code != ClassDisplayNet.EventCode)
             {
                 return;
             }
@@ -236,13 +236,13 @@ namespace RollOfTheScout
                 string ns = args[0] as string;
                 // The namespace tag separates this mod's payloads from anything else that shares
                 // event code 197.
-                if (ns == null || ns != "com.zenredor.RollOfTheScout") { return; }
+                if (ns == null || ns != ClassDisplayNet.ModId) { return; }
                 byte op = Convert.ToByte(args[1]);
                 string payload = args[2] as string;
                 // An empty payload is dropped before the op is read, so an empty snapshot never
                 // clears the client's previous class map.
                 if (string.IsNullOrEmpty(payload)) { return; }
-                if (op == 1)
+                if (op == ClassDisplayNet.KindClassSnapshot)
                 {
                     // Op 1 replaces the whole snapshot. The ordered list and the actor-to-code map
                     // are rebuilt together so they always hold the same pairs.
@@ -257,7 +257,7 @@ namespace RollOfTheScout
                     // arrived.
                     _hasRemoteSnapshot = _remoteClasses.Count > 0;
                 }
-                else if (op == 3)
+                else if (op == ClassDisplayNet.KindClassNames)
                 {
                     // Op 3 merges into the name table and never clears it, so names from earlier
                     // broadcasts stay until they are overwritten.
@@ -266,12 +266,12 @@ namespace RollOfTheScout
                         _remoteClassNames[entry.Key] = entry.Value;
                     }
                 }
-                else if (op == 2)
+                else if (op == ClassDisplayNet.KindToast)
                 {
                     // At most 5 toasts are kept, and the oldest is dropped first. The text list
                     // and the expiry list are removed and added in step so that index i refers to
                     // the same toast in both.
-                    if (_toasts.Count >= 5)
+                    if (_toasts.Count >= ToastMaxCount)
                     {
                         _toasts.RemoveAt(0);
                         _toastExpiries.RemoveAt(0);
@@ -279,7 +279,7 @@ namespace RollOfTheScout
                     _toasts.Add(payload);
                     // Each toast expires 8 seconds after it arrives on this client, measured in
                     // local game time.
-                    _toastExpiries.Add(UTime.time + 8f);
+                    _toastExpiries.Add(UTime.time + ToastDuration);
                     // The version bump lets the native overlay tell that the toast list has
                     // changed.
                     _toastVersion++;

@@ -353,7 +353,7 @@ public sealed partial class HostClassManager
         // The snapshot is removed even when it is stale, and one older than 1.5s is treated as
         // absent by returning -1.
         _milesPreUsePetrify.Remove(id);
-        if (Time.time - snapshot.Value > 1.5f) return -1;
+        if (Time.time - snapshot.Value > MilesPreUsePetrifyLifetime) return -1;
         return snapshot.Key;
     }
 

@@ -779,13 +779,13 @@ namespace RollOfTheScout
             if (string.IsNullOrEmpty(text)) return;
 
             // Keep at most 5 toasts.
-            if (_toasts.Count >= 5)
+            if (_toasts.Count >= ToastMaxCount)
             {
                 _toasts.RemoveAt(0);
                 _toastExpiries.RemoveAt(0);
             }
             _toasts.Add(text);
-            _toastExpiries.Add(Time.time + 8f);
+            _toastExpiries.Add(Time.time + ToastDuration);
             // Bumping the version lets the display notice that the list changed.
             _toastVersion++;
 
@@ -831,7 +831,7 @@ namespace RollOfTheScout
             else                              // hold5s: open for 5 seconds on press
             {
                 // Pressing again during the 5 seconds restarts the timer, not adds to it.
-                if (keyDown) _classListPressUntil = Time.time + 5f;
+                if (keyDown) _classListPressUntil = Time.time + ClassListPressDuration;
             }
         }
     }

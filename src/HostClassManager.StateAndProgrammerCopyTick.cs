@@ -360,12 +360,12 @@ namespace RollOfTheScout
                             if (toxic)
                             {
                                 HostApi.ApplyStatusPair(mate,
-                                    CharacterAfflictions.STATUSTYPE.Injury, -0.025f,
-                                    CharacterAfflictions.STATUSTYPE.Poison, -0.025f);
+                                    CharacterAfflictions.STATUSTYPE.Injury, -StatusIncrement,
+                                    CharacterAfflictions.STATUSTYPE.Poison, -StatusIncrement);
                             }
                             else
                             {
-                                HostApi.ApplyStatus(mate, CharacterAfflictions.STATUSTYPE.Injury, -0.025f);
+                                HostApi.ApplyStatus(mate, CharacterAfflictions.STATUSTYPE.Injury, -StatusIncrement);
                             }
                             hit++;
                         }
@@ -437,8 +437,8 @@ namespace RollOfTheScout
                     if (rec.Effect == "自然韧性")
                     {
                         HostApi.ApplyStatusPair(p,
-                            CharacterAfflictions.STATUSTYPE.Poison, -0.025f,
-                            CharacterAfflictions.STATUSTYPE.Spores, -0.025f);
+                            CharacterAfflictions.STATUSTYPE.Poison, -StatusIncrement,
+                            CharacterAfflictions.STATUSTYPE.Spores, -StatusIncrement);
                     }
                     else
                     {
@@ -477,7 +477,7 @@ namespace RollOfTheScout
                         // With no brothers nearby, nothing is applied and nothing is logged.
                         if (linked > 0)
                         {
-                            HostApi.ApplyStatus(p, CharacterAfflictions.STATUSTYPE.Injury, -0.025f * linked);
+                            HostApi.ApplyStatus(p, CharacterAfflictions.STATUSTYPE.Injury, -StatusIncrement * linked);
                             Plugin.Log.LogInfo(string.Format(
                                 "[RollOfTheScout] 开挂·我们全都是：{0} 半径 {1:0.#} 米内有 {2} 名待皓，损伤-{3:0.#}",
                                 Nick(p), 50f, linked, StatusIncrement * linked * 100f));
@@ -547,7 +547,7 @@ namespace RollOfTheScout
                             break;
                         }
                         // Hunger reduction scales at 0.025 per stack, so 4 stacks remove 0.1.
-                        HostApi.ApplyStatus(p, CharacterAfflictions.STATUSTYPE.Hunger, -0.025f * stack);
+                        HostApi.ApplyStatus(p, CharacterAfflictions.STATUSTYPE.Hunger, -StatusIncrement * stack);
                         HostApi.BoostExtraStamina(p, StatusIncrement * stack);
                         Plugin.Log.LogInfo(string.Format(
                             "[RollOfTheScout] 开挂·好多区：{0} 层数 {1}（虫儿 {2} + 附近区 {3}），饥饿-{4:0.#}、额外体力+{5:0.#}",
