@@ -131,7 +131,7 @@ namespace RollOfTheScout
             // including this host, plays the same emote; while it runs, OnEmotePlayed does not
             // force others in turn, so two Dancers in range do not force each other without end.
             _forcingDance = true;
-            try { target.photonView.RPC("RPCA_PlayRemove", RpcTarget.All, (object)danceName, true); }
+            try { target.photonView.RPC("RPCA_PlayRemove", RpcTarget.All, danceName, true); }
             finally { _forcingDance = false; }
 
             Plugin.Log.LogInfo("[RollOfTheScout] " + reason + "：强制 " + Nick(target) + " 跳舞（" + danceName + "）"
@@ -146,7 +146,7 @@ namespace RollOfTheScout
             bool interrupted = InterruptClimbing(target);
             // Same sequence as ForceDance, but with a fixed backflip emote, so it never depends on
             // the dance-name config.
-            target.photonView.RPC("RPCA_PlayRemove", RpcTarget.All, (object)"A_Scout_Emote_BackFlip", true);
+            target.photonView.RPC("RPCA_PlayRemove", RpcTarget.All, "A_Scout_Emote_BackFlip", true);
             Plugin.Log.LogInfo("[RollOfTheScout] " + reason + "：强制 " + Nick(target) + " 后空翻（A_Scout_Emote_BackFlip）"
                 + (interrupted ? "，已先打断攀爬" : "") + "。");
             return true;
@@ -395,19 +395,19 @@ namespace RollOfTheScout
                 // 岩壁攀爬。
                 if (target.data.isClimbing)
                 {
-                    target.photonView.RPC("StopClimbingRpc", RpcTarget.All, (object)0f);
+                    target.photonView.RPC("StopClimbingRpc", RpcTarget.All, 0f);
                     any = true;
                 }
                 // 绳索攀爬。
                 if (target.data.isRopeClimbing)
                 {
-                    target.photonView.RPC("StopRopeClimbingRpc", RpcTarget.All, (object)false);
+                    target.photonView.RPC("StopRopeClimbingRpc", RpcTarget.All, false);
                     any = true;
                 }
                 // 藤蔓攀爬。
                 if (target.data.isVineClimbing)
                 {
-                    target.photonView.RPC("StopVineClimbingRpc", RpcTarget.All, (object)false);
+                    target.photonView.RPC("StopVineClimbingRpc", RpcTarget.All, false);
                     any = true;
                 }
             }
