@@ -216,14 +216,14 @@ public sealed partial class HostClassManager
             {
                 // Without a usable snapshot, the current petrify is used as the baseline, and that
                 // reading may already include this use's increase.
-                int base4 = preUsePetrify >= 0 ? preUsePetrify : HostApi.GetPetrify(character);
+                int basePetrify = preUsePetrify >= 0 ? preUsePetrify : HostApi.GetPetrify(character);
                 // A reduction of 0 pins petrify at the level from before the use for 3 seconds,
                 // cancelling the gem's own increase.
-                RegisterMilesZeroPetrifyCancel(character, 0f, base4);
+                RegisterMilesZeroPetrifyCancel(character, 0f, basePetrify);
                 float stamina = ModConfig.MilesSoul.RuleZeroHealAssistExtraStamina.Value;
                 if (stamina != 0f) HostApi.BoostExtraStamina(character, stamina);
-                Plugin.Log.LogInfo($"[RollOfTheScout] 童军的毅力：{Nick(character)} 喂给昏迷队友 → 零号守则：石化抵消至 {Mathf.Clamp(base4, 0, 100)}"
-                    + $"（等量清除本次追加、不计入众魂阻挠；使用前基准 {base4}）、额外体力+{stamina * 100f:0.#}。");
+                Plugin.Log.LogInfo($"[RollOfTheScout] 童军的毅力：{Nick(character)} 喂给昏迷队友 → 零号守则：石化抵消至 {Mathf.Clamp(basePetrify, 0, 100)}"
+                    + $"（等量清除本次追加、不计入众魂阻挠；使用前基准 {basePetrify}）、额外体力+{stamina * 100f:0.#}。");
             }
             else
             {

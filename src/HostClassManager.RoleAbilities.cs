@@ -43,11 +43,11 @@ namespace RollOfTheScout
         }
 
         /// <summary>舞王 跳舞后：给半径内的舞王玩家（含跳舞的舞王本人）额外体力，
-        /// 每名玩家各 +body。舞王已跳舞 cooldown 秒内，能力不再触发。</summary>
+        /// 每名玩家各 +stamina。舞王已跳舞 cooldown 秒内，能力不再触发。</summary>
         private void ApplyDanceYouth(Character dancer)
         {
-            float body = ModConfig.Dancer.YouthStamina.Value;
-            if (body <= 0f) return;
+            float stamina = ModConfig.Dancer.YouthStamina.Value;
+            if (stamina <= 0f) return;
 
             float radius = Mathf.Max(0f, ModConfig.Dancer.YouthRadius.Value);
             var targets = new List<Character>();
@@ -87,9 +87,9 @@ namespace RollOfTheScout
             // Contains stops the dancer being boosted twice.
             if (!targets.Contains(dancer)) targets.Add(dancer);
             foreach (Character c in targets)
-                HostApi.BoostExtraStamina(c, body);
+                HostApi.BoostExtraStamina(c, stamina);
             Plugin.Log.LogInfo($"[RollOfTheScout] 舞动青春：{Nick(dancer)} 跳舞，半径 {radius:0.#} 米内 {targets.Count} 名玩家"
-                + $"（含跳舞玩家本人）各 +{body * 100f:0.#} 额外体力。");
+                + $"（含跳舞玩家本人）各 +{stamina * 100f:0.#} 额外体力。");
         }
 
         /// <summary>舞王「跳舞」能力第二式：全场欢呼。舞王 cheerRadius 半径内的其他活着的角色
@@ -303,13 +303,13 @@ namespace RollOfTheScout
             {
                 if (player != null && service != null && snapshot != null && snapshot.Data != null)
                 {
-                    var zdata = service.GetPlayerData(player);
-                    if (zdata != null)
+                    var playerData = service.GetPlayerData(player);
+                    if (playerData != null)
                     {
                         // The snapshot object itself is assigned, not a copy. Since the entry is
                         // removed just below, the snapshot is not reused.
-                        zdata.customizationData = snapshot.Data; // 恢复为原始款式的备份
-                        service.SetPlayerData(player, zdata);
+                        playerData.customizationData = snapshot.Data; // 恢复为原始款式的备份
+                        service.SetPlayerData(player, playerData);
                         Plugin.Log.LogInfo("[RollOfTheScout] 化身：" + who + " 已不是待皓，装扮已还原为原始款式。");
                     }
                 }
