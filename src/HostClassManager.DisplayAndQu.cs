@@ -760,8 +760,8 @@ namespace RollOfTheScout
             {
                 if (_ledger.GetClass(qu) != ClassType.Qu || IsDead(qu)) { continue; }
                 int wormCount = CountItemInInventory(qu, "EarlyWorm");
-                // The stack count excludes self within quRadius, while the threshold count at line
-                // 698 includes self within thresholdRadius.
+                // The stack count excludes self within quRadius, while the threshold count below
+                // includes self within thresholdRadius.
                 int nearbyQu = CountAliveQuWithin(qu, characters, quRadius, true);
                 int stacks = wormCount + nearbyQu;
                 // Example: 2 worms plus 3 nearby Qu gives 5 stacks. With a maximum of 4 this
