@@ -24,7 +24,6 @@ using UTexture2D = UnityEngine.Texture2D;
 using UMaterial = UnityEngine.Material;
 using UTime = UnityEngine.Time;
 using UScreen = UnityEngine.Screen;
-using USkin = UnityEngine.GUI;
 using UGUI = UnityEngine.GUI;
 using UGUIStyle = UnityEngine.GUIStyle;
 using UFontStyle = UnityEngine.FontStyle;
