@@ -367,7 +367,7 @@ namespace RollOfTheScout
         private void RevertAllAvatars()
         {
             if (_avatarOriginals.Count == 0) return;
-            if (!Photon.Pun.PhotonNetwork.InRoom) return;
+            if (!PhotonNetwork.InRoom) return;
             var persist = GameHandler.GetService<PersistentPlayerDataService>();
             if (persist == null) return;
             // Iterates over a copy because RevertAvatar removes entries from _avatarOriginals.

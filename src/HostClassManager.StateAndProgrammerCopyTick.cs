@@ -198,7 +198,7 @@ namespace RollOfTheScout
             /// <summary>
             /// Sprint watches default to the FasterBoi affliction unless a caller overrides it.
             /// </summary>
-            public Peak.Afflictions.Affliction.AfflictionType AfflictionType = Peak.Afflictions.Affliction.AfflictionType.FasterBoi;
+            public Affliction.AfflictionType AfflictionType = Affliction.AfflictionType.FasterBoi;
             public string EffectLabel = "加速";
             public string Reason;
             public bool Seen;
