@@ -43,11 +43,11 @@ namespace RollOfTheScout
         }
 
         /// <summary>舞王 跳舞后：给半径内的舞王玩家（含跳舞的舞王本人）额外体力，
-        /// 每名玩家各 +body。舞王已跳舞 cooldown 秒内，能力不再触发。</summary>
+        /// 每名玩家各 +stamina。舞王已跳舞 cooldown 秒内，能力不再触发。</summary>
         private void ApplyDanceYouth(Character dancer)
         {
-            float body = ModConfig.Dancer.YouthStamina.Value;
-            if (body <= 0f) return;
+            float stamina = ModConfig.Dancer.YouthStamina.Value;
+            if (stamina <= 0f) return;
 
             float radius = Mathf.Max(0f, ModConfig.Dancer.YouthRadius.Value);
             var targets = new List<Character>();
@@ -87,9 +87,9 @@ namespace RollOfTheScout
             // Contains stops the dancer being boosted twice.
             if (!targets.Contains(dancer)) targets.Add(dancer);
             foreach (Character c in targets)
-                HostApi.BoostExtraStamina(c, body);
+                HostApi.BoostExtraStamina(c, stamina);
             Plugin.Log.LogInfo($"[RollOfTheScout] 舞动青春：{Nick(dancer)} 跳舞，半径 {radius:0.#} 米内 {targets.Count} 名玩家"
-                + $"（含跳舞玩家本人）各 +{body * 100f:0.#} 额外体力。");
+                + $"（含跳舞玩家本人）各 +{stamina * 100f:0.#} 额外体力。");
         }
 
         /// <summary>舞王「跳舞」能力第二式：全场欢呼。舞王 cheerRadius 半径内的其他活着的角色
@@ -131,7 +131,7 @@ namespace RollOfTheScout
             // including this host, plays the same emote; while it runs, OnEmotePlayed does not
             // force others in turn, so two Dancers in range do not force each other without end.
             _forcingDance = true;
-            try { target.photonView.RPC("RPCA_PlayRemove", RpcTarget.All, (object)danceName, true); }
+            try { target.photonView.RPC("RPCA_PlayRemove", RpcTarget.All, danceName, true); }
             finally { _forcingDance = false; }
 
             Plugin.Log.LogInfo("[RollOfTheScout] " + reason + "：强制 " + Nick(target) + " 跳舞（" + danceName + "）"
@@ -146,7 +146,7 @@ namespace RollOfTheScout
             bool interrupted = InterruptClimbing(target);
             // Same sequence as ForceDance, but with a fixed backflip emote, so it never depends on
             // the dance-name config.
-            target.photonView.RPC("RPCA_PlayRemove", RpcTarget.All, (object)"A_Scout_Emote_BackFlip", true);
+            target.photonView.RPC("RPCA_PlayRemove", RpcTarget.All, "A_Scout_Emote_BackFlip", true);
             Plugin.Log.LogInfo("[RollOfTheScout] " + reason + "：强制 " + Nick(target) + " 后空翻（A_Scout_Emote_BackFlip）"
                 + (interrupted ? "，已先打断攀爬" : "") + "。");
             return true;
@@ -303,13 +303,13 @@ namespace RollOfTheScout
             {
                 if (player != null && service != null && snapshot != null && snapshot.Data != null)
                 {
-                    var zdata = service.GetPlayerData(player);
-                    if (zdata != null)
+                    var playerData = service.GetPlayerData(player);
+                    if (playerData != null)
                     {
                         // The snapshot object itself is assigned, not a copy. Since the entry is
                         // removed just below, the snapshot is not reused.
-                        zdata.customizationData = snapshot.Data; // 恢复为原始款式的备份
-                        service.SetPlayerData(player, zdata);
+                        playerData.customizationData = snapshot.Data; // 恢复为原始款式的备份
+                        service.SetPlayerData(player, playerData);
                         Plugin.Log.LogInfo("[RollOfTheScout] 化身：" + who + " 已不是待皓，装扮已还原为原始款式。");
                     }
                 }
@@ -367,7 +367,7 @@ namespace RollOfTheScout
         private void RevertAllAvatars()
         {
             if (_avatarOriginals.Count == 0) return;
-            if (!Photon.Pun.PhotonNetwork.InRoom) return;
+            if (!PhotonNetwork.InRoom) return;
             var persist = GameHandler.GetService<PersistentPlayerDataService>();
             if (persist == null) return;
             // Iterates over a copy because RevertAvatar removes entries from _avatarOriginals.
@@ -395,19 +395,19 @@ namespace RollOfTheScout
                 // 岩壁攀爬。
                 if (target.data.isClimbing)
                 {
-                    target.photonView.RPC("StopClimbingRpc", RpcTarget.All, (object)0f);
+                    target.photonView.RPC("StopClimbingRpc", RpcTarget.All, 0f);
                     any = true;
                 }
                 // 绳索攀爬。
                 if (target.data.isRopeClimbing)
                 {
-                    target.photonView.RPC("StopRopeClimbingRpc", RpcTarget.All, (object)false);
+                    target.photonView.RPC("StopRopeClimbingRpc", RpcTarget.All, false);
                     any = true;
                 }
                 // 藤蔓攀爬。
                 if (target.data.isVineClimbing)
                 {
-                    target.photonView.RPC("StopVineClimbingRpc", RpcTarget.All, (object)false);
+                    target.photonView.RPC("StopVineClimbingRpc", RpcTarget.All, false);
                     any = true;
                 }
             }
@@ -779,13 +779,13 @@ namespace RollOfTheScout
             if (string.IsNullOrEmpty(text)) return;
 
             // Keep at most 5 toasts.
-            if (_toasts.Count >= 5)
+            if (_toasts.Count >= ToastMaxCount)
             {
                 _toasts.RemoveAt(0);
                 _toastExpiries.RemoveAt(0);
             }
             _toasts.Add(text);
-            _toastExpiries.Add(Time.time + 8f);
+            _toastExpiries.Add(Time.time + ToastDuration);
             // Bumping the version lets the display notice that the list changed.
             _toastVersion++;
 
@@ -831,7 +831,7 @@ namespace RollOfTheScout
             else                              // hold5s: open for 5 seconds on press
             {
                 // Pressing again during the 5 seconds restarts the timer, not adds to it.
-                if (keyDown) _classListPressUntil = Time.time + 5f;
+                if (keyDown) _classListPressUntil = Time.time + ClassListPressDuration;
             }
         }
     }
