@@ -22,7 +22,6 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             return;
         }
 
-        _ = _pollTimer;
         _pollTimer = 0f;
         // Class presence is sampled once per poll, so every handler in this pass sees the same
         // room roster even if a class changes while the loop runs.
@@ -39,8 +38,8 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
         List<Character> leadersRevived = null;
         foreach (Character character in characters)
         {
-            PhotonView photonView = ((MonoBehaviourPun)character).photonView;
-            if (!(photonView == null) && photonView.Owner != null)
+            PhotonView photonView = character.photonView;
+            if (photonView != null && photonView.Owner != null)
             {
                 string id = _ledger.IdOf(character);
                 bool wasDead;
@@ -83,7 +82,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
         // poll, fires the death or revive effects once per transition, then stores the new state.
         foreach (Character character in characters)
         {
-            PhotonView view = ((MonoBehaviourPun)character).photonView;
+            PhotonView view = character.photonView;
             if (view == null || view.Owner == null)
             {
                 continue;
