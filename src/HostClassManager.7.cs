@@ -198,7 +198,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
                     // on every death.
                     if (cooldown > 0f && !string.IsNullOrEmpty(doctorId) && _empathyCooldownUntil.TryGetValue(doctorId, out var until) && Time.time < until)
                     {
-                        Plugin.Log.LogInfo((object)string.Format("[RollOfTheScout] 共情：{0} 处于冷却中（剩 {1:0.#}s），本次不再受到损伤。", Nick(doctor), until - Time.time));
+                        Plugin.Log.LogInfo(string.Format("[RollOfTheScout] 共情：{0} 处于冷却中（剩 {1:0.#}s），本次不再受到损伤。", Nick(doctor), until - Time.time));
                     }
                     else
                     {
@@ -208,7 +208,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
                             _empathyCooldownUntil[doctorId] = Time.time + cooldown;
                         }
 
-                        Plugin.Log.LogInfo((object)string.Format("[RollOfTheScout] 共情：{0} 因队友死亡 +{1} 损伤", Nick(doctor), damage));
+                        Plugin.Log.LogInfo(string.Format("[RollOfTheScout] 共情：{0} 因队友死亡 +{1} 损伤", Nick(doctor), damage));
                     }
                 }
             }
@@ -237,7 +237,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
                     HostApi.BoostExtraStamina(necromancer, extraStamina);
                 }
 
-                Plugin.Log.LogInfo((object)string.Format("[RollOfTheScout] 亡灵：{0} 因有玩家死亡 诅咒-{1:0.#}、额外体力+{2:0.#}", Nick(necromancer), curseReduce * 100f, extraStamina * 100f));
+                Plugin.Log.LogInfo(string.Format("[RollOfTheScout] 亡灵：{0} 因有玩家死亡 诅咒-{1:0.#}、额外体力+{2:0.#}", Nick(necromancer), curseReduce * 100f, extraStamina * 100f));
             }
         }
 
@@ -279,7 +279,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
 
                     // The status is cast from a raw enum value; the log line names it as petrify.
                     HostApi.ApplyStatus(firefighter, (CharacterAfflictions.STATUSTYPE)13, petrify);
-                    Plugin.Log.LogInfo((object)string.Format("[RollOfTheScout] 尽职尽责：{0} 因有人类玩家死亡 石化+{1:0.#}", Nick(firefighter), petrify * 100f));
+                    Plugin.Log.LogInfo(string.Format("[RollOfTheScout] 尽职尽责：{0} 因有人类玩家死亡 石化+{1:0.#}", Nick(firefighter), petrify * 100f));
                 }
             }
         }
@@ -299,7 +299,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
                 if (_ledger.GetClass(necromancer) == ClassType.Necromancer)
                 {
                     HostApi.ApplyStatus(necromancer, CharacterAfflictions.STATUSTYPE.Curse, curse);
-                    Plugin.Log.LogInfo((object)("[RollOfTheScout] 亡灵：" + Nick(necromancer) + " 因有玩家复活为" + (asSkeleton ? "骷髅" : "人类") + " " + string.Format("诅咒{0:+0.#;-0.#;0}", curse * 100f)));
+                    Plugin.Log.LogInfo("[RollOfTheScout] 亡灵：" + Nick(necromancer) + " 因有玩家复活为" + (asSkeleton ? "骷髅" : "人类") + " " + string.Format("诅咒{0:+0.#;-0.#;0}", curse * 100f));
                 }
             }
         }
@@ -318,7 +318,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
                         if (_ledger.GetClass(miles) == ClassType.MilesSoul)
                         {
                             HostApi.ApplyStatus(miles, CharacterAfflictions.STATUSTYPE.Injury, injury);
-                            Plugin.Log.LogInfo((object)string.Format("[RollOfTheScout] 零号守则：{0} 因有玩家死亡 损伤+{1:0.#}", Nick(miles), injury * 100f));
+                            Plugin.Log.LogInfo(string.Format("[RollOfTheScout] 零号守则：{0} 因有玩家死亡 损伤+{1:0.#}", Nick(miles), injury * 100f));
                         }
                     }
                 }
@@ -398,7 +398,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             {
                 float bonus = gained * multiplier;
                 HostApi.BoostExtraStamina(character, bonus);
-                Plugin.Log.LogInfo((object)string.Format("[RollOfTheScout] 享受：{0} 受到负面状态 额外体力+{1:0.#}", Nick(character), bonus * 100f));
+                Plugin.Log.LogInfo(string.Format("[RollOfTheScout] 享受：{0} 受到负面状态 额外体力+{1:0.#}", Nick(character), bonus * 100f));
             }
         }
     }
@@ -413,7 +413,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
         {
             if (explorer.data != null && explorer.data.fullyPassedOut && !explorer.data.dead && _unbrokenSkipLogged.Add(id))
             {
-                Plugin.Log.LogInfo((object)("[RollOfTheScout] 不屈：" + Nick(explorer) + " 本局已用过，不再触发（[" + id + "]）。"));
+                Plugin.Log.LogInfo("[RollOfTheScout] 不屈：" + Nick(explorer) + " 本局已用过，不再触发（[" + id + "]）。");
             }
 
             return;
@@ -429,7 +429,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
         // character is still passed out.
         _unbrokenUsed.Add(id);
         HostApi.ClearAllNegativeStatuses(explorer);
-        Plugin.Log.LogInfo((object)("[RollOfTheScout] 不屈：" + Nick(explorer) + " 昏迷 → 已清除全部负面状态（本局限一次，已用掉，[" + id + "]）；" + string.Format("本局已用掉不屈的玩家数：{0}。", _unbrokenUsed.Count)));
+        Plugin.Log.LogInfo("[RollOfTheScout] 不屈：" + Nick(explorer) + " 昏迷 → 已清除全部负面状态（本局限一次，已用掉，[" + id + "]）；" + string.Format("本局已用掉不屈的玩家数：{0}。", _unbrokenUsed.Count));
     }
 
     /// <summary>
@@ -487,7 +487,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             }
         }
 
-        Plugin.Log.LogInfo((object)string.Format("[RollOfTheScout] 士气：领袖 {0} 死亡，{1} 名存活玩家受罚。", Nick(leader), _moraleTargets.Count));
+        Plugin.Log.LogInfo(string.Format("[RollOfTheScout] 士气：领袖 {0} 死亡，{1} 名存活玩家受罚。", Nick(leader), _moraleTargets.Count));
     }
 
     /// <summary>
@@ -566,7 +566,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             }
         }
 
-        Plugin.Log.LogInfo((object)(string.Format("[RollOfTheScout] 士气：领袖 {0} 复活，{1} 名玩家恢复", Nick(leader), restoredCount) + string.Format("（实际回退 诅咒 {0:0.#}、石化 {1}）。", curseTotal * 100f, petrifyTotal)));
+        Plugin.Log.LogInfo(string.Format("[RollOfTheScout] 士气：领袖 {0} 复活，{1} 名玩家恢复", Nick(leader), restoredCount) + string.Format("（实际回退 诅咒 {0:0.#}、石化 {1}）。", curseTotal * 100f, petrifyTotal));
         _moraleTargets.Clear();
         _moraleCurseBefore.Clear();
         _moralePetrifyBefore.Clear();
@@ -606,7 +606,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
         int petrify = HostApi.GetPetrify(character);
         _deathCurse[id] = curse;
         _deathPetrify[id] = petrify;
-        Plugin.Log.LogInfo((object)string.Format("[RollOfTheScout] {0}：{1} 诅咒 {2:0.#}、石化 {3}（复活后继承）。", reason, Nick(character), curse * 100f, petrify));
+        Plugin.Log.LogInfo(string.Format("[RollOfTheScout] {0}：{1} 诅咒 {2:0.#}、石化 {3}（复活后继承）。", reason, Nick(character), curse * 100f, petrify));
     }
 
     private void RestoreOnRevive(Character character)
@@ -662,7 +662,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             NextCheck = Time.time + 1.5f,
             Deadline = Time.time + PetrifyRestoreTimeout
         };
-        Plugin.Log.LogInfo((object)(string.Format("[RollOfTheScout] 复活继承：{0} 诅咒恢复至 {1:0.#}（{2:+0.#;-0.#;0}）、", Nick(character), targetCurse * 100f, curseDelta * 100f) + string.Format("石化目标 {0}（死亡时 {1}）。", targetPetrify, deathPetrify)));
+        Plugin.Log.LogInfo(string.Format("[RollOfTheScout] 复活继承：{0} 诅咒恢复至 {1:0.#}（{2:+0.#;-0.#;0}）、", Nick(character), targetCurse * 100f, curseDelta * 100f) + string.Format("石化目标 {0}（死亡时 {1}）。", targetPetrify, deathPetrify));
     }
 
     public void NotifyBeforeRevive(Character character)
@@ -705,14 +705,14 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
         {
             if (restore.Applied > 0)
             {
-                Plugin.Log.LogInfo((object)string.Format("[RollOfTheScout] {0}：{1} 石化已校正为 {2}（目标 {3}）。", restore.Reason, Nick(character), petrify, restore.Target));
+                Plugin.Log.LogInfo(string.Format("[RollOfTheScout] {0}：{1} 石化已校正为 {2}（目标 {3}）。", restore.Reason, Nick(character), petrify, restore.Target));
             }
 
             _petrifyRestores.Remove(id);
         }
         else if (!(Time.time < restore.Deadline))
         {
-            Plugin.Log.LogWarning((object)string.Format("[RollOfTheScout] {0}：{1} 石化校正超时（当前 {2} / 目标 {3}）。", restore.Reason, Nick(character), petrify, restore.Target));
+            Plugin.Log.LogWarning(string.Format("[RollOfTheScout] {0}：{1} 石化校正超时（当前 {2} / 目标 {3}）。", restore.Reason, Nick(character), petrify, restore.Target));
             _petrifyRestores.Remove(id);
         }
         else if (!(Time.time < restore.NextCheck))
@@ -724,7 +724,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             restore.NextCheck = Time.time + 1.5f;
             if (restore.Applied == 1)
             {
-                Plugin.Log.LogInfo((object)string.Format("[RollOfTheScout] {0}：{1} 石化 {2} → 设为 {3}。", restore.Reason, Nick(character), petrify, restore.Target));
+                Plugin.Log.LogInfo(string.Format("[RollOfTheScout] {0}：{1} 石化 {2} → 设为 {3}。", restore.Reason, Nick(character), petrify, restore.Target));
             }
         }
     }
@@ -739,7 +739,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
         GameObject gameObject = HostApi.SpawnTransientItem("Energy Drink");
         if (gameObject == null)
         {
-            Plugin.Log.LogWarning((object)("[RollOfTheScout] " + reason + "：生成能量饮料失败，" + Nick(character) + " 未获得加速。"));
+            Plugin.Log.LogWarning("[RollOfTheScout] " + reason + "：生成能量饮料失败，" + Nick(character) + " 未获得加速。");
             return;
         }
 
@@ -759,7 +759,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             RegisterEffectWatch(character, reason, (Affliction.AfflictionType)2, "加速", clearDrowsy);
         }
 
-        Plugin.Log.LogInfo((object)("[RollOfTheScout] " + reason + "：" + Nick(character) + " 获得加速（能量饮料）。"));
+        Plugin.Log.LogInfo("[RollOfTheScout] " + reason + "：" + Nick(character) + " 获得加速（能量饮料）。");
     }
 
     private void GrantInfiniteStamina(Character character, string reason)
@@ -767,7 +767,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
         GameObject gameObject = HostApi.SpawnTransientItem("Lollipop");
         if (gameObject == null)
         {
-            Plugin.Log.LogWarning((object)("[RollOfTheScout] " + reason + "：生成 Lollipop 失败，" + Nick(character) + " 未获得无限体力。"));
+            Plugin.Log.LogWarning("[RollOfTheScout] " + reason + "：生成 Lollipop 失败，" + Nick(character) + " 未获得无限体力。");
             return;
         }
 
@@ -795,7 +795,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             }
         }
 
-        Plugin.Log.LogInfo((object)("[RollOfTheScout] " + reason + "：" + Nick(character) + " 获得无限体力（Lollipop）。"));
+        Plugin.Log.LogInfo("[RollOfTheScout] " + reason + "：" + Nick(character) + " 获得无限体力（Lollipop）。");
     }
 
     private void RegisterEffectWatch(Character character, string reason, Affliction.AfflictionType type, string label, float clearAmount)
@@ -864,7 +864,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
 
                 if (watch.Elapsed >= 10f)
                 {
-                    Plugin.Log.LogWarning((object)("[RollOfTheScout] " + watch.Reason + "：未观察到 " + Nick(character) + " 的" + label + "生效，跳过困倦清除。"));
+                    Plugin.Log.LogWarning("[RollOfTheScout] " + watch.Reason + "：未观察到 " + Nick(character) + " 的" + label + "生效，跳过困倦清除。");
                     if (finished == null)
                     {
                         finished = new List<string>();
@@ -883,7 +883,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
                     HostApi.ApplyStatus(character, CharacterAfflictions.STATUSTYPE.Drowsy, 0f - clearDrowsyAmount);
                 }
 
-                Plugin.Log.LogInfo((object)(string.Format("[RollOfTheScout] {0}：{1} {2}结束（实测持续约 {3:0.#} 秒），", watch.Reason, Nick(character), label, watch.Elapsed) + string.Format("已清除困倦 {0:0.#} 点。", clearDrowsyAmount * 100f)));
+                Plugin.Log.LogInfo(string.Format("[RollOfTheScout] {0}：{1} {2}结束（实测持续约 {3:0.#} 秒），", watch.Reason, Nick(character), label, watch.Elapsed) + string.Format("已清除困倦 {0:0.#} 点。", clearDrowsyAmount * 100f));
                 if (finished == null)
                 {
                     finished = new List<string>();
@@ -893,7 +893,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             }
             else if (watch.Elapsed >= 180f)
             {
-                Plugin.Log.LogWarning((object)string.Format("[RollOfTheScout] {0}：{1} 的{2}监听超时（{3:0} 秒），放弃困倦清除。", watch.Reason, Nick(character), label, 180f));
+                Plugin.Log.LogWarning(string.Format("[RollOfTheScout] {0}：{1} 的{2}监听超时（{3:0} 秒），放弃困倦清除。", watch.Reason, Nick(character), label, 180f));
                 if (finished == null)
                 {
                     finished = new List<string>();
@@ -974,7 +974,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
                     }
                     else if (watch.Elapsed >= 10f)
                     {
-                        Plugin.Log.LogWarning((object)("[RollOfTheScout] " + reason + "：未观察到 " + Nick(character) + " 的无限体力生效，跳过困倦清除。"));
+                        Plugin.Log.LogWarning("[RollOfTheScout] " + reason + "：未观察到 " + Nick(character) + " 的无限体力生效，跳过困倦清除。");
                         done = true;
                     }
 
@@ -984,11 +984,11 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
                     {
                         watch.Phase = StaminaDrowsyPhase.WaitDrowsyAppear;
                         watch.PhaseElapsed = 0f;
-                        Plugin.Log.LogInfo((object)string.Format("[RollOfTheScout] {0}：{1} 无限体力结束（实测持续约 {2:0.#} 秒），开始等待其后续困倦叠加结束。", reason, Nick(character), watch.Elapsed));
+                        Plugin.Log.LogInfo(string.Format("[RollOfTheScout] {0}：{1} 无限体力结束（实测持续约 {2:0.#} 秒），开始等待其后续困倦叠加结束。", reason, Nick(character), watch.Elapsed));
                     }
                     else if (watch.Elapsed >= 180f)
                     {
-                        Plugin.Log.LogWarning((object)string.Format("[RollOfTheScout] {0}：{1} 的无限体力监听超时（{2:0} 秒），放弃困倦清除。", reason, Nick(character), 180f));
+                        Plugin.Log.LogWarning(string.Format("[RollOfTheScout] {0}：{1} 的无限体力监听超时（{2:0} 秒），放弃困倦清除。", reason, Nick(character), 180f));
                         done = true;
                     }
 
@@ -1015,7 +1015,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
                             HostApi.ApplyStatus(character, CharacterAfflictions.STATUSTYPE.Drowsy, 0f - clearAmount);
                         }
 
-                        Plugin.Log.LogInfo((object)string.Format("[RollOfTheScout] {0}：{1} 无限体力·持续困倦结束，已清除困倦 {2:0.#} 点。", reason, Nick(character), clearAmount * 100f));
+                        Plugin.Log.LogInfo(string.Format("[RollOfTheScout] {0}：{1} 无限体力·持续困倦结束，已清除困倦 {2:0.#} 点。", reason, Nick(character), clearAmount * 100f));
                         done = true;
                     }
                     else if (watch.PhaseElapsed >= DrowsyEndTimeout)
@@ -1025,7 +1025,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
                             HostApi.ApplyStatus(character, CharacterAfflictions.STATUSTYPE.Drowsy, 0f - clearAmount);
                         }
 
-                        Plugin.Log.LogWarning((object)string.Format("[RollOfTheScout] {0}：{1} 的持续困倦监听超时（{2:0} 秒），已兜底清除困倦 {3:0.#} 点。", reason, Nick(character), DrowsyEndTimeout, clearAmount * 100f));
+                        Plugin.Log.LogWarning(string.Format("[RollOfTheScout] {0}：{1} 的持续困倦监听超时（{2:0} 秒），已兜底清除困倦 {3:0.#} 点。", reason, Nick(character), DrowsyEndTimeout, clearAmount * 100f));
                         done = true;
                     }
 
