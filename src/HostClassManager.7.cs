@@ -277,8 +277,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
                         _dutyCooldownUntil[firefighterId] = Time.time + cooldown;
                     }
 
-                    // The status is cast from a raw enum value; the log line names it as petrify.
-                    HostApi.ApplyStatus(firefighter, (CharacterAfflictions.STATUSTYPE)13, petrify);
+                    HostApi.ApplyStatus(firefighter, CharacterAfflictions.STATUSTYPE.Petrify, petrify);
                     Plugin.Log.LogInfo(string.Format("[RollOfTheScout] 尽职尽责：{0} 因有人类玩家死亡 石化+{1:0.#}", Nick(firefighter), petrify * 100f));
                 }
             }
@@ -477,7 +476,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
 
                 if (petrifyAmount > 0f)
                 {
-                    HostApi.ApplyStatus(activeCharacter, (CharacterAfflictions.STATUSTYPE)13, petrifyAmount);
+                    HostApi.ApplyStatus(activeCharacter, CharacterAfflictions.STATUSTYPE.Petrify, petrifyAmount);
                 }
 
                 // Passing -1 makes GrantSprint fall back to the configured Explorer drowsy clear
@@ -659,7 +658,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
         _petrifyRestores[id] = new PetrifyRestore
         {
             Target = targetPetrify,
-            NextCheck = Time.time + 1.5f,
+            NextCheck = Time.time + PetrifyRecheckDelay,
             Deadline = Time.time + PetrifyRestoreTimeout
         };
         Plugin.Log.LogInfo(string.Format("[RollOfTheScout] 复活继承：{0} 诅咒恢复至 {1:0.#}（{2:+0.#;-0.#;0}）、", Nick(character), targetCurse * 100f, curseDelta * 100f) + string.Format("石化目标 {0}（死亡时 {1}）。", targetPetrify, deathPetrify));
@@ -721,7 +720,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             // first attempt is logged.
             HostApi.SetPetrify(character, restore.Target);
             restore.Applied++;
-            restore.NextCheck = Time.time + 1.5f;
+            restore.NextCheck = Time.time + PetrifyRecheckDelay;
             if (restore.Applied == 1)
             {
                 Plugin.Log.LogInfo(string.Format("[RollOfTheScout] {0}：{1} 石化 {2} → 设为 {3}。", restore.Reason, Nick(character), petrify, restore.Target));
@@ -756,7 +755,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
         StartCoroutine(DestroyAfter(gameObject, 1f));
         if (clearDrowsyAfter && clearDrowsy > 0f)
         {
-            RegisterEffectWatch(character, reason, (Affliction.AfflictionType)2, "加速", clearDrowsy);
+            RegisterEffectWatch(character, reason, Affliction.AfflictionType.FasterBoi, "加速", clearDrowsy);
         }
 
         Plugin.Log.LogInfo("[RollOfTheScout] " + reason + "：" + Nick(character) + " 获得加速（能量饮料）。");
@@ -862,7 +861,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
                     continue;
                 }
 
-                if (watch.Elapsed >= 10f)
+                if (watch.Elapsed >= SprintApplyTimeout)
                 {
                     Plugin.Log.LogWarning("[RollOfTheScout] " + watch.Reason + "：未观察到 " + Nick(character) + " 的" + label + "生效，跳过困倦清除。");
                     if (finished == null)
@@ -891,9 +890,9 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
 
                 finished.Add(entry.Key);
             }
-            else if (watch.Elapsed >= 180f)
+            else if (watch.Elapsed >= SprintEndTimeout)
             {
-                Plugin.Log.LogWarning(string.Format("[RollOfTheScout] {0}：{1} 的{2}监听超时（{3:0} 秒），放弃困倦清除。", watch.Reason, Nick(character), label, 180f));
+                Plugin.Log.LogWarning(string.Format("[RollOfTheScout] {0}：{1} 的{2}监听超时（{3:0} 秒），放弃困倦清除。", watch.Reason, Nick(character), label, SprintEndTimeout));
                 if (finished == null)
                 {
                     finished = new List<string>();
@@ -966,13 +965,13 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             switch (watch.Phase)
             {
                 case StaminaDrowsyPhase.WaitStamina:
-                    if (HasAffliction(character, (Affliction.AfflictionType)1))
+                    if (HasAffliction(character, Affliction.AfflictionType.InfiniteStamina))
                     {
                         watch.Phase = StaminaDrowsyPhase.WaitStaminaEnd;
                         watch.Elapsed = 0f;
                         watch.PhaseElapsed = 0f;
                     }
-                    else if (watch.Elapsed >= 10f)
+                    else if (watch.Elapsed >= StaminaApplyTimeout)
                     {
                         Plugin.Log.LogWarning("[RollOfTheScout] " + reason + "：未观察到 " + Nick(character) + " 的无限体力生效，跳过困倦清除。");
                         done = true;
@@ -980,21 +979,21 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
 
                     break;
                 case StaminaDrowsyPhase.WaitStaminaEnd:
-                    if (!HasAffliction(character, (Affliction.AfflictionType)1))
+                    if (!HasAffliction(character, Affliction.AfflictionType.InfiniteStamina))
                     {
                         watch.Phase = StaminaDrowsyPhase.WaitDrowsyAppear;
                         watch.PhaseElapsed = 0f;
                         Plugin.Log.LogInfo(string.Format("[RollOfTheScout] {0}：{1} 无限体力结束（实测持续约 {2:0.#} 秒），开始等待其后续困倦叠加结束。", reason, Nick(character), watch.Elapsed));
                     }
-                    else if (watch.Elapsed >= 180f)
+                    else if (watch.Elapsed >= StaminaEndTimeout)
                     {
-                        Plugin.Log.LogWarning(string.Format("[RollOfTheScout] {0}：{1} 的无限体力监听超时（{2:0} 秒），放弃困倦清除。", reason, Nick(character), 180f));
+                        Plugin.Log.LogWarning(string.Format("[RollOfTheScout] {0}：{1} 的无限体力监听超时（{2:0} 秒），放弃困倦清除。", reason, Nick(character), StaminaEndTimeout));
                         done = true;
                     }
 
                     break;
                 case StaminaDrowsyPhase.WaitDrowsyAppear:
-                    if (HasAffliction(character, (Affliction.AfflictionType)11))
+                    if (HasAffliction(character, Affliction.AfflictionType.AdjustDrowsyOverTime))
                     {
                         watch.Phase = StaminaDrowsyPhase.WaitDrowsyEnd;
                         watch.PhaseElapsed = 0f;
@@ -1008,7 +1007,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
 
                     break;
                 case StaminaDrowsyPhase.WaitDrowsyEnd:
-                    if (!HasAffliction(character, (Affliction.AfflictionType)11))
+                    if (!HasAffliction(character, Affliction.AfflictionType.AdjustDrowsyOverTime))
                     {
                         if (clearAmount > 0f)
                         {
