@@ -735,24 +735,24 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
     private void GrantSprint(Character character, string reason, bool clearDrowsyAfter = false, float clearAmount = -1f)
     {
         float clearDrowsy = ((clearAmount >= 0f) ? clearAmount : ModConfig.Explorer.DrowsyClearAmount.Value);
-        GameObject gameObject = HostApi.SpawnTransientItem("Energy Drink");
-        if (gameObject == null)
+        GameObject spawned = HostApi.SpawnTransientItem("Energy Drink");
+        if (spawned == null)
         {
             Plugin.Log.LogWarning("[RollOfTheScout] " + reason + "：生成能量饮料失败，" + Nick(character) + " 未获得加速。");
             return;
         }
 
-        Item component = gameObject.GetComponent<Item>();
-        if (component == null)
+        Item item = spawned.GetComponent<Item>();
+        if (item == null)
         {
             // An object without an Item component cannot be fed, so it is removed across the
             // network right away.
-            PhotonNetwork.Destroy(gameObject);
+            PhotonNetwork.Destroy(spawned);
             return;
         }
 
-        character.FeedItem(component);
-        StartCoroutine(DestroyAfter(gameObject, 1f));
+        character.FeedItem(item);
+        StartCoroutine(DestroyAfter(spawned, 1f));
         if (clearDrowsyAfter && clearDrowsy > 0f)
         {
             RegisterEffectWatch(character, reason, Affliction.AfflictionType.FasterBoi, "加速", clearDrowsy);
@@ -763,22 +763,22 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
 
     private void GrantInfiniteStamina(Character character, string reason)
     {
-        GameObject gameObject = HostApi.SpawnTransientItem("Lollipop");
-        if (gameObject == null)
+        GameObject spawned = HostApi.SpawnTransientItem("Lollipop");
+        if (spawned == null)
         {
             Plugin.Log.LogWarning("[RollOfTheScout] " + reason + "：生成 Lollipop 失败，" + Nick(character) + " 未获得无限体力。");
             return;
         }
 
-        Item component = gameObject.GetComponent<Item>();
-        if (component == null)
+        Item item = spawned.GetComponent<Item>();
+        if (item == null)
         {
-            PhotonNetwork.Destroy(gameObject);
+            PhotonNetwork.Destroy(spawned);
             return;
         }
 
-        character.FeedItem(component);
-        StartCoroutine(DestroyAfter(gameObject, 1f));
+        character.FeedItem(item);
+        StartCoroutine(DestroyAfter(spawned, 1f));
         // The watch is keyed by player id only, so granting again replaces an earlier watch and
         // restarts its phases.
         if (ModConfig.StandardBearer.StaminaDrowsyClearAmount.Value > 0f)
@@ -924,8 +924,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             return false;
         }
 
-        Affliction result;
-        return afflictions.HasAfflictionType(type, out result);
+        return afflictions.HasAfflictionType(type, out _);
     }
 
     /// <summary>
