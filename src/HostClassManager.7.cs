@@ -42,10 +42,9 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             if (photonView != null && photonView.Owner != null)
             {
                 string id = _ledger.IdOf(character);
-                bool wasDead;
                 // Only characters already tracked in _wasDead count; a leader seen for the first
                 // time has no previous state, so nothing is treated as a death or revival.
-                if (!string.IsNullOrEmpty(id) && _wasDead.TryGetValue(id, out wasDead) && _ledger.GetClass(character) == ClassType.Leader)
+                if (!string.IsNullOrEmpty(id) && _wasDead.TryGetValue(id, out bool wasDead) && _ledger.GetClass(character) == ClassType.Leader)
                 {
                     bool isDead = IsTrueDead(character);
                     if (!wasDead && isDead)
@@ -95,11 +94,9 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             }
 
             bool isDead = IsTrueDead(character);
-            bool storedDead;
-            bool wasDeadBefore = (_wasDead.TryGetValue(id, out storedDead) ? storedDead : false);
+            bool wasDeadBefore = _wasDead.TryGetValue(id, out bool storedDead) && storedDead;
             bool isSkeleton = IsSkeleton(character);
-            bool storedSkeleton;
-            bool wasSkeletonBefore = (_wasSkeleton.TryGetValue(id, out storedSkeleton) ? storedSkeleton : false);
+            bool wasSkeletonBefore = _wasSkeleton.TryGetValue(id, out bool storedSkeleton) && storedSkeleton;
             // A character with no stored entry is only recorded on this poll, so joining or first
             // appearing never counts as a death or a revival.
             if (_wasDead.ContainsKey(id))
@@ -229,7 +226,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
                 {
                     // Passes the configured amount as a negative curse, so a reduction of 0.1
                     // lowers curse by 0.1. The log multiplies by 100, so that shows as 10.
-                    HostApi.ApplyStatus(necromancer, CharacterAfflictions.STATUSTYPE.Curse, 0f - curseReduce);
+                    HostApi.ApplyStatus(necromancer, CharacterAfflictions.STATUSTYPE.Curse, -curseReduce);
                 }
 
                 if (extraStamina != 0f)
@@ -518,7 +515,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             if (curseAmount > 0f && _moraleCurseBefore.TryGetValue(id, out var curseBefore))
             {
                 float curseNow = HostApi.GetStatus(activeCharacter, CharacterAfflictions.STATUSTYPE.Curse);
-                curseDelta = Mathf.Clamp(curseBefore - curseNow, 0f - curseAmount, 0f);
+                curseDelta = Mathf.Clamp(curseBefore - curseNow, -curseAmount, 0f);
                 // Curse reductions smaller than 0.025 are dropped, so tiny drift is not written
                 // back.
                 if (curseDelta <= -0.025f)
@@ -879,7 +876,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             {
                 if (clearDrowsyAmount > 0f)
                 {
-                    HostApi.ApplyStatus(character, CharacterAfflictions.STATUSTYPE.Drowsy, 0f - clearDrowsyAmount);
+                    HostApi.ApplyStatus(character, CharacterAfflictions.STATUSTYPE.Drowsy, -clearDrowsyAmount);
                 }
 
                 Plugin.Log.LogInfo(string.Format("[RollOfTheScout] {0}：{1} {2}结束（实测持续约 {3:0.#} 秒），", watch.Reason, Nick(character), label, watch.Elapsed) + string.Format("已清除困倦 {0:0.#} 点。", clearDrowsyAmount * 100f));
@@ -1010,7 +1007,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
                     {
                         if (clearAmount > 0f)
                         {
-                            HostApi.ApplyStatus(character, CharacterAfflictions.STATUSTYPE.Drowsy, 0f - clearAmount);
+                            HostApi.ApplyStatus(character, CharacterAfflictions.STATUSTYPE.Drowsy, -clearAmount);
                         }
 
                         Plugin.Log.LogInfo(string.Format("[RollOfTheScout] {0}：{1} 无限体力·持续困倦结束，已清除困倦 {2:0.#} 点。", reason, Nick(character), clearAmount * 100f));
@@ -1020,7 +1017,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
                     {
                         if (clearAmount > 0f)
                         {
-                            HostApi.ApplyStatus(character, CharacterAfflictions.STATUSTYPE.Drowsy, 0f - clearAmount);
+                            HostApi.ApplyStatus(character, CharacterAfflictions.STATUSTYPE.Drowsy, -clearAmount);
                         }
 
                         Plugin.Log.LogWarning(string.Format("[RollOfTheScout] {0}：{1} 的持续困倦监听超时（{2:0} 秒），已兜底清除困倦 {3:0.#} 点。", reason, Nick(character), DrowsyEndTimeout, clearAmount * 100f));
