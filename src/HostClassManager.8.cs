@@ -112,8 +112,8 @@ namespace RollOfTheScout
 
             // 减毒（Doctor）：按间隔执行减毒。
             _poisonTimer += dt;
-            float poolIv = Mathf.Max(0.5f, ModConfig.Doctor.PoisonReduceInterval.Value);
-            if (_poisonTimer >= poolIv)
+            float poisonIv = Mathf.Max(0.5f, ModConfig.Doctor.PoisonReduceInterval.Value);
+            if (_poisonTimer >= poisonIv)
             {
                 _poisonTimer = 0f;
                 foreach (var character in characters)
@@ -173,15 +173,15 @@ namespace RollOfTheScout
 
             // 亡灵（Necromancer）—— 每 X 秒检测场上骷髅(Skeleton)玩家，为全部死灵发放 extraStamina。
             _necSkeletonStaminaTimer += dt;
-            float sStam = ModConfig.Necromancer.SkeletonStaminaIntervalSeconds.Value;
+            float skeletonStaminaIv = ModConfig.Necromancer.SkeletonStaminaIntervalSeconds.Value;
             // A zero or negative interval turns this Necromancer effect off. The timer is held at
             // zero so nothing builds up, and it cannot fire the moment the value turns positive
             // again. This is unlike the Max(1f) clamp the other roles use.
-            if (sStam <= 0f)
+            if (skeletonStaminaIv <= 0f)
             {
                 _necSkeletonStaminaTimer = 0f;
             }
-            else if (_necSkeletonStaminaTimer >= sStam)
+            else if (_necSkeletonStaminaTimer >= skeletonStaminaIv)
             {
                 _necSkeletonStaminaTimer = 0f;
                 int sk = CountSkeletonPlayers(characters);
@@ -206,12 +206,12 @@ namespace RollOfTheScout
 
             // 亡灵（Necromancer）—— 每 X 秒检测场上骷髅(Skeleton)玩家，为全部死灵调整自身诅咒。
             _necSkeletonCurseTimer += dt;
-            float sCurse = ModConfig.Necromancer.SkeletonCurseIntervalSeconds.Value;
-            if (sCurse <= 0f)
+            float skeletonCurseIv = ModConfig.Necromancer.SkeletonCurseIntervalSeconds.Value;
+            if (skeletonCurseIv <= 0f)
             {
                 _necSkeletonCurseTimer = 0f;
             }
-            else if (_necSkeletonCurseTimer >= sCurse)
+            else if (_necSkeletonCurseTimer >= skeletonCurseIv)
             {
                 _necSkeletonCurseTimer = 0f;
                 int sk = CountSkeletonPlayers(characters);
@@ -235,12 +235,12 @@ namespace RollOfTheScout
 
             // 亡灵（Necromancer）光环：按间隔触发。
             _necAuraTimer += dt;
-            float nAIv = ModConfig.Necromancer.AuraIntervalSeconds.Value;
-            if (nAIv <= 0f)
+            float auraIv = ModConfig.Necromancer.AuraIntervalSeconds.Value;
+            if (auraIv <= 0f)
             {
                 _necAuraTimer = 0f;
             }
-            else if (_necAuraTimer >= nAIv)
+            else if (_necAuraTimer >= auraIv)
             {
                 _necAuraTimer = 0f;
                 foreach (var character in characters)
@@ -253,12 +253,12 @@ namespace RollOfTheScout
 
             // 亡灵（Necromancer）光环无敌：按间隔发放。
             _necAuraInvincibleTimer += dt;
-            float nAInvIv = ModConfig.Necromancer.AuraSkeletonInvincibleIntervalSeconds.Value;
-            if (nAInvIv <= 0f)
+            float auraInvincibleIv = ModConfig.Necromancer.AuraSkeletonInvincibleIntervalSeconds.Value;
+            if (auraInvincibleIv <= 0f)
             {
                 _necAuraInvincibleTimer = 0f;
             }
-            else if (_necAuraInvincibleTimer >= nAInvIv)
+            else if (_necAuraInvincibleTimer >= auraInvincibleIv)
             {
                 _necAuraInvincibleTimer = 0f;
                 foreach (var character in characters)
@@ -303,15 +303,15 @@ namespace RollOfTheScout
                 _savageBananaTimer = 0f;
                 // The count is clamped to be at least zero. Together with the empty item id check,
                 // this skips the gift but still resets the timer.
-                int bcount = Mathf.Max(0, ModConfig.Savage.BananaCount.Value);
-                string bitemId = ModConfig.Savage.BananaItem.Value;
-                if (bcount > 0 && !string.IsNullOrEmpty(bitemId))
+                int bananaCount = Mathf.Max(0, ModConfig.Savage.BananaCount.Value);
+                string bananaItem = ModConfig.Savage.BananaItem.Value;
+                if (bananaCount > 0 && !string.IsNullOrEmpty(bananaItem))
                 {
                     foreach (var character in characters)
                     {
                         if (_ledger.GetClass(character) != ClassType.Savage) continue;
                         if (IsDead(character)) continue;
-                        GrantSavageBananas(character, bitemId, bcount);
+                        GrantSavageBananas(character, bananaItem, bananaCount);
                     }
                 }
             }
@@ -656,7 +656,6 @@ namespace RollOfTheScout
             }
 
             // 我全都要（Hamster）：负重达到阈值 → 每人按冷却最多一次加速
-            CharacterAfflictions.STATUSTYPE hamsterPoundsT = CharacterAfflictions.STATUSTYPE.Weight;
             // Hamster sprint has no shared timer. Each character has its own cooldown, stored by
             // id until Time.time passes it, and the cooldown is the interval floored at 1 second.
             float hamsterSprintIv = ModConfig.Hamster.SprintIntervalSeconds.Value;
@@ -669,7 +668,7 @@ namespace RollOfTheScout
                 {
                     if (_ledger.GetClass(character) != ClassType.Hamster) continue;
                     if (IsDead(character)) continue;
-                    float w = HostApi.GetStatus(character, hamsterPoundsT);
+                    float w = HostApi.GetStatus(character, CharacterAfflictions.STATUSTYPE.Weight);
                     // The 0.0125 margin lets a weight just under the threshold still count. For
                     // example, with the threshold at 0.50, a weight of 0.49 qualifies because 0.49
                     // + 0.0125 = 0.5025.
@@ -702,7 +701,7 @@ namespace RollOfTheScout
                     if (IsDead(character)) continue;
                     // A zero extra-stamina value skips each character, but the timer still resets.
                     if (ext == 0f) continue;
-                    float w = HostApi.GetStatus(character, hamsterPoundsT);
+                    float w = HostApi.GetStatus(character, CharacterAfflictions.STATUSTYPE.Weight);
                     // This uses the same 0.0125 threshold margin as the sprint check above.
                     if (w + 0.0125f < thr) continue;
                     HostApi.BoostExtraStamina(character, ext);
