@@ -195,7 +195,7 @@ namespace RollOfTheScout
                 case "净化":
                 {
                     List<Character> targets = HostApi.GetCharactersInRadius(c.Mage.Center, c.Radius);
-                    int burdens = 0;
+                    int cleansed = 0;
                     foreach (Character t in targets)
                     {
                         if (t == null || t.photonView == null) continue;
@@ -203,16 +203,16 @@ namespace RollOfTheScout
                         if (IsDead(t)) continue;
                         if (_ledger.GetClass(t) == ClassType.MilesSoul)
                         {
-                            string squadT = _ledger.IdOf(t);
-                            if (!string.IsNullOrEmpty(squadT))
+                            string targetId = _ledger.IdOf(t);
+                            if (!string.IsNullOrEmpty(targetId))
                             {
                                 // A MilesSoul target gets its curse-allow window stretched to one
                                 // second past the end of this cleanse. Max keeps a longer window
-                                // if one is already set. TryGetValue leaves curT at 0 when there
+                                // if one is already set. TryGetValue leaves current at 0 when there
                                 // is no entry, so the new value is simply until.
                                 float until = c.EndAt + 1f;
-                                _milesCurseAllowUntil.TryGetValue(squadT, out float curT);
-                                _milesCurseAllowUntil[squadT] = Mathf.Max(curT, until);
+                                _milesCurseAllowUntil.TryGetValue(targetId, out float current);
+                                _milesCurseAllowUntil[targetId] = Mathf.Max(current, until);
                             }
                         }
                         // Indices not listed in MageCurableIndices stay 0, which leaves those
@@ -220,11 +220,11 @@ namespace RollOfTheScout
                         float[] values = new float[15];
                         foreach (int i in MageCurableIndices) values[i] = -c.Amount;
                         HostApi.SendStatuses(t, values);
-                        burdens++;
+                        cleansed++;
                     }
                     // Amount is a fraction, and the log shows it ×100. For example, 0.05 prints as
                     // -5.
-                    Plugin.Log.LogInfo($"[RollOfTheScout] 魔法卷轴·净化：{Nick(c.Mage)} 为半径 {c.Radius:0.#} 米内 {burdens} 名玩家清除负面状态 -{c.Amount * 100f:0.#}。");
+                    Plugin.Log.LogInfo($"[RollOfTheScout] 魔法卷轴·净化：{Nick(c.Mage)} 为半径 {c.Radius:0.#} 米内 {cleansed} 名玩家清除负面状态 -{c.Amount * 100f:0.#}。");
                     break;
                 }
                 case "治愈":
@@ -248,7 +248,7 @@ namespace RollOfTheScout
                     // with an empty Item.
                     if (string.IsNullOrEmpty(c.Item)) break;
                     List<Character> targets = HostApi.GetCharactersInRadius(c.Mage.Center, c.Radius);
-                    int gravity = 0;
+                    int spawned = 0;
                     foreach (Character t in targets)
                     {
                         if (t == null || t.photonView == null) continue;
@@ -256,9 +256,9 @@ namespace RollOfTheScout
                         if (IsDead(t)) continue;
                         // The field is spawned 0.6 m below each target's center, under their feet.
                         SpawnMageAntiSphere(t.Center + Vector3.down * 0.6f, c.Item);
-                        gravity++;
+                        spawned++;
                     }
-                    Plugin.Log.LogInfo($"[RollOfTheScout] 魔法卷轴·反重：{Nick(c.Mage)} 为半径 {c.Radius:0.#} 米内 {gravity} 名玩家脚下生成反重力场（{c.Item}）。");
+                    Plugin.Log.LogInfo($"[RollOfTheScout] 魔法卷轴·反重：{Nick(c.Mage)} 为半径 {c.Radius:0.#} 米内 {spawned} 名玩家脚下生成反重力场（{c.Item}）。");
                     break;
                 }
             }
