@@ -7,7 +7,6 @@ using ExitGames.Client.Photon;
 using System.Collections.Generic;
 using System;
 using Peak;
-using RollOfTheScout;
 
 namespace RollOfTheScout
 {
@@ -59,8 +58,7 @@ namespace RollOfTheScout
             // The mage can be among the targets. With no living character at all, the tornado
             // spawns at the mage's own position.
             Vector3 pos = (aimAt != null) ? aimAt.Center : mage.Center;
-            bool ok = SpawnMageTornado(pos);
-            if (ok)
+            if (SpawnMageTornado(pos))
                 Plugin.Log.LogInfo((aimAt != null)
                     ? ("[RollOfTheScout] 黑魔法·天灾：" + Nick(mage) + " 在 " + Nick(aimAt) + " 处生成龙卷风。")
                     : ("[RollOfTheScout] 黑魔法·天灾：" + Nick(mage) + " 场上无其他存活玩家，在自己脚下生成龙卷风。"));
@@ -206,8 +204,7 @@ namespace RollOfTheScout
         private static List<Character> CollectRevivable(Character mage)
         {
             List<Character> result = new List<Character>();
-            System.Collections.Generic.IEnumerable<Character> active = HostApi.GetActiveCharacters();
-            foreach (Character character in active)
+            foreach (Character character in HostApi.GetActiveCharacters())
             {
                 if (character == null || character.photonView == null)
                     continue;
@@ -223,8 +220,7 @@ namespace RollOfTheScout
         private static Character PickRandomFarPlayer(Character mage, float minDist)
         {
             List<Character> candidates = new List<Character>();
-            System.Collections.Generic.IEnumerable<Character> active = HostApi.GetActiveCharacters();
-            foreach (Character character in active)
+            foreach (Character character in HostApi.GetActiveCharacters())
             {
                 if (character == mage)
                     continue;
@@ -271,9 +267,7 @@ namespace RollOfTheScout
                 return;
             if (string.IsNullOrEmpty(prefabName))
                 return;
-            ItemSlot outSlot;
-            bool ok = HostApi.GiveItemToInventorySlots(mage, prefabName, out outSlot);
-            if (!ok)
+            if (!HostApi.GiveItemToInventorySlots(mage, prefabName, out _))
             {
                 GameObject item = HostApi.SpawnItemAtFeet(mage, prefabName);
                 if (item != null)
@@ -611,7 +605,7 @@ namespace RollOfTheScout
             };
         }
 
-        private void DoNightColdOffset(System.Collections.Generic.List<Character> characters)
+        private void DoNightColdOffset(List<Character> characters)
         {
             // Every disabled or daytime exit clears the timer and the logged flag. That way the
             // next qualifying night starts a full interval from zero and logs once again.
