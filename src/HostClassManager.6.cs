@@ -431,9 +431,9 @@ namespace RollOfTheScout
 
         private IEnumerator AggroMageBeetle(GameObject go, Character target)
         {
-            // The first aggro attempt waits MilesUseDedupWindow. After that there are 4 attempts
+            // The first aggro attempt waits 0.3 s. After that there are 4 attempts
             // 0.4 s apart, so the last one comes about 1.2 s after the first.
-            yield return new WaitForSeconds(MilesUseDedupWindow);
+            yield return new WaitForSeconds(0.3f);
             for (int i = 0; i < 4; i++)
             {
                 // The loop stops early if the beetle was destroyed or the target is gone.
@@ -548,11 +548,11 @@ namespace RollOfTheScout
         private IEnumerator InitMageScoutmaster(GameObject go, Character mage, Vector3 pos, float chase)
         {
             PhotonView view = go.GetComponent<PhotonView>();
-            // The coroutine polls up to 12 times, MilesZeroPetrifySendInterval apart, for the
+            // The coroutine polls up to 12 times, 0.25 s apart, for the
             // PhotonView to appear, and stops if the object is destroyed meanwhile.
             for (int i = 0; i < 12 && view == null; i++)
             {
-                yield return new WaitForSeconds(MilesZeroPetrifySendInterval);
+                yield return new WaitForSeconds(0.25f);
                 if (go == null)
                     yield break;
                 view = go.GetComponent<PhotonView>();
