@@ -22,7 +22,6 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             return;
         }
 
-        _ = _pollTimer;
         _pollTimer = 0f;
         // Class presence is sampled once per poll, so every handler in this pass sees the same
         // room roster even if a class changes while the loop runs.
@@ -39,14 +38,13 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
         List<Character> leadersRevived = null;
         foreach (Character character in characters)
         {
-            PhotonView photonView = ((MonoBehaviourPun)character).photonView;
-            if (!(photonView == null) && photonView.Owner != null)
+            PhotonView photonView = character.photonView;
+            if (photonView != null && photonView.Owner != null)
             {
                 string id = _ledger.IdOf(character);
-                bool wasDead;
                 // Only characters already tracked in _wasDead count; a leader seen for the first
                 // time has no previous state, so nothing is treated as a death or revival.
-                if (!string.IsNullOrEmpty(id) && _wasDead.TryGetValue(id, out wasDead) && _ledger.GetClass(character) == ClassType.Leader)
+                if (!string.IsNullOrEmpty(id) && _wasDead.TryGetValue(id, out bool wasDead) && _ledger.GetClass(character) == ClassType.Leader)
                 {
                     bool isDead = IsTrueDead(character);
                     if (!wasDead && isDead)
@@ -83,7 +81,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
         // poll, fires the death or revive effects once per transition, then stores the new state.
         foreach (Character character in characters)
         {
-            PhotonView view = ((MonoBehaviourPun)character).photonView;
+            PhotonView view = character.photonView;
             if (view == null || view.Owner == null)
             {
                 continue;
@@ -96,11 +94,9 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             }
 
             bool isDead = IsTrueDead(character);
-            bool storedDead;
-            bool wasDeadBefore = (_wasDead.TryGetValue(id, out storedDead) ? storedDead : false);
+            bool wasDeadBefore = _wasDead.TryGetValue(id, out bool storedDead) && storedDead;
             bool isSkeleton = IsSkeleton(character);
-            bool storedSkeleton;
-            bool wasSkeletonBefore = (_wasSkeleton.TryGetValue(id, out storedSkeleton) ? storedSkeleton : false);
+            bool wasSkeletonBefore = _wasSkeleton.TryGetValue(id, out bool storedSkeleton) && storedSkeleton;
             // A character with no stored entry is only recorded on this poll, so joining or first
             // appearing never counts as a death or a revival.
             if (_wasDead.ContainsKey(id))
@@ -199,7 +195,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
                     // on every death.
                     if (cooldown > 0f && !string.IsNullOrEmpty(doctorId) && _empathyCooldownUntil.TryGetValue(doctorId, out var until) && Time.time < until)
                     {
-                        Plugin.Log.LogInfo((object)string.Format("[RollOfTheScout] 共情：{0} 处于冷却中（剩 {1:0.#}s），本次不再受到损伤。", Nick(doctor), until - Time.time));
+                        Plugin.Log.LogInfo(string.Format("[RollOfTheScout] 共情：{0} 处于冷却中（剩 {1:0.#}s），本次不再受到损伤。", Nick(doctor), until - Time.time));
                     }
                     else
                     {
@@ -209,7 +205,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
                             _empathyCooldownUntil[doctorId] = Time.time + cooldown;
                         }
 
-                        Plugin.Log.LogInfo((object)string.Format("[RollOfTheScout] 共情：{0} 因队友死亡 +{1} 损伤", Nick(doctor), damage));
+                        Plugin.Log.LogInfo(string.Format("[RollOfTheScout] 共情：{0} 因队友死亡 +{1} 损伤", Nick(doctor), damage));
                     }
                 }
             }
@@ -230,7 +226,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
                 {
                     // Passes the configured amount as a negative curse, so a reduction of 0.1
                     // lowers curse by 0.1. The log multiplies by 100, so that shows as 10.
-                    HostApi.ApplyStatus(necromancer, CharacterAfflictions.STATUSTYPE.Curse, 0f - curseReduce);
+                    HostApi.ApplyStatus(necromancer, CharacterAfflictions.STATUSTYPE.Curse, -curseReduce);
                 }
 
                 if (extraStamina != 0f)
@@ -238,7 +234,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
                     HostApi.BoostExtraStamina(necromancer, extraStamina);
                 }
 
-                Plugin.Log.LogInfo((object)string.Format("[RollOfTheScout] 亡灵：{0} 因有玩家死亡 诅咒-{1:0.#}、额外体力+{2:0.#}", Nick(necromancer), curseReduce * 100f, extraStamina * 100f));
+                Plugin.Log.LogInfo(string.Format("[RollOfTheScout] 亡灵：{0} 因有玩家死亡 诅咒-{1:0.#}、额外体力+{2:0.#}", Nick(necromancer), curseReduce * 100f, extraStamina * 100f));
             }
         }
 
@@ -278,9 +274,8 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
                         _dutyCooldownUntil[firefighterId] = Time.time + cooldown;
                     }
 
-                    // The status is cast from a raw enum value; the log line names it as petrify.
-                    HostApi.ApplyStatus(firefighter, (CharacterAfflictions.STATUSTYPE)13, petrify);
-                    Plugin.Log.LogInfo((object)string.Format("[RollOfTheScout] 尽职尽责：{0} 因有人类玩家死亡 石化+{1:0.#}", Nick(firefighter), petrify * 100f));
+                    HostApi.ApplyStatus(firefighter, CharacterAfflictions.STATUSTYPE.Petrify, petrify);
+                    Plugin.Log.LogInfo(string.Format("[RollOfTheScout] 尽职尽责：{0} 因有人类玩家死亡 石化+{1:0.#}", Nick(firefighter), petrify * 100f));
                 }
             }
         }
@@ -300,7 +295,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
                 if (_ledger.GetClass(necromancer) == ClassType.Necromancer)
                 {
                     HostApi.ApplyStatus(necromancer, CharacterAfflictions.STATUSTYPE.Curse, curse);
-                    Plugin.Log.LogInfo((object)("[RollOfTheScout] 亡灵：" + Nick(necromancer) + " 因有玩家复活为" + (asSkeleton ? "骷髅" : "人类") + " " + string.Format("诅咒{0:+0.#;-0.#;0}", curse * 100f)));
+                    Plugin.Log.LogInfo("[RollOfTheScout] 亡灵：" + Nick(necromancer) + " 因有玩家复活为" + (asSkeleton ? "骷髅" : "人类") + " " + string.Format("诅咒{0:+0.#;-0.#;0}", curse * 100f));
                 }
             }
         }
@@ -319,7 +314,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
                         if (_ledger.GetClass(miles) == ClassType.MilesSoul)
                         {
                             HostApi.ApplyStatus(miles, CharacterAfflictions.STATUSTYPE.Injury, injury);
-                            Plugin.Log.LogInfo((object)string.Format("[RollOfTheScout] 零号守则：{0} 因有玩家死亡 损伤+{1:0.#}", Nick(miles), injury * 100f));
+                            Plugin.Log.LogInfo(string.Format("[RollOfTheScout] 零号守则：{0} 因有玩家死亡 损伤+{1:0.#}", Nick(miles), injury * 100f));
                         }
                     }
                 }
@@ -399,7 +394,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             {
                 float bonus = gained * multiplier;
                 HostApi.BoostExtraStamina(character, bonus);
-                Plugin.Log.LogInfo((object)string.Format("[RollOfTheScout] 享受：{0} 受到负面状态 额外体力+{1:0.#}", Nick(character), bonus * 100f));
+                Plugin.Log.LogInfo(string.Format("[RollOfTheScout] 享受：{0} 受到负面状态 额外体力+{1:0.#}", Nick(character), bonus * 100f));
             }
         }
     }
@@ -414,7 +409,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
         {
             if (explorer.data != null && explorer.data.fullyPassedOut && !explorer.data.dead && _unbrokenSkipLogged.Add(id))
             {
-                Plugin.Log.LogInfo((object)("[RollOfTheScout] 不屈：" + Nick(explorer) + " 本局已用过，不再触发（[" + id + "]）。"));
+                Plugin.Log.LogInfo("[RollOfTheScout] 不屈：" + Nick(explorer) + " 本局已用过，不再触发（[" + id + "]）。");
             }
 
             return;
@@ -430,7 +425,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
         // character is still passed out.
         _unbrokenUsed.Add(id);
         HostApi.ClearAllNegativeStatuses(explorer);
-        Plugin.Log.LogInfo((object)("[RollOfTheScout] 不屈：" + Nick(explorer) + " 昏迷 → 已清除全部负面状态（本局限一次，已用掉，[" + id + "]）；" + string.Format("本局已用掉不屈的玩家数：{0}。", _unbrokenUsed.Count)));
+        Plugin.Log.LogInfo("[RollOfTheScout] 不屈：" + Nick(explorer) + " 昏迷 → 已清除全部负面状态（本局限一次，已用掉，[" + id + "]）；" + string.Format("本局已用掉不屈的玩家数：{0}。", _unbrokenUsed.Count));
     }
 
     /// <summary>
@@ -478,7 +473,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
 
                 if (petrifyAmount > 0f)
                 {
-                    HostApi.ApplyStatus(activeCharacter, (CharacterAfflictions.STATUSTYPE)13, petrifyAmount);
+                    HostApi.ApplyStatus(activeCharacter, CharacterAfflictions.STATUSTYPE.Petrify, petrifyAmount);
                 }
 
                 // Passing -1 makes GrantSprint fall back to the configured Explorer drowsy clear
@@ -488,7 +483,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             }
         }
 
-        Plugin.Log.LogInfo((object)string.Format("[RollOfTheScout] 士气：领袖 {0} 死亡，{1} 名存活玩家受罚。", Nick(leader), _moraleTargets.Count));
+        Plugin.Log.LogInfo(string.Format("[RollOfTheScout] 士气：领袖 {0} 死亡，{1} 名存活玩家受罚。", Nick(leader), _moraleTargets.Count));
     }
 
     /// <summary>
@@ -520,7 +515,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             if (curseAmount > 0f && _moraleCurseBefore.TryGetValue(id, out var curseBefore))
             {
                 float curseNow = HostApi.GetStatus(activeCharacter, CharacterAfflictions.STATUSTYPE.Curse);
-                curseDelta = Mathf.Clamp(curseBefore - curseNow, 0f - curseAmount, 0f);
+                curseDelta = Mathf.Clamp(curseBefore - curseNow, -curseAmount, 0f);
                 // Curse reductions smaller than 0.025 are dropped, so tiny drift is not written
                 // back.
                 if (curseDelta <= -0.025f)
@@ -567,7 +562,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             }
         }
 
-        Plugin.Log.LogInfo((object)(string.Format("[RollOfTheScout] 士气：领袖 {0} 复活，{1} 名玩家恢复", Nick(leader), restoredCount) + string.Format("（实际回退 诅咒 {0:0.#}、石化 {1}）。", curseTotal * 100f, petrifyTotal)));
+        Plugin.Log.LogInfo(string.Format("[RollOfTheScout] 士气：领袖 {0} 复活，{1} 名玩家恢复", Nick(leader), restoredCount) + string.Format("（实际回退 诅咒 {0:0.#}、石化 {1}）。", curseTotal * 100f, petrifyTotal));
         _moraleTargets.Clear();
         _moraleCurseBefore.Clear();
         _moralePetrifyBefore.Clear();
@@ -607,7 +602,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
         int petrify = HostApi.GetPetrify(character);
         _deathCurse[id] = curse;
         _deathPetrify[id] = petrify;
-        Plugin.Log.LogInfo((object)string.Format("[RollOfTheScout] {0}：{1} 诅咒 {2:0.#}、石化 {3}（复活后继承）。", reason, Nick(character), curse * 100f, petrify));
+        Plugin.Log.LogInfo(string.Format("[RollOfTheScout] {0}：{1} 诅咒 {2:0.#}、石化 {3}（复活后继承）。", reason, Nick(character), curse * 100f, petrify));
     }
 
     private void RestoreOnRevive(Character character)
@@ -660,10 +655,10 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
         _petrifyRestores[id] = new PetrifyRestore
         {
             Target = targetPetrify,
-            NextCheck = Time.time + 1.5f,
+            NextCheck = Time.time + PetrifyRecheckDelay,
             Deadline = Time.time + PetrifyRestoreTimeout
         };
-        Plugin.Log.LogInfo((object)(string.Format("[RollOfTheScout] 复活继承：{0} 诅咒恢复至 {1:0.#}（{2:+0.#;-0.#;0}）、", Nick(character), targetCurse * 100f, curseDelta * 100f) + string.Format("石化目标 {0}（死亡时 {1}）。", targetPetrify, deathPetrify)));
+        Plugin.Log.LogInfo(string.Format("[RollOfTheScout] 复活继承：{0} 诅咒恢复至 {1:0.#}（{2:+0.#;-0.#;0}）、", Nick(character), targetCurse * 100f, curseDelta * 100f) + string.Format("石化目标 {0}（死亡时 {1}）。", targetPetrify, deathPetrify));
     }
 
     public void NotifyBeforeRevive(Character character)
@@ -706,14 +701,14 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
         {
             if (restore.Applied > 0)
             {
-                Plugin.Log.LogInfo((object)string.Format("[RollOfTheScout] {0}：{1} 石化已校正为 {2}（目标 {3}）。", restore.Reason, Nick(character), petrify, restore.Target));
+                Plugin.Log.LogInfo(string.Format("[RollOfTheScout] {0}：{1} 石化已校正为 {2}（目标 {3}）。", restore.Reason, Nick(character), petrify, restore.Target));
             }
 
             _petrifyRestores.Remove(id);
         }
         else if (!(Time.time < restore.Deadline))
         {
-            Plugin.Log.LogWarning((object)string.Format("[RollOfTheScout] {0}：{1} 石化校正超时（当前 {2} / 目标 {3}）。", restore.Reason, Nick(character), petrify, restore.Target));
+            Plugin.Log.LogWarning(string.Format("[RollOfTheScout] {0}：{1} 石化校正超时（当前 {2} / 目标 {3}）。", restore.Reason, Nick(character), petrify, restore.Target));
             _petrifyRestores.Remove(id);
         }
         else if (!(Time.time < restore.NextCheck))
@@ -722,10 +717,10 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             // first attempt is logged.
             HostApi.SetPetrify(character, restore.Target);
             restore.Applied++;
-            restore.NextCheck = Time.time + 1.5f;
+            restore.NextCheck = Time.time + PetrifyRecheckDelay;
             if (restore.Applied == 1)
             {
-                Plugin.Log.LogInfo((object)string.Format("[RollOfTheScout] {0}：{1} 石化 {2} → 设为 {3}。", restore.Reason, Nick(character), petrify, restore.Target));
+                Plugin.Log.LogInfo(string.Format("[RollOfTheScout] {0}：{1} 石化 {2} → 设为 {3}。", restore.Reason, Nick(character), petrify, restore.Target));
             }
         }
     }
@@ -737,50 +732,50 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
     private void GrantSprint(Character character, string reason, bool clearDrowsyAfter = false, float clearAmount = -1f)
     {
         float clearDrowsy = ((clearAmount >= 0f) ? clearAmount : ModConfig.Explorer.DrowsyClearAmount.Value);
-        GameObject gameObject = HostApi.SpawnTransientItem("Energy Drink");
-        if (gameObject == null)
+        GameObject spawned = HostApi.SpawnTransientItem("Energy Drink");
+        if (spawned == null)
         {
-            Plugin.Log.LogWarning((object)("[RollOfTheScout] " + reason + "：生成能量饮料失败，" + Nick(character) + " 未获得加速。"));
+            Plugin.Log.LogWarning("[RollOfTheScout] " + reason + "：生成能量饮料失败，" + Nick(character) + " 未获得加速。");
             return;
         }
 
-        Item component = gameObject.GetComponent<Item>();
-        if (component == null)
+        Item item = spawned.GetComponent<Item>();
+        if (item == null)
         {
             // An object without an Item component cannot be fed, so it is removed across the
             // network right away.
-            PhotonNetwork.Destroy(gameObject);
+            PhotonNetwork.Destroy(spawned);
             return;
         }
 
-        character.FeedItem(component);
-        StartCoroutine(DestroyAfter(gameObject, 1f));
+        character.FeedItem(item);
+        StartCoroutine(DestroyAfter(spawned, 1f));
         if (clearDrowsyAfter && clearDrowsy > 0f)
         {
-            RegisterEffectWatch(character, reason, (Affliction.AfflictionType)2, "加速", clearDrowsy);
+            RegisterEffectWatch(character, reason, Affliction.AfflictionType.FasterBoi, "加速", clearDrowsy);
         }
 
-        Plugin.Log.LogInfo((object)("[RollOfTheScout] " + reason + "：" + Nick(character) + " 获得加速（能量饮料）。"));
+        Plugin.Log.LogInfo("[RollOfTheScout] " + reason + "：" + Nick(character) + " 获得加速（能量饮料）。");
     }
 
     private void GrantInfiniteStamina(Character character, string reason)
     {
-        GameObject gameObject = HostApi.SpawnTransientItem("Lollipop");
-        if (gameObject == null)
+        GameObject spawned = HostApi.SpawnTransientItem("Lollipop");
+        if (spawned == null)
         {
-            Plugin.Log.LogWarning((object)("[RollOfTheScout] " + reason + "：生成 Lollipop 失败，" + Nick(character) + " 未获得无限体力。"));
+            Plugin.Log.LogWarning("[RollOfTheScout] " + reason + "：生成 Lollipop 失败，" + Nick(character) + " 未获得无限体力。");
             return;
         }
 
-        Item component = gameObject.GetComponent<Item>();
-        if (component == null)
+        Item item = spawned.GetComponent<Item>();
+        if (item == null)
         {
-            PhotonNetwork.Destroy(gameObject);
+            PhotonNetwork.Destroy(spawned);
             return;
         }
 
-        character.FeedItem(component);
-        StartCoroutine(DestroyAfter(gameObject, 1f));
+        character.FeedItem(item);
+        StartCoroutine(DestroyAfter(spawned, 1f));
         // The watch is keyed by player id only, so granting again replaces an earlier watch and
         // restarts its phases.
         if (ModConfig.StandardBearer.StaminaDrowsyClearAmount.Value > 0f)
@@ -796,7 +791,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             }
         }
 
-        Plugin.Log.LogInfo((object)("[RollOfTheScout] " + reason + "：" + Nick(character) + " 获得无限体力（Lollipop）。"));
+        Plugin.Log.LogInfo("[RollOfTheScout] " + reason + "：" + Nick(character) + " 获得无限体力（Lollipop）。");
     }
 
     private void RegisterEffectWatch(Character character, string reason, Affliction.AfflictionType type, string label, float clearAmount)
@@ -863,9 +858,9 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
                     continue;
                 }
 
-                if (watch.Elapsed >= 10f)
+                if (watch.Elapsed >= SprintApplyTimeout)
                 {
-                    Plugin.Log.LogWarning((object)("[RollOfTheScout] " + watch.Reason + "：未观察到 " + Nick(character) + " 的" + label + "生效，跳过困倦清除。"));
+                    Plugin.Log.LogWarning("[RollOfTheScout] " + watch.Reason + "：未观察到 " + Nick(character) + " 的" + label + "生效，跳过困倦清除。");
                     if (finished == null)
                     {
                         finished = new List<string>();
@@ -881,10 +876,10 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             {
                 if (clearDrowsyAmount > 0f)
                 {
-                    HostApi.ApplyStatus(character, CharacterAfflictions.STATUSTYPE.Drowsy, 0f - clearDrowsyAmount);
+                    HostApi.ApplyStatus(character, CharacterAfflictions.STATUSTYPE.Drowsy, -clearDrowsyAmount);
                 }
 
-                Plugin.Log.LogInfo((object)(string.Format("[RollOfTheScout] {0}：{1} {2}结束（实测持续约 {3:0.#} 秒），", watch.Reason, Nick(character), label, watch.Elapsed) + string.Format("已清除困倦 {0:0.#} 点。", clearDrowsyAmount * 100f)));
+                Plugin.Log.LogInfo(string.Format("[RollOfTheScout] {0}：{1} {2}结束（实测持续约 {3:0.#} 秒），", watch.Reason, Nick(character), label, watch.Elapsed) + string.Format("已清除困倦 {0:0.#} 点。", clearDrowsyAmount * 100f));
                 if (finished == null)
                 {
                     finished = new List<string>();
@@ -892,9 +887,9 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
 
                 finished.Add(entry.Key);
             }
-            else if (watch.Elapsed >= 180f)
+            else if (watch.Elapsed >= SprintEndTimeout)
             {
-                Plugin.Log.LogWarning((object)string.Format("[RollOfTheScout] {0}：{1} 的{2}监听超时（{3:0} 秒），放弃困倦清除。", watch.Reason, Nick(character), label, 180f));
+                Plugin.Log.LogWarning(string.Format("[RollOfTheScout] {0}：{1} 的{2}监听超时（{3:0} 秒），放弃困倦清除。", watch.Reason, Nick(character), label, SprintEndTimeout));
                 if (finished == null)
                 {
                     finished = new List<string>();
@@ -926,8 +921,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             return false;
         }
 
-        Affliction result;
-        return afflictions.HasAfflictionType(type, out result);
+        return afflictions.HasAfflictionType(type, out _);
     }
 
     /// <summary>
@@ -967,35 +961,35 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             switch (watch.Phase)
             {
                 case StaminaDrowsyPhase.WaitStamina:
-                    if (HasAffliction(character, (Affliction.AfflictionType)1))
+                    if (HasAffliction(character, Affliction.AfflictionType.InfiniteStamina))
                     {
                         watch.Phase = StaminaDrowsyPhase.WaitStaminaEnd;
                         watch.Elapsed = 0f;
                         watch.PhaseElapsed = 0f;
                     }
-                    else if (watch.Elapsed >= 10f)
+                    else if (watch.Elapsed >= StaminaApplyTimeout)
                     {
-                        Plugin.Log.LogWarning((object)("[RollOfTheScout] " + reason + "：未观察到 " + Nick(character) + " 的无限体力生效，跳过困倦清除。"));
+                        Plugin.Log.LogWarning("[RollOfTheScout] " + reason + "：未观察到 " + Nick(character) + " 的无限体力生效，跳过困倦清除。");
                         done = true;
                     }
 
                     break;
                 case StaminaDrowsyPhase.WaitStaminaEnd:
-                    if (!HasAffliction(character, (Affliction.AfflictionType)1))
+                    if (!HasAffliction(character, Affliction.AfflictionType.InfiniteStamina))
                     {
                         watch.Phase = StaminaDrowsyPhase.WaitDrowsyAppear;
                         watch.PhaseElapsed = 0f;
-                        Plugin.Log.LogInfo((object)string.Format("[RollOfTheScout] {0}：{1} 无限体力结束（实测持续约 {2:0.#} 秒），开始等待其后续困倦叠加结束。", reason, Nick(character), watch.Elapsed));
+                        Plugin.Log.LogInfo(string.Format("[RollOfTheScout] {0}：{1} 无限体力结束（实测持续约 {2:0.#} 秒），开始等待其后续困倦叠加结束。", reason, Nick(character), watch.Elapsed));
                     }
-                    else if (watch.Elapsed >= 180f)
+                    else if (watch.Elapsed >= StaminaEndTimeout)
                     {
-                        Plugin.Log.LogWarning((object)string.Format("[RollOfTheScout] {0}：{1} 的无限体力监听超时（{2:0} 秒），放弃困倦清除。", reason, Nick(character), 180f));
+                        Plugin.Log.LogWarning(string.Format("[RollOfTheScout] {0}：{1} 的无限体力监听超时（{2:0} 秒），放弃困倦清除。", reason, Nick(character), StaminaEndTimeout));
                         done = true;
                     }
 
                     break;
                 case StaminaDrowsyPhase.WaitDrowsyAppear:
-                    if (HasAffliction(character, (Affliction.AfflictionType)11))
+                    if (HasAffliction(character, Affliction.AfflictionType.AdjustDrowsyOverTime))
                     {
                         watch.Phase = StaminaDrowsyPhase.WaitDrowsyEnd;
                         watch.PhaseElapsed = 0f;
@@ -1009,24 +1003,24 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
 
                     break;
                 case StaminaDrowsyPhase.WaitDrowsyEnd:
-                    if (!HasAffliction(character, (Affliction.AfflictionType)11))
+                    if (!HasAffliction(character, Affliction.AfflictionType.AdjustDrowsyOverTime))
                     {
                         if (clearAmount > 0f)
                         {
-                            HostApi.ApplyStatus(character, CharacterAfflictions.STATUSTYPE.Drowsy, 0f - clearAmount);
+                            HostApi.ApplyStatus(character, CharacterAfflictions.STATUSTYPE.Drowsy, -clearAmount);
                         }
 
-                        Plugin.Log.LogInfo((object)string.Format("[RollOfTheScout] {0}：{1} 无限体力·持续困倦结束，已清除困倦 {2:0.#} 点。", reason, Nick(character), clearAmount * 100f));
+                        Plugin.Log.LogInfo(string.Format("[RollOfTheScout] {0}：{1} 无限体力·持续困倦结束，已清除困倦 {2:0.#} 点。", reason, Nick(character), clearAmount * 100f));
                         done = true;
                     }
                     else if (watch.PhaseElapsed >= DrowsyEndTimeout)
                     {
                         if (clearAmount > 0f)
                         {
-                            HostApi.ApplyStatus(character, CharacterAfflictions.STATUSTYPE.Drowsy, 0f - clearAmount);
+                            HostApi.ApplyStatus(character, CharacterAfflictions.STATUSTYPE.Drowsy, -clearAmount);
                         }
 
-                        Plugin.Log.LogWarning((object)string.Format("[RollOfTheScout] {0}：{1} 的持续困倦监听超时（{2:0} 秒），已兜底清除困倦 {3:0.#} 点。", reason, Nick(character), DrowsyEndTimeout, clearAmount * 100f));
+                        Plugin.Log.LogWarning(string.Format("[RollOfTheScout] {0}：{1} 的持续困倦监听超时（{2:0} 秒），已兜底清除困倦 {3:0.#} 点。", reason, Nick(character), DrowsyEndTimeout, clearAmount * 100f));
                         done = true;
                     }
 
