@@ -850,7 +850,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             return;
         }
         if (character == null
-            || ((MonoBehaviourPun)character).photonView == null)
+            || character.photonView == null)
         {
             return;
         }
@@ -880,13 +880,13 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             _pacifistKickCooldownUntil[pacifistId] = Time.time + cd;
         }
 
-        ((MonoBehaviourPun)character).photonView.RPC("RPCA_StopReaching", RpcTarget.All);
+        character.photonView.RPC("RPCA_StopReaching", RpcTarget.All);
 
         // Kick reach has a floor of 0.5 m, so a zero or negative config value still allows a kick.
         float kickDistance = Mathf.Max(0.5f, ModConfig.Pacifist.KickDistance.Value);
         float kickAngle = Mathf.Clamp(ModConfig.Pacifist.KickAngle.Value, 1f, 179f);
         Character victim = FindPacifistKickVictim(character, kickDistance, kickAngle);
-        ((MonoBehaviourPun)character).photonView.RPC(
+        character.photonView.RPC(
             "RPCA_KickImpact",
             RpcTarget.All,
             character.Center);
@@ -897,7 +897,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             float ragdoll = Mathf.Max(0f, ModConfig.Pacifist.KickRagdollSeconds.Value);
             if (ragdoll > 0f)
             {
-                ((MonoBehaviourPun)victim).photonView.RPC(
+                victim.photonView.RPC(
                     "RPCA_Fall",
                     RpcTarget.All,
                     ragdoll,
