@@ -342,7 +342,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
                 // at t=10.0, the joiner settles on the first frame at or after t=12.0.
                 _joinSoulAliveSince[id] = Time.time;
             }
-            else if (Time.time - since >= 2f)
+            else if (Time.time - since >= JoinSoulSettleSeconds)
             {
                 // Removing the id ends the wait and lets the grant passes treat the joiner like a
                 // player present from the start.
@@ -425,7 +425,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             _initialAttempts.TryGetValue(id, out var tries);
             // After 5 failed attempts the character is skipped for the rest of the run, which
             // stops the warning and the retries.
-            if (tries >= 5) continue; // 达到重试上限，避免持续刷屏
+            if (tries >= MaxGrantAttempts) continue; // 达到重试上限，避免持续刷屏
             if (!_initialGrantPlan.TryGetValue(id, out var plan))
             {
                 // 按配置数量从物品池中抽取。
@@ -476,7 +476,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             var id = _ledger.IdOf(c);
             if (string.IsNullOrEmpty(id) || _initialApplied.Contains(id) || IsDead(c)) continue;
             _initialAttempts.TryGetValue(id, out var tries);
-            if (tries >= 5) continue;
+            if (tries >= MaxGrantAttempts) continue;
             if (!_initialGrantPlan.TryGetValue(id, out var plan))
             {
                 // The plan holds daggers first, then blowguns, one entry per item. For example, 2
@@ -560,7 +560,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             var id = _ledger.IdOf(c);
             if (string.IsNullOrEmpty(id) || _initialApplied.Contains(id) || IsDead(c)) continue;
             _initialAttempts.TryGetValue(id, out var tries);
-            if (tries >= 5) continue;
+            if (tries >= MaxGrantAttempts) continue;
             // 初始背包不带物品。
             var equipped = 0;
             for (var i = 0; i < initialCount; i++)
@@ -596,7 +596,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             var id = _ledger.IdOf(c);
             if (string.IsNullOrEmpty(id) || _initialApplied.Contains(id) || IsDead(c)) continue;
             _initialAttempts.TryGetValue(id, out var tries);
-            if (tries >= 5) continue;
+            if (tries >= MaxGrantAttempts) continue;
 
             // A unique pick can return fewer items than requested when the pool is small. The draw
             // is made again on every attempt, because no plan is stored for this class.
@@ -640,7 +640,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             // 物品栏尚未初始化时不占用「本层」——等就绪后再发。
             if (!HostApi.IsInventoryReady(c)) continue;
             _levelGrantAttempts.TryGetValue(id, out var tries);
-            if (tries >= 5) continue;
+            if (tries >= MaxGrantAttempts) continue;
 
             var items = new List<string>();
             // For example, an amount of 3 builds three entries of the same item, which are placed
@@ -748,7 +748,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             // 物品栏未初始化就不发（避免被无效调用吞掉）。
             if (!HostApi.IsInventoryReady(c)) continue;
             _levelGrantAttempts.TryGetValue(id, out var tries);
-            if (tries >= 5) continue;
+            if (tries >= MaxGrantAttempts) continue;
 
             // 逐个放入当前空栏位，放不下就停止，未发满则在后续帧重试。
             var granted = 0;

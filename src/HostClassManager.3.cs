@@ -371,7 +371,7 @@ namespace RollOfTheScout
                 if (_narcissistSunscreenGuardUntil.TryGetValue(id, out float until) && Time.time < until) return;
                 // The 1.5 s window merges several notifications for one used-up bottle into a
                 // single reward.
-                _narcissistSunscreenGuardUntil[id] = Time.time + 1.5f;
+                _narcissistSunscreenGuardUntil[id] = Time.time + NarcissistSunscreenDedupWindow;
             }
 
             float stamina = ModConfig.Narcissist.RefinedStamina.Value;
@@ -771,7 +771,7 @@ namespace RollOfTheScout
             _initialCurse[id] = new InitialCurseGrant
             {
                 Target = curse,
-                NextCheck = Time.time + 2f,
+                NextCheck = Time.time + InitialCurseRecheckDelay,
                 Deadline = Time.time + 20f
             };
         }

@@ -34,7 +34,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
         // NextCheck wait, so a grant that runs out is dropped even between retries. Status changes
         // made on the owning client may never show on the host, so giving up here is expected and
         // not an error.
-        if (grant.Retries >= 2 || Time.time >= grant.Deadline)
+        if (grant.Retries >= InitialCurseMaxRetries || Time.time >= grant.Deadline)
         {
             Plugin.Log.LogWarning($"[RollOfTheScout] 开局诅咒校正结束：{Nick(character)} 主机可见 {now * 100f:0.#} / 目标 {grant.Target * 100f:0.#}" + "（客机未把该变化同步回主机时属正常现象）。");
             _initialCurse.Remove(id);
@@ -49,7 +49,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
 
         HostApi.SetStatusAbsolute(character, STATUSTYPE.Curse, grant.Target);
         grant.Retries++;
-        grant.NextCheck = Time.time + 2f;
+        grant.NextCheck = Time.time + InitialCurseRecheckDelay;
         Plugin.Log.LogInfo(
             $"[RollOfTheScout] 开局诅咒补发（第 {grant.Retries} 次）：{Nick(character)} 校正为 {grant.Target * 100f:0.#}");
     }
@@ -83,7 +83,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
         _petrifyRestores[id] = new PetrifyRestore
         {
             Target = target,
-            NextCheck = Time.time + 1.5f,
+            NextCheck = Time.time + PetrifyRecheckDelay,
             Deadline = Time.time + PetrifyRestoreTimeout,
             Reason = "开局石化"
         };
@@ -106,7 +106,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             }
 
             // After 5 failed attempts this character is no longer tried by this method.
-            if (_levelGrantAttempts.TryGetValue(id, out int attempts) && attempts >= 5)
+            if (_levelGrantAttempts.TryGetValue(id, out int attempts) && attempts >= MaxGrantAttempts)
             {
                 continue;
             }
@@ -172,7 +172,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
                 continue;
             }
 
-            if (_levelGrantAttempts.TryGetValue(id, out int attempts) && attempts >= 5)
+            if (_levelGrantAttempts.TryGetValue(id, out int attempts) && attempts >= MaxGrantAttempts)
             {
                 continue;
             }
@@ -242,7 +242,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
                 continue;
             }
 
-            if (_levelGrantAttempts.TryGetValue(id, out int attempts) && attempts >= 5)
+            if (_levelGrantAttempts.TryGetValue(id, out int attempts) && attempts >= MaxGrantAttempts)
             {
                 continue;
             }
@@ -602,7 +602,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
                 continue;
             }
 
-            if (_initialAttempts.TryGetValue(id, out int attempts) && attempts >= 5)
+            if (_initialAttempts.TryGetValue(id, out int attempts) && attempts >= MaxGrantAttempts)
             {
                 continue;
             }
@@ -658,7 +658,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
                 continue;
             }
 
-            if (_levelGrantAttempts.TryGetValue(id, out int attempts) && attempts >= 5)
+            if (_levelGrantAttempts.TryGetValue(id, out int attempts) && attempts >= MaxGrantAttempts)
             {
                 continue;
             }

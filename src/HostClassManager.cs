@@ -319,7 +319,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
         {
             return;
         }
-        _reclassGuardUntil[id] = Time.time + 0.5f;
+        _reclassGuardUntil[id] = Time.time + ReclassDedupWindow;
         int maxCount = ModConfig.General.ReclassCount.Value;
         _reclassUsed.TryGetValue(id, out var used);
         // The used count is checked against the configured ReclassCount before reassigning. It
@@ -451,7 +451,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             {
                 return;
             }
-            _savageEatGuardUntil[id] = Time.time + 0.5f;
+            _savageEatGuardUntil[id] = Time.time + SavageEatDedupWindow;
         }
         HostApi.ApplyStatus(character, CharacterAfflictions.STATUSTYPE.Injury, damage);
         Plugin.Log.LogInfo(string.Format("[RollOfTheScout] 野性未泯：{0} 食用了非自然食物（{1}），损伤+{2:0.#}", Nick(character), item.gameObject.name, damage * 100f));
@@ -621,7 +621,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
         {
             return;
         }
-        _memeGuardUntil[id] = Time.time + 0.5f;
+        _memeGuardUntil[id] = Time.time + MemeDedupWindow;
         ClassType oldType = _ledger.GetClass(character);
         // The class change is applied only if the ledger accepts the forced assignment; otherwise
         // nothing changes and the guard still holds for 0.5 seconds.
@@ -895,7 +895,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
         }
         // Repeat new-level notifications within 8 seconds (NewLevelCooldown) are ignored, so one
         // level transition that signals several times resets grants only once.
-        if (Time.time - _lastNewLevelTime < 8f)
+        if (Time.time - _lastNewLevelTime < NewLevelCooldown)
         {
             return;
         }
