@@ -475,15 +475,15 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
         }
         try
         {
-            if (item.itemTags.HasFlag((Item.ItemTags)2))
+            if (item.itemTags.HasFlag(Item.ItemTags.PackagedFood))
             {
                 return true;
             }
-            if (!ModConfig.Savage.CookedNaturalFoodTriggers.Value && !item.itemTags.HasFlag((Item.ItemTags)32))
+            if (!ModConfig.Savage.CookedNaturalFoodTriggers.Value && !item.itemTags.HasFlag(Item.ItemTags.GourmandRequirement))
             {
                 return false;
             }
-            if (item.GetData<IntItemData>((DataEntryKey)1)?.Value >= 1)
+            if (item.GetData<IntItemData>(DataEntryKey.Cooked)?.Value >= 1)
             {
                 return true;
             }
@@ -833,7 +833,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
                 }
                 if (deltaPetrify > 0f)
                 {
-                    HostApi.ApplyStatus(c2, (CharacterAfflictions.STATUSTYPE)13, deltaPetrify);
+                    HostApi.ApplyStatus(c2, CharacterAfflictions.STATUSTYPE.Petrify, deltaPetrify);
                 }
                 Plugin.Log.LogInfo(string.Format("[RollOfTheScout] 圣洁：死亡 {0} 人 / 存活 {1} 人（{2}领袖） → ", deathCount, aliveCount, includeLeader ? "含" : "不含") + string.Format("{0} 诅咒{1:+0.###;-0.###;+0}、石化+{2:0.###}", Nick(c2), deltaCurse, deltaPetrify));
             }
