@@ -47,7 +47,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
         _scoutAllyHungerTimer = 0f;
         _dancerDanceTimer = 0f;
         _daihaoVoiceTimer = 0f;
-        _daihaoSliplTimer = 0f;
+        _daihaoSlipTimer = 0f;
         _daihaoEggTimer = 0f;
         _daihaoEggStaminaTimer = 0f;
         _daihaoAllSameTimer = 0f;

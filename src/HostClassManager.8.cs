@@ -422,11 +422,11 @@ namespace RollOfTheScout
             }
 
             // 脚滑（Daihao 被动）：按间隔脚滑后空翻
-            _daihaoSliplTimer += dt;
+            _daihaoSlipTimer += dt;
             float slipIv = ModConfig.Daihao.SlipIntervalSeconds.Value;
-            if (slipIv > 0f && _daihaoSliplTimer >= slipIv)
+            if (slipIv > 0f && _daihaoSlipTimer >= slipIv)
             {
-                _daihaoSliplTimer = 0f;
+                _daihaoSlipTimer = 0f;
                 foreach (var character in characters)
                 {
                     if (_ledger.GetClass(character) != ClassType.Daihao) continue;

@@ -102,7 +102,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
 
     private float _daihaoVoiceTimer;
 
-    private float _daihaoSliplTimer;
+    private float _daihaoSlipTimer;
 
     private float _daihaoEggTimer;
 
