@@ -772,11 +772,11 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
                 }
             }
         }
-        foreach (Character c2 in HostApi.GetActiveCharacters())
+        foreach (Character c in HostApi.GetActiveCharacters())
         {
-            if (_ledger.GetClass(c2) == ClassType.MilesSoul)
+            if (_ledger.GetClass(c) == ClassType.MilesSoul)
             {
-                RecordMilesCurse(c2, 0f);
+                RecordMilesCurse(c, 0f);
             }
         }
         Plugin.Log.LogInfo(string.Format("[RollOfTheScout] 封印解放：童军领队的灵魂已解放，清除在场所有玩家的全部负面状态并 +{0:0.#} 额外体力。", extra * 100f));
@@ -811,16 +811,16 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
         float petrify = ModConfig.Leader.PetrifyPerDeath.Value;
         float reduce = ModConfig.Leader.CurseReducePerAlive.Value;
         bool includeLeader = ModConfig.Leader.CurseReduceIncludeLeader.Value;
-        foreach (Character c2 in all)
+        foreach (Character leader in all)
         {
-            if (_ledger.GetClass(c2) == ClassType.Leader)
+            if (_ledger.GetClass(leader) == ClassType.Leader)
             {
                 int aliveCount = 0;
-                foreach (Character c3 in all)
+                foreach (Character other in all)
                 {
                     // The alive count excludes the leader being evaluated unless
                     // CurseReduceIncludeLeader is set.
-                    if (!IsDead(c3) && (includeLeader || c3 != c2))
+                    if (!IsDead(other) && (includeLeader || other != leader))
                     {
                         aliveCount++;
                     }
@@ -829,13 +829,13 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
                 float deltaPetrify = deathCount * petrify;
                 if (!Mathf.Approximately(deltaCurse, 0f))
                 {
-                    HostApi.ApplyStatus(c2, CharacterAfflictions.STATUSTYPE.Curse, deltaCurse);
+                    HostApi.ApplyStatus(leader, CharacterAfflictions.STATUSTYPE.Curse, deltaCurse);
                 }
                 if (deltaPetrify > 0f)
                 {
-                    HostApi.ApplyStatus(c2, CharacterAfflictions.STATUSTYPE.Petrify, deltaPetrify);
+                    HostApi.ApplyStatus(leader, CharacterAfflictions.STATUSTYPE.Petrify, deltaPetrify);
                 }
-                Plugin.Log.LogInfo(string.Format("[RollOfTheScout] 圣洁：死亡 {0} 人 / 存活 {1} 人（{2}领袖） → ", deathCount, aliveCount, includeLeader ? "含" : "不含") + string.Format("{0} 诅咒{1:+0.###;-0.###;+0}、石化+{2:0.###}", Nick(c2), deltaCurse, deltaPetrify));
+                Plugin.Log.LogInfo(string.Format("[RollOfTheScout] 圣洁：死亡 {0} 人 / 存活 {1} 人（{2}领袖） → ", deathCount, aliveCount, includeLeader ? "含" : "不含") + string.Format("{0} 诅咒{1:+0.###;-0.###;+0}、石化+{2:0.###}", Nick(leader), deltaCurse, deltaPetrify));
             }
         }
         int extraMystical = ModConfig.Leader.DivineExtraMystical.Value;
@@ -860,18 +860,18 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
         }
         int inInventory = 0;
         int afterFire = 0;
-        foreach (Character c4 in HostApi.GetActiveCharacters())
+        foreach (Character leader in HostApi.GetActiveCharacters())
         {
-            if (_ledger.GetClass(c4) != ClassType.Leader)
+            if (_ledger.GetClass(leader) != ClassType.Leader)
             {
                 continue;
             }
             for (int i = 0; i < extraMystical; i++)
             {
-                if (HostApi.GiveRandomMysticalItemToInventory(c4, out var invName))
+                if (HostApi.GiveRandomMysticalItemToInventory(leader, out var invName))
                 {
                     inInventory++;
-                    Plugin.Log.LogInfo("[RollOfTheScout] 神启：" + Nick(c4) + " 的物品栏获得 " + invName);
+                    Plugin.Log.LogInfo("[RollOfTheScout] 神启：" + Nick(leader) + " 的物品栏获得 " + invName);
                     continue;
                 }
                 Item randomPrefab = HostApi.PickRandomMysticalPrefab();
@@ -881,7 +881,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
                     continue;
                 }
                 afterFire++;
-                Plugin.Log.LogInfo("[RollOfTheScout] 神启：" + Nick(c4) + " 物品栏已满，" + randomPrefab.name + " 已固定在篝火附近。");
+                Plugin.Log.LogInfo("[RollOfTheScout] 神启：" + Nick(leader) + " 物品栏已满，" + randomPrefab.name + " 已固定在篝火附近。");
             }
         }
         Plugin.Log.LogInfo(string.Format("[RollOfTheScout] 神启：全员存活，额外神秘物品 塞入物品栏 {0} 件 / 篝火固定 {1} 件。", inInventory, afterFire));
