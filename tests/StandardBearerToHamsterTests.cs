@@ -9,7 +9,7 @@ using static CharacterAfflictions;
 namespace RollOfTheScout.Tests
 {
     /// <summary>The main effect of each role: Standard Bearer to Hamster.</summary>
-    public class RolesPart2Tests
+    public class StandardBearerToHamsterTests
     {
         [Fact]
         public void StandardBearerFlagCleansesAtOnceAndBlessesAfterTheDelay()

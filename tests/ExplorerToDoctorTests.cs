@@ -8,7 +8,7 @@ using static CharacterAfflictions;
 namespace RollOfTheScout.Tests
 {
     /// <summary>Reclass, revive inheritance, night heat, and the Explorer, Leader, Logistician and Doctor.</summary>
-    public class RolesPart1aTests
+    public class ExplorerToDoctorTests
     {
         private static void Eat(Character c, string prefab) =>
             c.FeedItem(Host.Spawn(prefab, c.Center));

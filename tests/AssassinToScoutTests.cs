@@ -8,7 +8,7 @@ using static CharacterAfflictions;
 namespace RollOfTheScout.Tests
 {
     /// <summary>Assassin, Pandora, Necromancer, M, Savage and Scout.</summary>
-    public class RolesPart1bTests
+    public class AssassinToScoutTests
     {
         private static void PickUp(Character c, string name) => Host.Spawn(name).RequestPickup(c.photonView);
 

@@ -8,7 +8,7 @@ using static CharacterAfflictions;
 namespace RollOfTheScout.Tests
 {
     /// <summary>Roles: Firefighter, Narcissist, LoneWolf, Gunner and Band.</summary>
-    public class RolesPart3aTests
+    public class FirefighterToBandTests
     {
         private static Item Hold(Character c, string name)
         {

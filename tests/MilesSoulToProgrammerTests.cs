@@ -8,7 +8,7 @@ using static CharacterAfflictions;
 namespace RollOfTheScout.Tests
 {
     /// <summary>Miles soul, Qu, astronaut, Langwang and programmer.</summary>
-    public class RolesPart3bTests
+    public class MilesSoulToProgrammerTests
     {
         private static Item[] OnGround(string name) =>
             Object.FindObjectsOfType<Item>().Where(i => i.gameObject.name.StartsWith(name + "(")).ToArray();
