@@ -411,7 +411,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
         }
     }
 
-    private void EnsureCharacterEffects(List<Character> characters)
+    private void EnsureLogisticianItems(List<Character> characters)
     {
         // Only the Logistician class is handled here. A negative config value is treated as 0,
         // which disables the grant.

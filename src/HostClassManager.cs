@@ -989,7 +989,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             }
         }
         EnsureInitialStatuses(activeChars);
-        EnsureCharacterEffects(activeChars);
+        EnsureLogisticianItems(activeChars);
         EnsureAssassinItems(activeChars);
         EnsureChallengerItems(activeChars);
         EnsureMasterChefStove(activeChars);
