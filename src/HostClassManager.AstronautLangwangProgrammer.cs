@@ -117,7 +117,7 @@ namespace RollOfTheScout
 
             // 转化 2：拾取气球 / 气球花束直接消失
             if (ModConfig.Astronaut.FloatPickupDisappear.Value
-                && (prefab == "Balloon" || prefab == "BalloonBunch"))
+                && (prefab == ItemNames.Balloon || prefab == ItemNames.BalloonBunch))
             {
                 Plugin.Log.LogInfo("[RollOfTheScout] 轻飘飘：" + Nick(character) + " 拾取的 " + prefab + " 直接消失。");
                 // Returning true blocks the pickup, so the balloon is removed without anything
@@ -141,9 +141,9 @@ namespace RollOfTheScout
             float roll = UnityEngine.Random.value;
             string target;
             if (rpChance > 0f && roll < rpChance)
-                target = "Rocketpack";
+                target = ItemNames.Rocketpack;
             else if (jpChance > 0f && roll < rpChance + jpChance)
-                target = "Jetpack";
+                target = ItemNames.Jetpack;
             else
                 return false;
 

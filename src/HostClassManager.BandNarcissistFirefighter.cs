@@ -34,9 +34,9 @@ namespace RollOfTheScout
             foreach (Character c in characters)
             {
                 if (_ledger.GetClass(c) != ClassType.Band || IsDead(c)) continue;
-                int bugles = CountItemInInventory(c, "Bugle");                              // 小号
-                int horns = CountItemInInventory(c, "Bugle_Scoutmaster Variant");          // 号角
-                int magics = CountItemInInventory(c, "Bugle_Magic");                       // 友谊喇叭
+                int bugles = CountItemInInventory(c, ItemNames.Bugle);            // 小号
+                int horns = CountItemInInventory(c, ItemNames.BugleScoutmaster);  // 号角
+                int magics = CountItemInInventory(c, ItemNames.BugleMagic);       // 友谊喇叭
                 // Example: 2 bugles at 0.1, 1 horn at 0.2 and no magic bugle give 0.4. The log
                 // prints this ×100 as +40.
                 float stamina = bugles * baseStamina + horns * hornStamina + magics * magicStamina; // 身上小号、号角与友谊喇叭的叠加合计
@@ -222,7 +222,7 @@ namespace RollOfTheScout
             if (!ModConfig.Band.Enabled.Value) return;
             if (_ledger.GetClass(character) != ClassType.Band) return;
             if (string.IsNullOrEmpty(itemName)) return;
-            if (itemName != "Bugle" && itemName != "Bugle_Scoutmaster Variant" && itemName != "Bugle_Magic") return; // 小号/号角/友谊喇叭
+            if (itemName != ItemNames.Bugle && itemName != ItemNames.BugleScoutmaster && itemName != ItemNames.BugleMagic) return; // 小号/号角/友谊喇叭
 
             string id = _ledger.IdOf(character);
             if (string.IsNullOrEmpty(id)) return;
@@ -242,7 +242,7 @@ namespace RollOfTheScout
             }
 
             // 号角：自己额外体力，吹一次生效一次
-            if (itemName == "Bugle_Scoutmaster Variant")
+            if (itemName == ItemNames.BugleScoutmaster)
             {
                 float horn = ModConfig.Band.HornSelfExtraStamina.Value;
                 if (horn != 0f)
@@ -253,7 +253,7 @@ namespace RollOfTheScout
             }
 
             // 演奏·频率限制：冷却内的吹响不算（困倦阈值照计、号角的自身额外体力照给）
-            if (itemName != "Bugle") return; // 只有小号触发范围演奏
+            if (itemName != ItemNames.Bugle) return; // 只有小号触发范围演奏
             float cooldown = ModConfig.Band.BlowCooldown.Value;
             // Blows during the cooldown do not push it further. Only a blow that gets through sets
             // a new end time.

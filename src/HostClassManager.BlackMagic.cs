@@ -20,7 +20,7 @@ namespace RollOfTheScout
             // WarpFungus item instead and no swap happens.
             if (target == null)
             {
-                GiveMageItem(mage, "WarpFungus");
+                GiveMageItem(mage, ItemNames.WarpFungus);
                 Plugin.Log.LogInfo("[RollOfTheScout] 黑魔法·易位：" + Nick(mage) + " 附近没有 " +
                           minDist.ToString("0.#") + " 米外的玩家，改为获得 1 个曲迁菇。");
                 return;
@@ -65,7 +65,7 @@ namespace RollOfTheScout
             else
                 Plugin.Log.LogWarning("[RollOfTheScout] 黑魔法·天灾：" + Nick(mage) + " 龙卷风生成失败。");
             // The milk is fed and the balloons are tied whether or not the tornado spawned.
-            FeedTransientItem(mage, "FortifiedMilk", "黑魔法·天灾");
+            FeedTransientItem(mage, ItemNames.FortifiedMilk, "黑魔法·天灾");
 
             // 天灾保留气球：饮用秘制牛奶后身上一次性多绑 2 束（每束 3 个）
             TieBalloonBunches(mage, 2);
@@ -105,7 +105,7 @@ namespace RollOfTheScout
             }
 
             // The mage always gets the Beehive, even when no beetle spawned.
-            GiveMageItem(mage, "Beehive");
+            GiveMageItem(mage, ItemNames.Beehive);
             Plugin.Log.LogInfo(string.Format(
                 "[RollOfTheScout] 黑魔法·虫灾：{0} 为半径 {1:0.#} 米内 {2} 名玩家（含自己）头顶生成甲虫，自身获得 1 个蜂巢。",
                 Nick(mage), radius, spawned));
@@ -141,7 +141,7 @@ namespace RollOfTheScout
             }
 
             // The Mandrake and the self-curse apply whether or not a target was found.
-            GiveMageItem(mage, "Mandrake");
+            GiveMageItem(mage, ItemNames.Mandrake);
             if (selfCurse != 0f)
                 HostApi.ApplyStatus(mage, CharacterAfflictions.STATUSTYPE.Curse, selfCurse);
 
@@ -281,7 +281,7 @@ namespace RollOfTheScout
             // RPCA_InitTornado is never sent, and the log states the tornado then stays put
             // instead of drifting.
             PhotonView init = ResolveMageTornadoInitView();
-            GameObject obj = PhotonNetwork.Instantiate("Tornado", position, Quaternion.identity, 0);
+            GameObject obj = PhotonNetwork.Instantiate(ItemNames.Tornado, position, Quaternion.identity, 0);
             if (obj == null)
                 return false;
             PhotonView view = obj.GetComponent<PhotonView>();
@@ -368,7 +368,7 @@ namespace RollOfTheScout
             if (!string.IsNullOrEmpty(resolved))
                 candidates.Add(resolved);
             candidates.Add(configured);
-            candidates.Add("AntiSphere");
+            candidates.Add(ItemNames.AntiSphere);
             candidates.Add("0_Items/AntiSphere");
             candidates.Add("AntigravSphere");
             candidates.Add("AntiGravSphere");
@@ -533,7 +533,7 @@ namespace RollOfTheScout
             {
                 // The scoutmaster is created as a room object rather than one owned by the host
                 // player. Exceptions are caught so a failed spawn only logs a warning.
-                go = PhotonNetwork.InstantiateRoomObject("Character_Scoutmaster", pos, Quaternion.identity, 0);
+                go = PhotonNetwork.InstantiateRoomObject(ItemNames.Scoutmaster, pos, Quaternion.identity, 0);
             }
             catch (Exception e)
             {
@@ -575,12 +575,12 @@ namespace RollOfTheScout
         {
             return new List<WeightedItem>
             {
-                new WeightedItem("RopeSpool", ModConfig.Explorer.RopeSpoolWeight.Value),
-                new WeightedItem("ClimbingSpike", ModConfig.Explorer.ClimbingSpikeWeight.Value),
-                new WeightedItem("ScoutCookies", ModConfig.Explorer.ScoutCookiesWeight.Value),
-                new WeightedItem("ChainShooter", ModConfig.Explorer.ChainShooterWeight.Value),
-                new WeightedItem("RescueHook", ModConfig.Explorer.RescueHookWeight.Value),
-                new WeightedItem("AntiZooka", ModConfig.Explorer.AntiZookaWeight.Value),
+                new WeightedItem(ItemNames.RopeSpool, ModConfig.Explorer.RopeSpoolWeight.Value),
+                new WeightedItem(ItemNames.ClimbingSpike, ModConfig.Explorer.ClimbingSpikeWeight.Value),
+                new WeightedItem(ItemNames.ScoutCookies, ModConfig.Explorer.ScoutCookiesWeight.Value),
+                new WeightedItem(ItemNames.ChainShooter, ModConfig.Explorer.ChainShooterWeight.Value),
+                new WeightedItem(ItemNames.RescueHook, ModConfig.Explorer.RescueHookWeight.Value),
+                new WeightedItem(ItemNames.AntiZooka, ModConfig.Explorer.AntiZookaWeight.Value),
             };
         }
 
@@ -588,11 +588,11 @@ namespace RollOfTheScout
         {
             return new List<WeightedItem>
             {
-                new WeightedItem("Bandages", ModConfig.Doctor.BandagesWeight.Value),
-                new WeightedItem("MedicinalRoot", ModConfig.Doctor.MedicinalRootWeight.Value),
-                new WeightedItem("FirstAidKit", ModConfig.Doctor.FirstAidKitWeight.Value),
-                new WeightedItem("Cure-All", ModConfig.Doctor.CureAllWeight.Value),
-                new WeightedItem("HealingPuffShroom", ModConfig.Doctor.HealingPuffShroomWeight.Value),
+                new WeightedItem(ItemNames.Bandages, ModConfig.Doctor.BandagesWeight.Value),
+                new WeightedItem(ItemNames.MedicinalRoot, ModConfig.Doctor.MedicinalRootWeight.Value),
+                new WeightedItem(ItemNames.FirstAidKit, ModConfig.Doctor.FirstAidKitWeight.Value),
+                new WeightedItem(ItemNames.CureAll, ModConfig.Doctor.CureAllWeight.Value),
+                new WeightedItem(ItemNames.HealingPuffShroom, ModConfig.Doctor.HealingPuffShroomWeight.Value),
             };
         }
 
@@ -600,8 +600,8 @@ namespace RollOfTheScout
         {
             return new List<WeightedItem>
             {
-                new WeightedItem("Backpack", ModConfig.Logistician.BackpackWeight.Value),
-                new WeightedItem("Jetpack", ModConfig.Logistician.JetpackWeight.Value),
+                new WeightedItem(ItemNames.Backpack, ModConfig.Logistician.BackpackWeight.Value),
+                new WeightedItem(ItemNames.Jetpack, ModConfig.Logistician.JetpackWeight.Value),
             };
         }
 

@@ -521,7 +521,7 @@ namespace RollOfTheScout
             if (_quDecomposerItems.Contains(itemName)) { return true; }
             // Any item whose prefab name starts with GuidebookPage is always a decomposer item,
             // even if it is not in the config list.
-            return itemName.StartsWith("GuidebookPage", StringComparison.Ordinal);
+            return itemName.StartsWith(ItemNames.GuidebookPagePrefix, StringComparison.Ordinal);
         }
 
         public void OnQuDecomposed(Character qu)
@@ -555,12 +555,12 @@ namespace RollOfTheScout
             if (qu == null) { return; }
             // The inventory is tried first, and spawning at the feet is only a fallback. If both
             // fail, only a warning is logged.
-            if (HostApi.GiveItemToInventorySlots(qu, "EarlyWorm", out ItemSlot slot))
+            if (HostApi.GiveItemToInventorySlots(qu, ItemNames.EarlyWorm, out ItemSlot slot))
             {
                 Plugin.Log.LogInfo("[RollOfTheScout] " + reason + "：" + Nick(qu) + " 获得 1 只早起虫儿。");
                 return;
             }
-            if (HostApi.SpawnItemAtFeet(qu, "EarlyWorm") != null)
+            if (HostApi.SpawnItemAtFeet(qu, ItemNames.EarlyWorm) != null)
             {
                 Plugin.Log.LogInfo("[RollOfTheScout] " + reason + "：" + Nick(qu) + " 物品栏已满，早起虫儿改在脚下生成。");
                 return;
@@ -572,7 +572,7 @@ namespace RollOfTheScout
         {
             if (!_inRun || item == null || consumer == null) { return; }
             if (!ItemDatabase.TryGetItem(item.itemID, out Item prefab) || prefab == null) { return; }
-            if (prefab.gameObject.name != "EarlyWorm") { return; }
+            if (prefab.gameObject.name != ItemNames.EarlyWorm) { return; }
             float curse = ModConfig.Qu.ToxinCurse.Value;
             // The curse applies only when the eater is Qu themselves, whoever fed them.
             if (ModConfig.Qu.ToxinEnabled.Value && curse > 0f && _ledger.GetClass(consumer) == ClassType.Qu)
@@ -758,7 +758,7 @@ namespace RollOfTheScout
             foreach (Character qu in characters)
             {
                 if (_ledger.GetClass(qu) != ClassType.Qu || IsDead(qu)) { continue; }
-                int wormCount = CountItemInInventory(qu, "EarlyWorm");
+                int wormCount = CountItemInInventory(qu, ItemNames.EarlyWorm);
                 // The stack count excludes self within quRadius, while the threshold count below
                 // includes self within thresholdRadius.
                 int nearbyQu = CountAliveQuWithin(qu, characters, quRadius, true);
@@ -822,7 +822,7 @@ namespace RollOfTheScout
         {
             if (!ModConfig.Qu.DeathWormEnabled.Value) { return; }
             if (qu == null) { return; }
-            UGameObject spawned = HostApi.SpawnItemAtFeet(qu, "EarlyWorm");
+            UGameObject spawned = HostApi.SpawnItemAtFeet(qu, ItemNames.EarlyWorm);
             if (spawned == null)
             {
                 Plugin.Log.LogWarning("[RollOfTheScout] 区区？！：" + Nick(qu) + " 死亡后生成早起虫儿失败（位置未就绪或预制体缺失）。");

@@ -86,7 +86,7 @@ namespace RollOfTheScout
                     GrantSprint(character, "执旗", clearDrowsyAfter: true, ModConfig.StandardBearer.SprintDrowsyClearAmount.Value);
                     break;
                 case "无敌":
-                    FeedTransientItem(character, "FortifiedMilk", "执旗");
+                    FeedTransientItem(character, ItemNames.FortifiedMilk, "执旗");
                     break;
             }
         }
@@ -477,7 +477,7 @@ namespace RollOfTheScout
             foreach (Character t in HostApi.GetCharactersInRadius(mage.Center, r))
             {
                 if (t == null || t.photonView == null || IsDead(t)) continue;
-                FeedTransientItem(t, "FortifiedMilk", "魔法卷轴·固化");
+                FeedTransientItem(t, ItemNames.FortifiedMilk, "魔法卷轴·固化");
                 n++;
             }
             Plugin.Log.LogInfo($"[RollOfTheScout] 魔法卷轴·固化：{Nick(mage)} 为半径 {r:0.#} 米内 {n} 名玩家施加无敌。");
@@ -660,7 +660,7 @@ namespace RollOfTheScout
             if (selfStamina != 0f) HostApi.BoostExtraStamina(mage, selfStamina);
             // The caster always gets sprint and invincibility, even when no one was in range.
             GrantSprint(mage, "黑魔法·血祭", clearDrowsyAfter: false);
-            FeedTransientItem(mage, "FortifiedMilk", "黑魔法·血祭");
+            FeedTransientItem(mage, ItemNames.FortifiedMilk, "黑魔法·血祭");
             Plugin.Log.LogInfo($"[RollOfTheScout] 黑魔法·血祭：{Nick(mage)} 影响 {n} 名人类玩家，自身诅咒+{selfCurse * 100f:0.#}、体力+{selfStamina * 100f:0.#}。");
         }
 
@@ -691,7 +691,7 @@ namespace RollOfTheScout
             // These caster buffs are applied whether or not a victim was found.
             GrantSprint(mage, "黑魔法·献祭", clearDrowsyAfter: false);   // 施法者自身
             GrantInfiniteStamina(mage, "黑魔法·献祭");   // 施法者自身
-            FeedTransientItem(mage, "FortifiedMilk", "黑魔法·献祭");   // 施法者自身
+            FeedTransientItem(mage, ItemNames.FortifiedMilk, "黑魔法·献祭");   // 施法者自身
             // 作用于自身（施法者）
             if (selfCurse != 0f) HostApi.ApplyStatus(mage, CharacterAfflictions.STATUSTYPE.Curse, selfCurse);
         }

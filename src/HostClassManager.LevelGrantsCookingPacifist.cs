@@ -182,11 +182,11 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             // counts as given if either succeeds.
             for (int i = 0; i < totalWant; i++)
             {
-                if (HostApi.GiveItemToInventorySlots(character, "BookOfBones", out _))
+                if (HostApi.GiveItemToInventorySlots(character, ItemNames.BookOfBones, out _))
                 {
                     granted++;
                 }
-                else if (HostApi.SpawnItemAtFeet(character, "BookOfBones") != null)
+                else if (HostApi.SpawnItemAtFeet(character, ItemNames.BookOfBones) != null)
                 {
                     granted++;
                     Plugin.Log.LogInfo(
@@ -250,11 +250,11 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             int granted = 0;
             for (int i = 0; i < totalWant; i++)
             {
-                if (HostApi.GiveItemToInventorySlots(character, "Flag_Plantable_Checkpoint", out _))
+                if (HostApi.GiveItemToInventorySlots(character, ItemNames.CheckpointFlag, out _))
                 {
                     granted++;
                 }
-                else if (HostApi.SpawnItemAtFeet(character, "Flag_Plantable_Checkpoint") != null)
+                else if (HostApi.SpawnItemAtFeet(character, ItemNames.CheckpointFlag) != null)
                 {
                     granted++;
                     Plugin.Log.LogInfo(
@@ -310,7 +310,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             HostApi.ApplyStatus(character, STATUSTYPE.Hunger, -fasting);
             if (ModConfig.Saint.FastingInvincible.Value)
             {
-                FeedTransientItem(character, "FortifiedMilk", "辟谷养生");
+                FeedTransientItem(character, ItemNames.FortifiedMilk, "辟谷养生");
             }
 
             _levelGranted.Add(id);
@@ -551,14 +551,14 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
     /// </summary>
     private bool GrantStove(Character character, string reason)
     {
-        if (HostApi.GiveItemToInventorySlots(character, "PortableStovetopItem", out _))
+        if (HostApi.GiveItemToInventorySlots(character, ItemNames.PortableStove, out _))
         {
             Plugin.Log.LogInfo(
                 "[RollOfTheScout] " + reason + "：" + Nick(character) + " 物品栏获得 1 个便携烤炉。");
             return true;
         }
 
-        if (HostApi.SpawnItemAtFeet(character, "PortableStovetopItem") != null)
+        if (HostApi.SpawnItemAtFeet(character, ItemNames.PortableStove) != null)
         {
             Plugin.Log.LogInfo(
                 "[RollOfTheScout] " + reason + "：" + Nick(character) + " 物品栏已满，便携烤炉改在脚下生成。");
@@ -709,7 +709,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
 
         // The held item is an instance, so it is matched to the stove prefab by itemID rather than
         // by reference.
-        if (!ItemDatabase.TryGetItem("PortableStovetopItem", out Item stovePrefab)
+        if (!ItemDatabase.TryGetItem(ItemNames.PortableStove, out Item stovePrefab)
             || stovePrefab == null)
         {
             return false;

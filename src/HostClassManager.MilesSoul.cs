@@ -75,7 +75,7 @@ public sealed partial class HostClassManager
             // here is logged and the spawn is dropped without retrying, and the use counter has
             // already been reduced by then.
             spawned = PhotonNetwork.InstantiateRoomObject(
-                "Character_Scoutmaster", spawnPosition, Quaternion.identity, 0, null);
+                ItemNames.Scoutmaster, spawnPosition, Quaternion.identity, 0, null);
         }
         catch (Exception e)
         {
@@ -130,16 +130,16 @@ public sealed partial class HostClassManager
 
         // This check runs only on the call that adds a new gem, so the full-set reward fires once,
         // on the pick that completes the four, and goes to the character who made that pick.
-        if (_milesGemPicked.Contains("Amulet_Healing")
-            && _milesGemPicked.Contains("Amulet_SuperJump")
-            && _milesGemPicked.Contains("Amulet_Clone")
-            && _milesGemPicked.Contains("Amulet_InfiniteStamina"))
+        if (_milesGemPicked.Contains(ItemNames.AmuletHealing)
+            && _milesGemPicked.Contains(ItemNames.AmuletSuperJump)
+            && _milesGemPicked.Contains(ItemNames.AmuletClone)
+            && _milesGemPicked.Contains(ItemNames.AmuletInfiniteStamina))
         {
             float powerCurse = ModConfig.MilesSoul.PowerCurse.Value;
             if (powerCurse > 0f)
                 ReduceMilesCurse(character, powerCurse, "童军的力量");
             HostApi.ClearNegativeStatuses(character, true, false);
-            FeedTransientItem(character, "FortifiedMilk", "童军的力量");
+            FeedTransientItem(character, ItemNames.FortifiedMilk, "童军的力量");
             GrantSprint(character, "童军的力量", true, -1f);
             Plugin.Log.LogInfo($"[RollOfTheScout] 童军的力量：{Nick(character)} 已集齐四种童军宝石，清除非诅咒的全部负面状态（含石化），并获得无敌 + 加速。");
         }
@@ -149,10 +149,10 @@ public sealed partial class HostClassManager
     {
         switch (gemName)
         {
-            case "Amulet_Healing": return ModConfig.MilesSoul.HealingFirstCurse.Value;
-            case "Amulet_SuperJump": return ModConfig.MilesSoul.SuperJumpFirstCurse.Value;
-            case "Amulet_Clone": return ModConfig.MilesSoul.CloneFirstCurse.Value;
-            case "Amulet_InfiniteStamina": return ModConfig.MilesSoul.AmbitionFirstCurse.Value;
+            case ItemNames.AmuletHealing: return ModConfig.MilesSoul.HealingFirstCurse.Value;
+            case ItemNames.AmuletSuperJump: return ModConfig.MilesSoul.SuperJumpFirstCurse.Value;
+            case ItemNames.AmuletClone: return ModConfig.MilesSoul.CloneFirstCurse.Value;
+            case ItemNames.AmuletInfiniteStamina: return ModConfig.MilesSoul.AmbitionFirstCurse.Value;
             default: return 0f;
         }
     }
@@ -183,7 +183,7 @@ public sealed partial class HostClassManager
         if (!MilesGemItems.Contains(gemName)) return;
         // A clone gem counts only when the copy succeeded. Any other call for it has no effect
         // here and does not add to the spawn counter.
-        if (gemName == "Amulet_Clone" && !cloneSuccess) return;
+        if (gemName == ItemNames.AmuletClone && !cloneSuccess) return;
 
         string id = _ledger.IdOf(character);
         // The guard is per player and per gem, so the same use reported through more than one path
@@ -204,7 +204,7 @@ public sealed partial class HostClassManager
 
         usage = ResolveMilesGemUsage(character, gemName, usage);
 
-        if (gemName == "Amulet_Healing")
+        if (gemName == ItemNames.AmuletHealing)
         {
             float petrify = ModConfig.MilesSoul.HealingPetrify.Value;
             float hunger = ModConfig.MilesSoul.HealingHunger.Value;
@@ -233,7 +233,7 @@ public sealed partial class HostClassManager
                 Plugin.Log.LogInfo($"[RollOfTheScout] 童军的毅力：{Nick(character)} 自用，饥饿-{hunger * 100f:0.#}、石化-{petrify * 100f:0.#}");
             }
         }
-        else if (gemName == "Amulet_SuperJump")
+        else if (gemName == ItemNames.AmuletSuperJump)
         {
             float petrify = ModConfig.MilesSoul.SuperJumpPetrify.Value;
             float hunger = ModConfig.MilesSoul.SuperJumpHunger.Value;
@@ -243,7 +243,7 @@ public sealed partial class HostClassManager
             if (stamina != 0f) HostApi.BoostExtraStamina(character, stamina);
             Plugin.Log.LogInfo($"[RollOfTheScout] 童军的进取：{Nick(character)} 使用，饥饿-{hunger * 100f:0.#}、石化-{petrify * 100f:0.#}、额外体力+{stamina * 100f:0.#}");
         }
-        else if (gemName == "Amulet_Clone")
+        else if (gemName == ItemNames.AmuletClone)
         {
             float petrify = ModConfig.MilesSoul.ClonePetrify.Value;
             float hunger = ModConfig.MilesSoul.CloneHunger.Value;
@@ -253,7 +253,7 @@ public sealed partial class HostClassManager
             if (stamina != 0f) HostApi.BoostExtraStamina(character, stamina);
             Plugin.Log.LogInfo($"[RollOfTheScout] 童军的盛情：{Nick(character)} 成功复制物品，饥饿-{hunger * 100f:0.#}、石化-{petrify * 100f:0.#}、额外体力+{stamina * 100f:0.#}");
         }
-        else if (gemName == "Amulet_InfiniteStamina")
+        else if (gemName == ItemNames.AmuletInfiniteStamina)
         {
             float petrify = ModConfig.MilesSoul.AmbitionPetrify.Value;
             float hunger = ModConfig.MilesSoul.AmbitionHunger.Value;
@@ -266,7 +266,7 @@ public sealed partial class HostClassManager
 
         // Downed-feed use under rule zero is the only case left out of the spawn counter, which
         // matches the log text above.
-        if (!(gemName == "Amulet_Healing"
+        if (!(gemName == ItemNames.AmuletHealing
             && usage == MilesGemUsage.FeedDowned && ModConfig.MilesSoul.RuleZeroHealAssist.Value))
             CountMilesGemUse(character);
     }
@@ -394,7 +394,7 @@ public sealed partial class HostClassManager
         return MilesGemUsage.SelfUse;
     }
 
-    private bool MilesRuleZeroUnlocked() => _milesGemPicked.Contains("Amulet_Healing");
+    private bool MilesRuleZeroUnlocked() => _milesGemPicked.Contains(ItemNames.AmuletHealing);
 
     private void TickMilesSoul(List<Character> characters)
     {

@@ -732,7 +732,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
     private void GrantSprint(Character character, string reason, bool clearDrowsyAfter = false, float clearAmount = -1f)
     {
         float clearDrowsy = ((clearAmount >= 0f) ? clearAmount : ModConfig.Explorer.DrowsyClearAmount.Value);
-        GameObject spawned = HostApi.SpawnTransientItem("Energy Drink");
+        GameObject spawned = HostApi.SpawnTransientItem(ItemNames.EnergyDrink);
         if (spawned == null)
         {
             Plugin.Log.LogWarning("[RollOfTheScout] " + reason + "：生成能量饮料失败，" + Nick(character) + " 未获得加速。");
@@ -760,7 +760,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
 
     private void GrantInfiniteStamina(Character character, string reason)
     {
-        GameObject spawned = HostApi.SpawnTransientItem("Lollipop");
+        GameObject spawned = HostApi.SpawnTransientItem(ItemNames.Lollipop);
         if (spawned == null)
         {
             Plugin.Log.LogWarning("[RollOfTheScout] " + reason + "：生成 Lollipop 失败，" + Nick(character) + " 未获得无限体力。");

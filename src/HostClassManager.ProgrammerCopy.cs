@@ -186,7 +186,7 @@ namespace RollOfTheScout
             switch (rec.SourceClass)
             {
                 case ClassType.Explorer:
-                    rec.Item1 = "ClimbingSpike";
+                    rec.Item1 = ItemNames.ClimbingSpike;
                     GiveProgrammerCopyItem(p, rec.Item1, "开挂·开路");
                     return;
                 case ClassType.Leader:
@@ -204,7 +204,7 @@ namespace RollOfTheScout
                 case ClassType.Logistician:
                     // Even odds between the two pack kinds; either one goes through the backpack
                     // path, so an already-equipped player gets it as an item instead.
-                    rec.Item1 = UnityEngine.Random.value < 0.5f ? "Backpack" : "Jetpack";
+                    rec.Item1 = UnityEngine.Random.value < 0.5f ? ItemNames.Backpack : ItemNames.Jetpack;
                     GiveProgrammerCopyBackpack(p, rec.Item1, "开挂·备战充分");
                     return;
                 case ClassType.Doctor:
@@ -213,17 +213,17 @@ namespace RollOfTheScout
                     HostApi.ApplyStatus(p, rec.Status1.Value, rec.Status1Amount);
                     return;
                 case ClassType.Assassin:
-                    rec.Item1 = "RitualDagger";
-                    rec.Item2 = "HealingDart Variant";
+                    rec.Item1 = ItemNames.RitualDagger;
+                    rec.Item2 = ItemNames.Blowgun;
                     GiveProgrammerCopyItem(p, rec.Item1, "开挂·刺杀");
                     GiveProgrammerCopyItem(p, rec.Item2, "开挂·刺杀");
                     return;
                 case ClassType.Pandora:
-                    rec.Item1 = "PandorasBox";
+                    rec.Item1 = ItemNames.PandorasBox;
                     GiveProgrammerCopyItem(p, rec.Item1, "开挂·潘多拉");
                     return;
                 case ClassType.Necromancer:
-                    rec.Item1 = "BookOfBones";
+                    rec.Item1 = ItemNames.BookOfBones;
                     rec.Status1 = CharacterAfflictions.STATUSTYPE.Curse;
                     rec.Status1Amount = ModConfig.Necromancer.InitCurseAmount.Value;
                     GiveProgrammerCopyItem(p, rec.Item1, "开挂·骸骨");
@@ -234,7 +234,7 @@ namespace RollOfTheScout
                     HostApi.BoostExtraStamina(p, rec.StaminaUndo);
                     return;
                 case ClassType.Savage:
-                    rec.Item1 = "Berrynana Pink";
+                    rec.Item1 = ItemNames.BerrynanaPink;
                     GiveProgrammerCopyItem(p, rec.Item1, "开挂·不拿拿");
                     return;
                 case ClassType.Scout:
@@ -247,7 +247,7 @@ namespace RollOfTheScout
                     HostApi.ApplyStatusPair(p, rec.Status1.Value, rec.Status1Amount, rec.Status2.Value, rec.Status2Amount);
                     return;
                 case ClassType.StandardBearer:
-                    rec.Item1 = "Flag_Plantable_Checkpoint";
+                    rec.Item1 = ItemNames.CheckpointFlag;
                     GiveProgrammerCopyItem(p, rec.Item1, "开挂·执旗");
                     return;
                 case ClassType.Dancer:
@@ -255,7 +255,7 @@ namespace RollOfTheScout
                     HostApi.BoostExtraStamina(p, rec.StaminaUndo);
                     return;
                 case ClassType.Daihao:
-                    rec.Item1 = "NestEgg";
+                    rec.Item1 = ItemNames.NestEgg;
                     GiveProgrammerCopyItem(p, rec.Item1, "开挂·生产");
                     return;
                 case ClassType.Saint:
@@ -264,7 +264,7 @@ namespace RollOfTheScout
                     HostApi.ApplyStatus(p, rec.Status1.Value, rec.Status1Amount);
                     return;
                 case ClassType.Mage:
-                    rec.Item1 = "GuidebookPageScroll Variant";
+                    rec.Item1 = ItemNames.GuidebookScroll;
                     GiveProgrammerCopyItem(p, rec.Item1, "开挂·魔法卷轴");
                     return;
                 case ClassType.Challenger:
@@ -272,8 +272,8 @@ namespace RollOfTheScout
                     // to curse plus petrify.
                     if (rec.Effect == "顶级玩家")
                     {
-                        rec.Item1 = "RescueHook_Infinite";
-                        rec.Item2 = "Glider";
+                        rec.Item1 = ItemNames.GoldenHook;
+                        rec.Item2 = ItemNames.Glider;
                         GiveProgrammerCopyItem(p, rec.Item1, "开挂·顶级玩家");
                         GiveProgrammerCopyItem(p, rec.Item2, "开挂·顶级玩家");
                         return;
@@ -287,11 +287,11 @@ namespace RollOfTheScout
                     HostApi.SetPetrify(p, Mathf.Clamp(rec.PetrifyRestore + Mathf.RoundToInt(ModConfig.Challenger.InitPetrifyAmount.Value * 100f), 0, 100));
                     return;
                 case ClassType.MasterChef:
-                    rec.Item1 = "PortableStovetopItem";
+                    rec.Item1 = ItemNames.PortableStove;
                     GiveProgrammerCopyItem(p, rec.Item1, "开挂·自带厨具");
                     return;
                 case ClassType.Cook:
-                    rec.Item1 = "PortableStovetopItem";
+                    rec.Item1 = ItemNames.PortableStove;
                     GiveProgrammerCopyItem(p, rec.Item1, "开挂·后勤保障");
                     return;
                 case ClassType.Pacifist:
@@ -300,10 +300,10 @@ namespace RollOfTheScout
                     HostApi.ApplyStatus(p, rec.Status1.Value, rec.Status1Amount);
                     return;
                 case ClassType.Hamster:
-                    rec.Item1 = "Backpack";
+                    rec.Item1 = ItemNames.Backpack;
                     // Item1 is recorded as well, so cleanup also removes Backpack items from
                     // inventory slots and not only the equipped pack.
-                    GiveProgrammerCopyBackpack(p, "Backpack", "开挂·我全都要");
+                    GiveProgrammerCopyBackpack(p, ItemNames.Backpack, "开挂·我全都要");
                     return;
                 case ClassType.Firefighter:
                     // Sprint and infinite stamina cannot be removed on the remote client, so
@@ -312,7 +312,7 @@ namespace RollOfTheScout
                     GrantSprint(p, "开挂·火线救援", true, -1f);
                     return;
                 case ClassType.Narcissist:
-                    rec.Item1 = "Sunscreen";
+                    rec.Item1 = ItemNames.Sunscreen;
                     GiveProgrammerCopyItem(p, rec.Item1, "开挂·化妆盒");
                     return;
                 case ClassType.LoneWolf:
@@ -320,11 +320,11 @@ namespace RollOfTheScout
                     HostApi.BoostExtraStamina(p, rec.StaminaUndo);
                     return;
                 case ClassType.Gunner:
-                    rec.Item1 = "ScoutCannonItem";
+                    rec.Item1 = ItemNames.ScoutCannonItem;
                     GiveProgrammerCopyItem(p, rec.Item1, "开挂·开炮");
                     return;
                 case ClassType.Band:
-                    rec.Item1 = "Bugle";
+                    rec.Item1 = ItemNames.Bugle;
                     GiveProgrammerCopyItem(p, rec.Item1, "开挂·乐器");
                     return;
                 case ClassType.MilesSoul:
@@ -332,7 +332,7 @@ namespace RollOfTheScout
                     GrantInfiniteStamina(p, "开挂·封印解放");
                     return;
                 case ClassType.Qu:
-                    rec.Item1 = "EarlyWorm";
+                    rec.Item1 = ItemNames.EarlyWorm;
                     GiveProgrammerCopyItem(p, rec.Item1, "开挂·好多区");
                     return;
                 case ClassType.Astronaut:
@@ -513,19 +513,19 @@ namespace RollOfTheScout
             switch (rec.SourceClass)
             {
                 case ClassType.Savage:
-                    rec.Item1 = "Berrynana Pink";
+                    rec.Item1 = ItemNames.BerrynanaPink;
                     return;
                 case ClassType.Daihao:
-                    rec.Item1 = "NestEgg";
+                    rec.Item1 = ItemNames.NestEgg;
                     return;
                 case ClassType.Mage:
-                    rec.Item1 = "GuidebookPageScroll Variant";
+                    rec.Item1 = ItemNames.GuidebookScroll;
                     return;
                 case ClassType.Cook:
-                    rec.Item1 = "PortableStovetopItem";
+                    rec.Item1 = ItemNames.PortableStove;
                     return;
                 case ClassType.Gunner:
-                    rec.Item1 = "ScoutCannonItem";
+                    rec.Item1 = ItemNames.ScoutCannonItem;
                     return;
                 case ClassType.Langwang:
                     // Both berry prefabs are recorded because each tick may pick either one.

@@ -542,7 +542,7 @@ namespace RollOfTheScout
         /// 由游戏结算其效果；生成的物品随后被销毁。</summary>
         private void GrantPandoraBox(Character character)
         {
-            var go = HostApi.SpawnTransientItem("PandorasBox");
+            var go = HostApi.SpawnTransientItem(ItemNames.PandorasBox);
             if (go == null) { Plugin.Log.LogWarning("[RollOfTheScout] 潘多拉：生成潘多拉魔盒失败，" + Nick(character) + " 未受影响。"); return; }
             var item = go.GetComponent<Item>();
             // An item without an Item component is destroyed at once so no orphan object stays in
@@ -751,7 +751,7 @@ namespace RollOfTheScout
                 if (IsDead(c)) continue; // 已死亡的玩家不受光环无敌
                 if (!IsSkeleton(c)) continue; // 只给骷髅类型的角色
 
-                FeedTransientItem(c, "FortifiedMilk", "亡灵光环");
+                FeedTransientItem(c, ItemNames.FortifiedMilk, "亡灵光环");
                 affected++;
             }
 

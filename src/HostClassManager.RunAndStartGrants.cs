@@ -482,8 +482,8 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
                 // The plan holds daggers first, then blowguns, one entry per item. For example, 2
                 // daggers and 1 blowgun give a plan of 3 entries.
                 plan = new List<string>();
-                for (var i = 0; i < daggers; i++) plan.Add("RitualDagger");
-                for (var i = 0; i < blowguns; i++) plan.Add("HealingDart Variant");
+                for (var i = 0; i < daggers; i++) plan.Add(ItemNames.RitualDagger);
+                for (var i = 0; i < blowguns; i++) plan.Add(ItemNames.Blowgun);
                 if (plan.Count == 0) continue;
                 _initialGrantPlan[id] = plan;
             }
@@ -527,8 +527,8 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             if (!_initialGrantPlan.TryGetValue(id, out var plan))
             {
                 plan = new List<string>();
-                for (var i = 0; i < hooks; i++) plan.Add("RescueHook_Infinite");
-                for (var i = 0; i < gliders; i++) plan.Add("Glider");
+                for (var i = 0; i < hooks; i++) plan.Add(ItemNames.GoldenHook);
+                for (var i = 0; i < gliders; i++) plan.Add(ItemNames.Glider);
                 if (plan.Count == 0) continue;
                 _initialGrantPlan[id] = plan;
             }
@@ -756,7 +756,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             // rest of the cannons in the same frame.
             for (var i = 0; i < count; i++)
             {
-                if (!HostApi.GiveItemToInventorySlots(c, "ScoutCannonItem", out _)) break;
+                if (!HostApi.GiveItemToInventorySlots(c, ItemNames.ScoutCannonItem, out _)) break;
                 granted++;
             }
             // A partial fill leaves the id unmarked. The next attempt starts again from zero and
@@ -794,7 +794,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
             var granted = 0;
             for (var i = 0; i < count; i++)
             {
-                if (HostApi.GiveItemToInventorySlots(c, "ScoutCannonItem", out _)) granted++;
+                if (HostApi.GiveItemToInventorySlots(c, ItemNames.ScoutCannonItem, out _)) granted++;
             }
             // Partial grants are logged and still count as this interval's supply. No retry is
             // made for the missing cannons.
@@ -835,7 +835,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
                 {
                     // The dynamite is forced into the hand, so each grant does not depend on a
                     // free inventory slot.
-                    if (HostApi.GiveItemForceHold(c, "Dynamite", out _)) granted++;
+                    if (HostApi.GiveItemForceHold(c, ItemNames.Dynamite, out _)) granted++;
                 }
                 if (granted > 0)
                     Plugin.Log.LogInfo($"[RollOfTheScout] 炸膛：{Nick(c)} 受到损伤（{prevInjury * 100f:0.#} → {injury * 100f:0.#}），获得炸药 {granted} 个 Dynamite。");

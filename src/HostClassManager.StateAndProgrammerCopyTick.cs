@@ -132,10 +132,10 @@ namespace RollOfTheScout
         /// </summary>
         private static readonly HashSet<string> MilesGemItems = new HashSet<string>
         {
-            "Amulet_Healing",
-            "Amulet_SuperJump",
-            "Amulet_Clone",
-            "Amulet_InfiniteStamina"
+            ItemNames.AmuletHealing,
+            ItemNames.AmuletSuperJump,
+            ItemNames.AmuletClone,
+            ItemNames.AmuletInfiniteStamina
         };
         /// <summary>
         /// Status indices the Mage may cure. The order is kept as written.
@@ -442,7 +442,7 @@ namespace RollOfTheScout
                     }
                     else
                     {
-                        GiveProgrammerCopyItem(p, "Berrynana Pink", "开挂·不拿拿");
+                        GiveProgrammerCopyItem(p, ItemNames.BerrynanaPink, "开挂·不拿拿");
                     }
                     break;
                 case ClassType.Dancer:
@@ -460,7 +460,7 @@ namespace RollOfTheScout
                         }
                         if (rec.Effect == "生产")
                         {
-                            GiveProgrammerCopyItem(p, "NestEgg", "开挂·生产");
+                            GiveProgrammerCopyItem(p, ItemNames.NestEgg, "开挂·生产");
                             break;
                         }
                         // Counts other living Daihao players within 50 m, with no cap. Injury
@@ -528,7 +528,7 @@ namespace RollOfTheScout
                             HostApi.ApplyStatus(p, CharacterAfflictions.STATUSTYPE.Spores, -1f);
                             break;
                         }
-                        int worm = CountItemInInventory(p, "EarlyWorm");
+                        int worm = CountItemInInventory(p, ItemNames.EarlyWorm);
                         int brothers = 0;
                         foreach (Character brother in HostApi.GetCharactersInRadius(p.Center, 30f))
                         {
@@ -581,13 +581,13 @@ namespace RollOfTheScout
                     }
                     break;
                 case ClassType.Gunner:
-                    GiveProgrammerCopyItem(p, "ScoutCannonItem", "开挂·开炮");
+                    GiveProgrammerCopyItem(p, ItemNames.ScoutCannonItem, "开挂·开炮");
                     break;
                 case ClassType.Cook:
-                    GiveProgrammerCopyItem(p, "PortableStovetopItem", "开挂·后勤保障");
+                    GiveProgrammerCopyItem(p, ItemNames.PortableStove, "开挂·后勤保障");
                     break;
                 case ClassType.Mage:
-                    GiveProgrammerCopyItem(p, "GuidebookPageScroll Variant", "开挂·魔法卷轴");
+                    GiveProgrammerCopyItem(p, ItemNames.GuidebookScroll, "开挂·魔法卷轴");
                     break;
                 case ClassType.Langwang:
                     {

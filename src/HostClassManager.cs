@@ -359,10 +359,10 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
         // A Challenger who changes class loses the class-only infinite rescue hooks.
         if (oldType == ClassType.Challenger)
         {
-            int removed = HostApi.RemoveItemsFromInventorySlots(character, "RescueHook_Infinite");
+            int removed = HostApi.RemoveItemsFromInventorySlots(character, ItemNames.GoldenHook);
             if (removed > 0)
             {
-                Plugin.Log.LogInfo(string.Format("[RollOfTheScout] 改职：{0} 离开挑战者，已清除 {1} 个黄金抓钩（{2}）。", Nick(character), removed, "RescueHook_Infinite"));
+                Plugin.Log.LogInfo(string.Format("[RollOfTheScout] 改职：{0} 离开挑战者，已清除 {1} 个黄金抓钩（{2}）。", Nick(character), removed, ItemNames.GoldenHook));
             }
         }
         _initialApplied.Remove(id);
