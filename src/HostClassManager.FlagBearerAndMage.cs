@@ -217,7 +217,7 @@ namespace RollOfTheScout
                         }
                         // Indices not listed in MageCurableIndices stay 0, which leaves those
                         // statuses unchanged. Each curable one is lowered by Amount.
-                        float[] values = new float[15];
+                        float[] values = new float[HostApi.StatusArrayLength];
                         foreach (int i in MageCurableIndices) values[i] = -c.Amount;
                         HostApi.SendStatuses(t, values);
                         cleansed++;

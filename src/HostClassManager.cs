@@ -969,7 +969,7 @@ public sealed partial class HostClassManager : MonoBehaviour, IOnEventCallback
         if (_displaySyncDirty || Time.time >= _nextDisplaySyncTime)
         {
             _displaySyncDirty = false;
-            _nextDisplaySyncTime = Time.time + 2f;
+            _nextDisplaySyncTime = Time.time + ClassDisplayNet.SnapshotIntervalSeconds;
             PublishClassSnapshot();
         }
         List<Character> activeChars = characters;
